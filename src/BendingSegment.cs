@@ -1,0 +1,24 @@
+using UnityEngine;
+
+/// <summary>
+/// Public fields are set in the inspector. The internal fields hold runtime state that Unity does
+/// not serialize.
+/// </summary>
+[System.Serializable]
+public class BendingSegment{
+    public Transform firstTransform;
+    public Transform lastTransform;
+    public float bendingMultiplier = 0.6f;
+    public float thresholdAngleDifference;
+    public float maxAngleDifference = 30f;
+    public float maxBendingAngle = 80f;
+    public float responsiveness = 5f;
+
+    internal float angleH;
+    internal float angleV;
+    internal Vector3 dirUp;
+    internal Vector3 referenceLookDir;
+    internal Vector3 referenceUpDir;
+    internal int chainLength;
+    internal Quaternion[] origRotations;
+}

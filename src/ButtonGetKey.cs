@@ -1,0 +1,12 @@
+#region
+
+using UnityEngine;
+using InControl;
+
+#endregion
+
+/// <summary>
+/// Button class with no behaviour.
+/// </summary>
+public class ButtonGetKey : MonoBehaviour {
+}

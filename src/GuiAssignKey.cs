@@ -1,0 +1,215 @@
+using System;
+using System.Collections;
+using InControl;
+using OI;
+using UnityEngine;
+
+public class GuiAssignKey : MonoBehaviour
+{
+    /// <summary>
+    /// Static flag set while a key is being captured; it is never cleared in this class.
+    /// </summary>
+    public static bool noEscape;
+
+    public string KeyName;
+
+    public int KeyDefault = -1;
+
+    public int KeyDefaultG = -1;
+
+    private InputControlType CurrentValue;
+
+    private KeyCode CurrentValueKey;
+
+    private UILabel label;
+
+    private bool keybool;
+
+    private UILabel instructionsKeyLabel;
+
+    private UILabel moveKeyLabel;
+
+    private UILabel cameraKeyLabel;
+
+    private UILabel cancelKeyLabel;
+
+    private UIButtonKeys uiButtonsKeys;
+
+    private HUDText hudGlobal;
+
+    private void Awake()
+    {
+        // Unlike the other helpers, this one needs all these named objects in the scene, or Awake
+        // throws.
+        hudGlobal = GameObject.Find("HUDTextGlobal").GetComponent<HUDText>();
+        uiButtonsKeys = base.GetComponent<UIButtonKeys>();
+        label = base.GetComponentInChildren<UILabel>();
+        instructionsKeyLabel = GameObject.Find("InstructionsKeyLabel").GetComponent<UILabel>();
+        moveKeyLabel = GameObject.Find("01LabelKeysMovement").GetComponent<UILabel>();
+        cameraKeyLabel = GameObject.Find("02LabelCamKeys").GetComponent<UILabel>();
+        cancelKeyLabel = GameObject.Find("05LabelCancel").GetComponent<UILabel>();
+    }
+
+    private void OnEnable()
+    {
+        InputManager.OnActiveDeviceChanged += ControllerChange;
+        ControllerChange(InputManager.ActiveDevice);
+    }
+
+    private void ControllerChange(InputDevice inputDevice)
+    {
+        instructionsKeyLabel.text = "Input device: " + inputDevice.Name;
+        // It expects the active device to be a UnityInputDevice; another device type makes the
+        // cast null.
+        UnityInputDevice unityInputDevice = InputManager.ActiveDevice as UnityInputDevice;
+        if (unityInputDevice.Profile.Name.Contains("Keyboard"))
+        {
+            // Keyboard and gamepad bindings use separate keys; the gamepad key adds the suffix
+            // "J".
+            CurrentValue = (InputControlType)PlayerPrefs.GetInt(KeyName, KeyDefault);
+            moveKeyLabel.text = "Arrow Keys or WASD";
+            cameraKeyLabel.text = "Mouse Move / Wheel to Zoom";
+            cancelKeyLabel.text = "Escape";
+            Screen.lockCursor = false;
+            Screen.showCursor = true;
+        }
+        else
+        {
+            CurrentValue = (InputControlType)PlayerPrefs.GetInt(KeyName + "J", KeyDefaultG);
+            moveKeyLabel.text = "Left Stick";
+            cameraKeyLabel.text = "Right Stick / D-Pad Y to Zoom";
+            cancelKeyLabel.text = unityInputDevice.GetControl(InputControlType.Action2).Handle;
+            Screen.lockCursor = true;
+            Screen.showCursor = false;
+        }
+        label.text = unityInputDevice.GetControl(CurrentValue).Handle;
+    }
+
+    private void OnDisable()
+    {
+        InputManager.OnActiveDeviceChanged -= ControllerChange;
+    }
+
+    private void OnClick()
+    {
+        // Ignores clicks while a capture is already running.
+        if (keybool)
+        {
+            return;
+        }
+        uiButtonsKeys.enabled = false;
+        noEscape = true;
+        keybool = true;
+        label.text = "?";
+        instructionsKeyLabel.text = "Press Button to Assign, Escape to Cancel";
+        StartCoroutine(CheckKeyPress());
+    }
+
+    private IEnumerator CheckKeyPress()
+    {
+        UnityInputDevice device = InputManager.ActiveDevice as UnityInputDevice;
+        // Waiting two physics steps keeps the click that opened the capture from being taken as
+        // the new binding.
+        yield return new WaitForFixedUpdate();
+        yield return new WaitForFixedUpdate();
+        bool isPressed = false;
+        int pressedId = -1;
+        InputControl pressedControl = null;
+        while (!isPressed)
+        {
+            // AnyButton is checked first, then bumpers and triggers, then raw key codes.
+            isPressed = device.AnyButton.WasPressed;
+            if (!isPressed)
+            {
+                isPressed = device.LeftBumper.WasPressed;
+                if (isPressed)
+                {
+                    pressedControl = device.LeftBumper;
+                    break;
+                }
+                isPressed = device.RightBumper.WasPressed;
+                if (isPressed)
+                {
+                    pressedControl = device.RightBumper;
+                    break;
+                }
+                isPressed = device.LeftTrigger.WasPressed;
+                if (isPressed)
+                {
+                    pressedControl = device.LeftTrigger;
+                    break;
+                }
+                isPressed = device.RightTrigger.WasPressed;
+                if (isPressed)
+                {
+                    pressedControl = device.RightTrigger;
+                    break;
+                }
+            }
+            else
+            {
+                pressedControl = device.AnyButton;
+                break;
+            }
+            if (!isPressed)
+            {
+                // Key codes 32 to 272 are scanned; the first key pressed this frame wins.
+                for (int i = 32; i < 273; i++)
+                {
+                    if (Input.GetKeyDown((KeyCode)i))
+                    {
+                        isPressed = true;
+                        pressedId = i;
+                        break;
+                    }
+                }
+            }
+            // Polls once per frame until something is pressed.
+            yield return 0;
+        }
+        // The cancel control is checked after capture, so pressing cancel restores the old label
+        // and saves nothing.
+        if (device.GetControl(GameManagerGlobal.InputControlCancel).IsPressed)
+        {
+            label.text = device.GetControl(CurrentValue).Handle;
+            keybool = false;
+            instructionsKeyLabel.text = string.Empty;
+            UICamera.selectedObject = gameObject;
+            uiButtonsKeys.enabled = true;
+        }
+        else
+        {
+            if (device.Profile.Name.Contains("Keyboard"))
+            {
+                // A raw key is stored in the profile under KeyName plus "K"; the control type it
+                // returns goes under KeyName.
+                if (pressedId > 0)
+                {
+                    label.text = ((KeyCode)pressedId).ToString();
+                    CurrentValue = ((KeyboardAndMouseProfileOI)device.Profile).SetKeyboardSource(KeyName + "K", (KeyCode)pressedId);
+                }
+                else
+                {
+                    CurrentValue = pressedControl.Target;
+                    label.text = device.GetControl(CurrentValue).Handle;
+                }
+                PlayerPrefs.SetInt(KeyName, (int)CurrentValue);
+                PlayerPrefs.Save();
+            }
+            else
+            {
+                CurrentValue = pressedControl.Target;
+                label.text = device.GetControl(CurrentValue).Handle;
+                PlayerPrefs.SetInt(KeyName + "J", (int)CurrentValue);
+                PlayerPrefs.Save();
+            }
+            instructionsKeyLabel.text = string.Empty;
+            UICamera.selectedObject = gameObject;
+            // The short delay keeps the same press from reopening a capture as the button is
+            // enabled again.
+            yield return new WaitForSeconds(0.75f);
+            keybool = false;
+            uiButtonsKeys.enabled = true;
+        }
+    }
+}

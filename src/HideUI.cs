@@ -1,0 +1,16 @@
+using UnityEngine;
+
+public class HideUI : MonoBehaviour
+{
+	bool isHidden = false;
+	GameObject ostrich;
+	Camera cam;
+
+	void Start()
+	{
+	}
+
+	void Update()
+	{
+	}
+}

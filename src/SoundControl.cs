@@ -1,0 +1,87 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+
+public class SoundControl : MonoBehaviour
+{
+	public string AudioBundle;
+	public string AudioName;
+	/// <summary>
+	/// Shared by all instances: a name's position in LoadedList is its slot in clips, so at most 5
+	/// distinct names fit.
+	/// </summary>
+	public static List<string> LoadedList = new List<string>();
+	public static AudioClip[] clips = new AudioClip[5];
+	public static object locker = new object();
+
+	private bool loaded;
+	public float SoundMod = 1f;
+	private int clipIndex = -1;
+
+	public SoundControl()
+	{
+	}
+
+	private void Start()
+	{
+		float single = PlayerPrefs.GetFloat("SetSound", 0.4f);
+		base.gameObject.audio.volume = single * this.SoundMod;
+	}
+
+	private void Update()
+	{
+		// Runs once on the first frame.
+		if (!this.loaded)
+		{
+			this.loaded = true;
+			if (!string.IsNullOrEmpty(this.AudioName) && base.gameObject.audio.clip == null)
+			{
+				base.StartCoroutine(this.Download());
+			}
+		}
+	}
+
+	private IEnumerator Download()
+	{
+		int proposedIndex = -1;
+		lock (locker)
+		{
+			// The first instance to register a name loads it; later ones reuse its slot.
+			clipIndex = LoadedList.IndexOf(AudioName);
+			if (clipIndex < 0)
+			{
+				LoadedList.Add(AudioName);
+				proposedIndex = LoadedList.Count - 1;
+			}
+		}
+		if (clipIndex >= 0)
+		{
+			// Polls every second; if the first load fails the slot stays null and this waits
+			// forever.
+			while (clips[clipIndex] == null)
+			{
+				yield return new WaitForSeconds(1.0f);
+			}
+			base.gameObject.audio.clip = clips[clipIndex] as AudioClip;
+			base.gameObject.audio.Play();
+
+		}
+		else
+		{
+			AssetBundleLoader assetBundleLoader = new AssetBundleLoader();
+			if ((string.IsNullOrEmpty(this.AudioName) ? false : base.gameObject.audio.clip == null))
+			{
+				yield return base.StartCoroutine(assetBundleLoader.LoadBundle<AudioClip>(1, this.AudioName, this.AudioBundle));
+				if (assetBundleLoader.Obj != null)
+				{
+					// The slot is filled only on success.
+					clips[proposedIndex] = assetBundleLoader.Obj as AudioClip;
+					base.gameObject.audio.clip = clips[proposedIndex];
+					base.gameObject.audio.Play();
+				}
+			}
+		}
+	}
+}

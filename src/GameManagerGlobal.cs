@@ -1919,7 +1919,7 @@ public class GameManagerGlobal : Photon.MonoBehaviour
     /// extra points add to the score without moving progress and skip the double or triple bonus.
     /// Progress always uses the raw, unmultiplied amount.
     /// </summary>
-    public void SetScore(int addscore, bool extra, bool isCollectible = false)
+    public void SetScore(int addscore, bool extra = false, bool isCollectible = false)
     {
         if (IslandId < 1) return;
 

@@ -1,0 +1,62 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+using System.Reflection;
+using UnityStub;
+
+namespace Host
+{
+    // Joins the stand-ins to the engine's frame loop and starts the game in its first scene.
+    public static class Game
+    {
+        static bool wired;
+
+        public static void Boot(string dataPath)
+        {
+            if (!wired)
+            {
+                wired = true;
+                Engine.ResetHooks += InControl.InputManager.Reset;
+                Engine.ResetHooks += PhotonHost.Reset;
+                Engine.ResetHooks += PathologicalGames.PoolManager.Reset;
+                Engine.ResetHooks += Steamworks.SteamStandIn.Reset;
+                Engine.ResetHooks += NGUIHost.Reset;
+                Engine.ResetHooks += ResetScripts;
+                Engine.FrameStart += InControl.InputManager.Update;
+                Engine.FrameStart += PhotonHost.Dispatch;
+            }
+            Engine.SceneNames = Scenes.Names;
+            Engine.SceneSetup = Scenes.Setup;
+            Engine.Reset(dataPath);
+            InControl.InputManager.Setup();
+            Engine.LoadScene(Scenes.Names[0]);
+        }
+
+        static Dictionary<FieldInfo, object> initial;
+
+        // A fresh start of the game's process: the scripts' static fields back to their first values.
+        static void ResetScripts()
+        {
+            if (initial == null)
+            {
+                initial = new Dictionary<FieldInfo, object>();
+                foreach (Type t in typeof(GameManagerGlobal).Assembly.GetTypes())
+                {
+                    if (t.ContainsGenericParameters) continue;
+                    RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+                    foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if (!f.IsLiteral && !f.IsInitOnly) initial[f] = Copy(f.GetValue(null));
+                }
+            }
+            foreach (var kv in initial) kv.Key.SetValue(null, Copy(kv.Value));
+            MessengerInternal.eventTable.Clear();
+        }
+
+        static object Copy(object value)
+        {
+            if (value is Array) return ((Array)value).Clone();
+            return value is ICollection ? Activator.CreateInstance(value.GetType(), value) : value;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// An object that falls over when it is hit.
+/// </summary>
+public interface ICanFall
+{
+    void HitMeOnce();
+}

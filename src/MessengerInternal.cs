@@ -1,0 +1,71 @@
+using System;
+using System.Collections.Generic;
+
+public delegate void Callback();
+public delegate void Callback<T>(T arg1);
+public delegate void Callback<T, U>(T arg1, U arg2);
+public delegate void Callback<T, U, V>(T arg1, U arg2, V arg3);
+
+/// <summary>
+/// Whether a broadcast needs at least one listener for its event name.
+/// </summary>
+public enum MessengerMode {
+  DONT_REQUIRE_LISTENER,
+  REQUIRE_LISTENER,
+}
+
+/// <summary>
+/// The table and the rules that every Messenger variant shares.
+/// </summary>
+public static class MessengerInternal {
+  public static readonly Dictionary<string, Delegate> eventTable = new Dictionary<string, Delegate>();
+  public static readonly MessengerMode DEFAULT_MODE = MessengerMode.DONT_REQUIRE_LISTENER;
+
+  public static void OnListenerAdding(string eventType, Delegate listenerBeingAdded) {
+    Delegate d;
+    if (!eventTable.TryGetValue(eventType, out d)) {
+      eventTable.Add(eventType, null);
+    } else if (d != null && d.GetType() != listenerBeingAdded.GetType()) {
+      throw new ListenerException(string.Format("Attempting to add listener with inconsistent signature for event type {0}. Current listeners have type {1} and listener being added has type {2}", eventType, d.GetType().Name, listenerBeingAdded.GetType().Name));
+    }
+  }
+
+  public static void OnListenerRemoving(string eventType, Delegate listenerBeingRemoved) {
+    Delegate d;
+    if (!eventTable.TryGetValue(eventType, out d)) {
+      throw new ListenerException(string.Format("Attempting to remove listener for type {0} but Messenger doesn't know about this event type.", eventType));
+    }
+    if (d == null) {
+      throw new ListenerException(string.Format("Attempting to remove listener with for event type {0} but current listener is null.", eventType));
+    }
+    if (d.GetType() != listenerBeingRemoved.GetType()) {
+      throw new ListenerException(string.Format("Attempting to remove listener with inconsistent signature for event type {0}. Current listeners have type {1} and listener being removed has type {2}", eventType, d.GetType().Name, listenerBeingRemoved.GetType().Name));
+    }
+  }
+
+  public static void OnListenerRemoved(string eventType) {
+    if (eventTable[eventType] == null) {
+      eventTable.Remove(eventType);
+    }
+  }
+
+  public static void OnBroadcasting(string eventType, MessengerMode mode) {
+    if (mode == MessengerMode.REQUIRE_LISTENER && !eventTable.ContainsKey(eventType)) {
+      throw new BroadcastException(string.Format("Broadcasting message {0} but no listener found.", eventType));
+    }
+  }
+
+  public static BroadcastException CreateBroadcastSignatureException(string eventType) {
+    return new BroadcastException(string.Format("Broadcasting message {0} but listeners have a different signature than the broadcaster.", eventType));
+  }
+
+  public class BroadcastException : Exception {
+    public BroadcastException(string msg) : base(msg) {
+    }
+  }
+
+  public class ListenerException : Exception {
+    public ListenerException(string msg) : base(msg) {
+    }
+  }
+}

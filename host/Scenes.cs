@@ -7,7 +7,7 @@ namespace Host
 {
     // What Unity would load from the scene files: the objects the scripts look up, with their
     // components and inspector fields. No geometry and no art: blank placeholders where a field needs one.
-    public static class Scenes
+    public static partial class Scenes
     {
         public static readonly List<string> Names = new List<string> { "MainMenu", "map", "Nest" };
 
@@ -21,7 +21,13 @@ namespace Host
             switch (name)
             {
                 case "MainMenu": MainMenu(); return true;
-                default: return false;
+                case "map": Map(); return true;
+                case "Nest": Nest(); return true;
+                default:
+                    int id;
+                    if (!name.StartsWith("level") || !int.TryParse(name.Substring(5), out id) || id < 1 || id > 13) return false;
+                    Island(id);
+                    return true;
             }
         }
 
@@ -65,15 +71,6 @@ namespace Host
                 Add<NetworkHelper>(helper);
                 Engine.RegisterPrefab("MainHelper", Engine.MakePrefab(helper));
             }
-        }
-
-        static void MainMenu()
-        {
-            Common("Main Camera");
-            var panel = Add<UIPanel>("MainUIPanel");
-            Add<TweenAlpha>(panel.gameObject).enabled = false;
-            New("MenuButtons", panel.gameObject);
-            Add<UILabel>("LoadingLabel", panel.gameObject);
         }
     }
 }

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace Host
+{
+    public static partial class Scenes
+    {
+        static void Nest()
+        {
+            Common("MainCamera");
+        }
+    }
+}

@@ -1,0 +1,160 @@
+using System.Linq;
+using Host;
+using InControl;
+using Steamworks;
+using UnityEngine;
+using UnityStub;
+using Xunit;
+
+namespace Tests
+{
+    public class MainMenuTests : GameTest
+    {
+        // Saved Steam stats as a former session left them, then the game starts again.
+        void Seed(params (string name, int value)[] stats)
+        {
+            foreach (var s in stats) SteamUserStats.SetStat(s.name, s.value);
+            SteamUserStats.StoreStats();
+            Restart();
+            Run("frames 1");
+        }
+
+        static int Stat(string name)
+        {
+            int v;
+            SteamUserStats.GetStat(name, out v);
+            return v;
+        }
+
+        bool Heard(string text) { return Said.Any(l => l.Contains(text)); }
+
+        [Fact]
+        public void PlayFadesAndLoadsTheMap()
+        {
+            Run("frames 5", "click ButtonPlay", "frames 5");
+            Assert.False(Find<BoxCollider>("ButtonNest").enabled);
+            Assert.True(Find<TweenAlpha>("MainUIPanel").enabled);
+            Run("wait 4");
+            Assert.Equal("map", Application.loadedLevelName);
+            Assert.True(Heard("[Tip]"));
+        }
+
+        [Fact]
+        public void GamePlusRaisesTheDifficultyAndLoadsTheMap()
+        {
+            Seed(("is_finished", 1), ("games_completed", 2));
+            Assert.Equal("++", Find<UILabel>("PlusLabel").text);
+            Run("click ButtonGamePlus", "wait 5");
+            Assert.True(Heard("difficulty and bonuses INCREASED"));
+            Assert.Equal("map", Application.loadedLevelName);
+            Assert.Equal(1, Stat("difficulty"));
+            Assert.Equal(0, Stat("is_finished"));
+        }
+
+        [Fact]
+        public void ResetDifficultyToNormalThenHides()
+        {
+            Seed(("difficulty", 2));
+            Run("click ButtonResetGameDiff");
+            Assert.Equal(0, Stat("difficulty"));
+            Assert.True(Heard("reset to NORMAL"));
+            Assert.False(Commands.Obj("ButtonResetGameDiff").activeSelf);
+        }
+
+        [Fact]
+        public void ExitEndsTheHost()
+        {
+            Assert.False(Commands.Run("click ButtonExit"));
+            Assert.True(Engine.QuitRequested);
+        }
+
+        [Fact]
+        public void SettingsSaveVolumesSensitivityAndQuality()
+        {
+            Run("wait 4", "set MusicSlider 0.7", "set CameraSensSlider 0.6", "set PopupQuality Fast");
+            Assert.Equal(0.7f, PlayerPrefs.GetFloat("SetMusic"), 3);
+            Assert.Equal(0.7f, Find<AudioSource>("ClientServer").volume, 3);
+            Assert.Equal(6f, PlayerPrefs.GetFloat("SetCameraSens"), 3);
+            Assert.Equal(1, QualitySettings.GetQualityLevel());
+            Assert.Equal(1, PlayerPrefs.GetInt("SetQuality"));
+        }
+
+        [Fact]
+        public void RebindAKeyAndCancelAnother()
+        {
+            Run("click ButtonKeyRun", "frames 3", "key X", "frames 2");
+            Assert.Equal("X", Find<UILabel>("ButtonKeyRun/Label").text);
+            Assert.Equal((int)KeyCode.X, PlayerPrefs.GetInt("RunICK"));
+            var run = (InputControlType)PlayerPrefs.GetInt("RunIC");
+            Run("hold X", "frames 1");
+            Assert.True(InputManager.ActiveDevice.GetControl(run).IsPressed);
+
+            Run("release X", "click ButtonKeyJump", "frames 3", "key Escape", "frames 2");
+            Assert.Equal("Space", Find<UILabel>("ButtonKeyJump/Label").text);
+            Assert.False(PlayerPrefs.HasKey("JumpIC"));
+            Assert.True(Commands.Obj("MenuShopGui").activeSelf);
+        }
+
+        [Fact]
+        public void PromptAnswersAreStoredAndHideBothButtons()
+        {
+            Run("click ButtonPromptYes");
+            Assert.Equal(1, Stat("notify"));
+            Assert.Equal(1, PlayerPrefs.GetInt("NoteFriend"));
+            Assert.False(Commands.Obj("ButtonPromptYes").activeSelf || Commands.Obj("ButtonPromptNo").activeSelf);
+
+            Seed(("difficulty", 1));
+            Assert.StartsWith("Congratulations", Find<UILabel>("PromptLabel").text);
+            Run("click ButtonPromptNo");
+            Assert.Equal(1, Stat("reviewed"));
+            Assert.False(Commands.Obj("ButtonPromptYes").activeSelf || Commands.Obj("ButtonPromptNo").activeSelf);
+        }
+
+        [Fact]
+        public void ShopBuysWithEnoughEggsAndRefusesWithTooFew()
+        {
+            Seed(("experience", 3000), ("eggs", 15));
+            Assert.Equal(" 10  or  ", Find<UILabel>("Item500/Prices/LabelNorm").text);
+            Assert.Equal(" 1", Find<UILabel>("Item500/Prices/LabelGold").text);
+            Run("click ButtonShopBuy501");
+            Assert.True(Heard("Not enough Eggs"));
+            Assert.Equal(15, Stat("eggs"));
+            Assert.True(Commands.Obj("Item501").activeSelf);
+
+            Run("click ButtonShopBuy500");
+            Assert.True(Heard("Hot Stuff item unlocked"));
+            Assert.Equal(5, Stat("eggs"));
+            Assert.Equal("5", Find<UILabel>("ShopEggs").text);
+            Assert.False(Commands.Obj("Item500").activeSelf);
+        }
+
+        [Fact]
+        public void WorkshopGuideAndTermsOpenInTheOverlay()
+        {
+            Run("click ButtonWorkshopGuide");
+            Assert.Contains("filedetails/?id=379098990", SteamStandIn.LastOverlay);
+            Run("click ButtonWorkshopTerms");
+            Assert.Contains("workshoplegalagreement", SteamStandIn.LastOverlay);
+        }
+
+        [Fact]
+        public void PasteAKeyThenCancelTheRegisterMenu()
+        {
+            GUIUtility.systemCopyBuffer = "ABCD-1234";
+            Run("click ButtonPasteKey");
+            Assert.Equal("ABCD-1234", Find<UIInput>("InputKey").text);
+            Run("click ButtonRegisterCancel");
+            Assert.False(Commands.Obj("MenuRegisterKey").activeSelf);
+        }
+
+        [Fact]
+        public void MenuTrackPlays()
+        {
+            Run("wait 4");
+            var music = Find<AudioSource>("ClientServer");
+            Assert.True(music.isPlaying);
+            Assert.Equal("MenuMusic", music.clip.name);
+            Assert.Equal(0.4f, music.volume, 3);
+        }
+    }
+}

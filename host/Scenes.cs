@@ -68,7 +68,9 @@ namespace Host
             {
                 var helper = New("MainHelper");
                 Add<PhotonView>(helper);
-                Add<NetworkHelper>(helper);
+                var net = Add<NetworkHelper>(helper);
+                net.playerPrefab = OstrichPrefab("Ostrich");
+                net.playerPrefab2 = OstrichPrefab("OstrichSlim");
                 Engine.RegisterPrefab("MainHelper", Engine.MakePrefab(helper));
             }
         }

@@ -62,6 +62,15 @@ namespace Tests
         }
 
         [Fact]
+        public void NestCreatesTheOstrichAndLoadsTheNest()
+        {
+            Run("frames 5", "click ButtonNest", "wait 4");
+            Assert.Equal("Nest", Application.loadedLevelName);
+            Assert.Equal("Ostrich1", NetworkHelper.Instance.main_player.name);
+            Assert.DoesNotContain(Said, l => l.StartsWith("Error"));
+        }
+
+        [Fact]
         public void ExitEndsTheHost()
         {
             Assert.False(Commands.Run("click ButtonExit"));
@@ -102,6 +111,8 @@ namespace Tests
             Assert.Equal(1, Stat("notify"));
             Assert.Equal(1, PlayerPrefs.GetInt("NoteFriend"));
             Assert.False(Commands.Obj("ButtonPromptYes").activeSelf || Commands.Obj("ButtonPromptNo").activeSelf);
+            Run("click ButtonNotifyFriends");
+            Assert.Equal(0, Stat("notify"));
 
             Seed(("difficulty", 1));
             Assert.StartsWith("Congratulations", Find<UILabel>("PromptLabel").text);
@@ -126,6 +137,10 @@ namespace Tests
             Assert.Equal(5, Stat("eggs"));
             Assert.Equal("5", Find<UILabel>("ShopEggs").text);
             Assert.False(Commands.Obj("Item500").activeSelf);
+
+            Run("key Escape");
+            Assert.False(Commands.Obj("MenuShopGui").activeSelf);
+            Assert.True(Heard("Welcome,"));
         }
 
         [Fact]

@@ -41,7 +41,6 @@ namespace Host
             var news = New("MenuNews", panel);
             Label("VersionLabel", news);
             Label("NewItemsLabel", news);
-            Label("GamePercent", news);
             Add<UpdateDisplayRanks>(news);
 
             Settings(New("MenuSettings", panel));

@@ -22,7 +22,7 @@ namespace Host
                 case "quit": return false;
                 case "frames": Engine.Step(int.Parse(a)); break;
                 case "wait": Engine.Step((int)Math.Ceiling(float.Parse(a, Inv) / Engine.FrameStep)); break;
-                case "load": Engine.LoadScene(a); Say("level " + Application.loadedLevelName); break;
+                case "load": Engine.LoadScene(a); break;
                 case "click": NGUIHost.Click(Obj(a)); break;
                 case "hover": NGUIHost.Hover(Obj(a), true); break;
                 case "type": NGUIHost.Type(Obj(a), rest); break;

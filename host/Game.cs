@@ -25,12 +25,25 @@ namespace Host
                 Engine.ResetHooks += ResetScripts;
                 Engine.FrameStart += InControl.InputManager.Update;
                 Engine.FrameStart += PhotonHost.Dispatch;
+                Engine.FrameStart += SayLevel;
+                NGUIHost.LabelChanged = label => { if (!Engine.Building) Engine.Print("[label " + label.name + "] " + label.text); };
             }
             Engine.SceneNames = Scenes.Names;
             Engine.SceneSetup = Scenes.Setup;
             Engine.Reset(dataPath);
+            level = null;
             InControl.InputManager.Setup();
             Engine.LoadScene(Scenes.Names[0]);
+        }
+
+        static string level;
+
+        // Prints each level as it loads, whoever loaded it.
+        static void SayLevel()
+        {
+            if (UnityEngine.Application.loadedLevelName == level) return;
+            level = UnityEngine.Application.loadedLevelName;
+            Engine.Print("level " + level);
         }
 
         static Dictionary<FieldInfo, object> initial;

@@ -87,6 +87,7 @@ namespace UnityStub
 			foreach (Transform t in go.transform.children) Kill(t.owner);
 		}
 
+		public static bool Building { get { return building; } }
 		public static void BeginBuild() { building = true; }
 		public static void EndBuild()
 		{

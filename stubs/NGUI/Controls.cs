@@ -59,6 +59,8 @@ public class UIButtonKeys : MonoBehaviour
 public class UICheckbox : MonoBehaviour
 {
 	public Transform radioButtonRoot;
+	public GameObject eventReceiver;
+	public string functionName = "OnActivate";
 
 	bool mChecked;
 
@@ -76,7 +78,8 @@ public class UICheckbox : MonoBehaviour
 				}
 			}
 			mChecked = value;
-			gameObject.SendMessage("OnActivate", value, SendMessageOptions.DontRequireReceiver);
+			GameObject target = eventReceiver != null ? eventReceiver : gameObject;
+			target.SendMessage(functionName, value, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 

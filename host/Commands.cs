@@ -23,7 +23,11 @@ namespace Host
                 case "frames": Engine.Step(int.Parse(a)); break;
                 case "wait": Engine.Step((int)Math.Ceiling(float.Parse(a, Inv) / Engine.FrameStep)); break;
                 case "load": Engine.LoadScene(a); Say("level " + Application.loadedLevelName); break;
-                case "click": NGUIHost.Click(Obj(a)); break;
+                case "click":
+                    GameObject clicked = Obj(a);
+                    NGUIHost.Click(clicked);
+                    clicked.SendMessage("OnMouseUpAsButton", SendMessageOptions.DontRequireReceiver);
+                    break;
                 case "hover": NGUIHost.Hover(Obj(a), true); break;
                 case "type": NGUIHost.Type(Obj(a), rest); break;
                 case "submit": NGUIHost.Submit(Obj(a)); break;

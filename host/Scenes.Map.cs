@@ -5,7 +5,7 @@ namespace Host
 {
     public static partial class Scenes
     {
-        // The world map: an island checkbox a island (radio group) with its "Plane<N>" panel and
+        // The world map: one checkbox an island (a radio group), with its "Plane<N>" panel and
         // "MapMarker<N>" the camera flies to; the go button; the ranks panel; the co-op panel.
         static void Map()
         {
@@ -17,6 +17,8 @@ namespace Host
 
             GameObject ui = Add<UIPanel>("MapUI").gameObject;
             Add<UILabel>("LoadingLabel", ui);
+            Add<UILabel>("VersionLabel", ui);
+            Add<UILabel>("NewItemsLabel", ui);
             GameObject main = Add<UIPanel>("MenuMainGui", ui).gameObject;
             GameObject multi = MultiPanel(ui, main);
             Ranks(ui);
@@ -70,7 +72,8 @@ namespace Host
         }
 
         // "Ranks": the island's five places (avatar, "#rank name score", tooltip) in "FriendsScore",
-        // the friends-only switch, and the overall completion label.
+        // the friends-only switch, and the overall completion label. Its Start also writes the
+        // version and new-items labels.
         static void Ranks(GameObject ui)
         {
             GameObject ranks = New("Ranks", ui);

@@ -45,6 +45,7 @@ namespace Host
                     break;
                 case "prefs": foreach (var kv in Engine.Prefs()) Say(kv.Key + " = " + kv.Value); break;
                 case "stats": Say(Steamworks.SteamStandIn.Describe()); break;
+                case "gui": foreach (string l in Engine.GuiLines) Say(l.Replace("\n", " | ")); break;
                 case "peer": Peer(a, rest); break;
                 default: Say("unknown command: " + w[0]); break;
             }

@@ -22,8 +22,7 @@ namespace Host
             var cc = Add<CharacterController>(go);
             cc.height = 1.4f;
             cc.center = new Vector3(0f, 0.7f, 0f);
-            var anim = Add<Animation>(go);
-            foreach (string clip in OstrichClips) anim.AddClip(new AnimationClip(clip, 1f), clip);
+            var anim = Clips(Add<Animation>(go), OstrichClips);
 
             Add<ParticleSystem>("FeatherFX", go);
             Add<ParticleSystem>("Ripple", go);
@@ -78,6 +77,13 @@ namespace Host
 
         static AudioClip Clip(string name) { return new AudioClip(name, 1f); }
 
+        // Blank clips added by name: the engine's animation["name"] is null for a name never added.
+        static Animation Clips(Animation anim, params string[] names)
+        {
+            foreach (string name in names) anim.AddClip(new AnimationClip(name, 1f), name);
+            return anim;
+        }
+
         // A pet chicken that follows its owner (GameManager.companion; spawned from the "FX" pool).
         static GameObject CompanionPrefab()
         {
@@ -88,7 +94,7 @@ namespace Host
             Add<AudioSource>(go);
             Add<Rigidbody>(go);
             Add<SphereCollider>(go).radius = 0.3f;
-            Add<Animation>(go);
+            Clips(Add<Animation>(go), "idle", "walk");
             Add<SkinnedMeshRenderer>("ChickenMesh", go);
             Add<ParticleSystem>("Ripple", go);
             Add<ParticleSystem>("FeatherFX", go);

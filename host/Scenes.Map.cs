@@ -15,10 +15,10 @@ namespace Host
             Add<CameraMapInit>(cam);
             New("Water");
 
-            GameObject ui = Add<UIPanel>("MapUI").gameObject;
-            Add<UILabel>("LoadingLabel", ui);
-            Add<UILabel>("VersionLabel", ui);
-            Add<UILabel>("NewItemsLabel", ui);
+            GameObject ui = UiRoot();
+            Label("LoadingLabel", ui);
+            Label("VersionLabel", ui);
+            Label("NewItemsLabel", ui);
             GameObject main = Add<UIPanel>("MenuMainGui", ui).gameObject;
             GameObject multi = MultiPanel(ui, main);
             Ranks(ui);
@@ -64,27 +64,20 @@ namespace Host
             multi.SetActive(false);
         }
 
-        static T Button<T>(string name, GameObject parent, string text) where T : Component
-        {
-            var button = Add<UIButton>(name, parent);
-            Add<UILabel>("Label", button.gameObject).text = text;
-            return Add<T>(button.gameObject);
-        }
-
         // "Ranks": the island's five places (avatar, "#rank name score", tooltip) in "FriendsScore",
         // the friends-only switch, and the overall completion label. Its Start also writes the
         // version and new-items labels.
         static void Ranks(GameObject ui)
         {
-            GameObject ranks = New("Ranks", ui);
-            Add<UILabel>("GamePercent", ranks);
+            GameObject ranks = Ui("Ranks", ui);
+            Label("GamePercent", ranks);
             var table = Add<UITablePositioned>("FriendsScore", ranks);
             table.cellSize = new Vector2(0f, 60f);
             for (int i = 0; i < 5; i++)
             {
                 var place = Add<TooltipShow>("FriendPlace" + i, table.gameObject).gameObject;
                 Add<UITexture>("Avatar", place);
-                Add<UILabel>("Label", place);
+                Label("Label", place);
             }
             var friends = Add<UICheckbox>("CheckboxFriends", ranks);
             friends.eventReceiver = ranks;
@@ -97,10 +90,10 @@ namespace Host
         {
             GameObject multi = Add<UIPanel>("MenuMultiGui", ui).gameObject;
             var input = Add<UIInput>("InputOpponent", multi);
-            Add<UILabel>("LabelStatus", multi);
+            Label("LabelStatus", multi);
             var connect = Button<ButtonMultiplayer>("ButtonMultiplayer", multi, "Connect");
             connect.opponentNameInput = input;
-            connect.topLabel = Add<UILabel>("LabelTopPlayer", multi);
+            connect.topLabel = Label("LabelTopPlayer", multi);
             var cancel = Button<ButtonCancelMulti>("ButtonCancelMulti", multi, "Cancel");
             cancel.menuMulti = multi;
             cancel.menuMain = main;

@@ -65,7 +65,7 @@ namespace Tests
             Run("click ButtonGo", "wait 6");
             Assert.Equal("level1", Application.loadedLevelName);
             Assert.True(NetworkHelper.IsPlayerReady);
-            Assert.NotNull(GameObject.Find("Ostrich1"));
+            Assert.NotNull(GameObject.Find("OstrichModel/Ostrich1"));
             Assert.False(NetworkHelper.Instance.IsBonusActive);
         }
 
@@ -82,7 +82,9 @@ namespace Tests
 
             Run("key Mouse0", "wait 6");
             Assert.Equal("level" + island.IslandId, Application.loadedLevelName);
-            Assert.True(NetworkHelper.Instance.IsBonusActive);
+            Assert.Contains("[HUD HUDText] Gift of Butterfly [00FF00]activated[-]. More points!", Said);
+            Run("touch Ostrich1 Egg01", "frames 5");
+            Assert.Contains("[HUD HUDTextScore] 260", Said);
         }
 
         [Fact]

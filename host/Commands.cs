@@ -23,7 +23,11 @@ namespace Host
                 case "frames": Engine.Step(int.Parse(a)); break;
                 case "wait": Engine.Step((int)Math.Ceiling(float.Parse(a, Inv) / Engine.FrameStep)); break;
                 case "load": Engine.LoadScene(a); break;
-                case "click": NGUIHost.Click(Obj(a)); break;
+                case "click":
+                    GameObject clicked = Obj(a);
+                    NGUIHost.Click(clicked);
+                    clicked.SendMessage("OnMouseUpAsButton", SendMessageOptions.DontRequireReceiver);
+                    break;
                 case "hover": NGUIHost.Hover(Obj(a), true); break;
                 case "type": NGUIHost.Type(Obj(a), rest); break;
                 case "submit": NGUIHost.Submit(Obj(a)); break;
@@ -45,6 +49,7 @@ namespace Host
                     break;
                 case "prefs": foreach (var kv in Engine.Prefs()) Say(kv.Key + " = " + kv.Value); break;
                 case "stats": Say(Steamworks.SteamStandIn.Describe()); break;
+                case "gui": foreach (string l in Engine.GuiLines) Say(l.Replace("\n", " | ")); break;
                 case "peer": Peer(a, rest); break;
                 default: Say("unknown command: " + w[0]); break;
             }

@@ -173,12 +173,5 @@ namespace Host
             Label("Label", go, caption);
             return go;
         }
-
-        static UILabel Label(string name, GameObject parent, string text = "")
-        {
-            var label = Add<UILabel>(name, parent);
-            label.text = text;
-            return label;
-        }
     }
 }

@@ -23,6 +23,7 @@ namespace Host
             cc.height = 1.4f;
             cc.center = new Vector3(0f, 0.7f, 0f);
             var anim = Clips(Add<Animation>(go), OstrichClips);
+            anim.GetClip("kick").length = 1.5f; // the beak lands 0.8 s into the kick played at 1.5x, so the clip must last longer
 
             Add<ParticleSystem>("FeatherFX", go);
             Add<ParticleSystem>("Ripple", go);

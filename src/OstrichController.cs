@@ -672,7 +672,7 @@ public class OstrichController : Photon.MonoBehaviour
 				int rndSanta = UnityEngine.Random.Range(0, 10);
 				// The camera is found in eight of ten eligible meals.
 				if (rndSanta < 8) {
-					hud.Add("You found [00FF00]Photo Camera[-]!\nPress [" + PlayerPrefs.GetString("KeyPhoto", "T") + "] to shoot.", Color.yellow, 3f);
+					hud.Add("You found [00FF00]Photo Camera[-]!\nPress [" + InputManager.ActiveDevice.GetControl(GameManagerGlobal.InputControlPhoto).Handle + "] to shoot.", Color.yellow, 3f);
 					gameManager.DoReportEvent(SteamManager.Achievement.CAMERA);
 					gameManager.SetupPhotoCamera(25);
 					camFound = true;

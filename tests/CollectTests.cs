@@ -130,13 +130,16 @@ namespace Tests
 
         // The hat of the season (Santa's in December to mid-January, the pumpkin head from October 10 to
         // November 10), if any, comes with the first meal; the camera then with 8 meals in 10 (the seed
-        // picks one of those 8). Junk turns up now and then with the head down.
+        // picks one of those 8), telling the bound photo key. Junk turns up now and then with the head down.
         [Fact]
         public void J42_HeadInTheSandFindsJunkTheSeasonsHatTheCameraAndFood()
         {
             DateTime now = DateTime.Now;
             Ach? hat = now.Month == 12 || now.Month == 1 && now.Day < 16 ? Ach.SANTA_HAT
                 : now.Month == 10 && now.Day > 9 || now.Month == 11 && now.Day < 11 ? Ach.PUMPKIN_HEAD : (Ach?)null;
+            PlayerPrefs.SetInt("PhotoICK", (int)KeyCode.P);
+            PlayerPrefs.Save();
+            Restart();
             Run("load level6", "frames 5");
             Random.seed = 1;
             for (int i = 0; i < 60 && !Said.Any(s => s.StartsWith("[HUD HUDText] You found a")); i++)
@@ -150,6 +153,7 @@ namespace Tests
             }
             Assert.Equal(hat != null, hat != null && Steam.IsAchieved(hat.Value));
             Assert.True(Steam.IsAchieved(Ach.CAMERA));
+            Assert.Contains("[HUD HUDText] You found [00FF00]Photo Camera[-]! | Press [P] to shoot.", Said);
             Assert.Equal("25", Text("LabelPicturesCount"));
             Assert.Contains(Said, s => s.StartsWith("[HUD HUDText] You found ") && s.EndsWith("! [00FF00]ALL[-] the food collected!"));
             Assert.True(Steam.IsAchieved(Ach.GOURMET));

@@ -463,9 +463,9 @@ public class GameManagerGlobal : Photon.MonoBehaviour
                 UnityEngine.Random.seed = (int) System.DateTime.Now.Ticks;
                 for (int i = 0; i < egg_count; ++i)
                 {
-                    // The integer Range upper bound is exclusive, so the index lies in [0,
-                    // egg_collection_size). Two draws can pick the same position.
-                    var position_index = UnityEngine.Random.Range(0, egg_collection_size);
+                    // The integer Range upper bound is exclusive, so the index lies among the
+                    // positions left: DropYEgg moves each drawn one out of "EggsProto".
+                    var position_index = UnityEngine.Random.Range(0, this.protoEggs.transform.childCount);
 
                     // In a network game only the master client picks positions and broadcasts them
                     // to all clients, itself included, so every client spawns the same eggs.

@@ -54,10 +54,6 @@ namespace Host
             Add<AudioSource>(go);
             var gm = Add<GameManagerGlobal>(go);
             gm.IslandId = id;
-            // The progress bonuses are fractions of TotalScore (the eggs and food here give 1100); the
-            // time bonus counts down from TimeBonus seconds. One extra egg is dropped (4 places x 0.25): with
-            // more draws, a later index can pass the places left, as DropYEgg moves each drawn place out of
-            // "EggsProto", and Awake throws.
             gm.TotalScore = 1500;
             gm.TimeBonus = 300;
             gm.EggPercent = 0.25f;
@@ -77,41 +73,42 @@ namespace Host
 
         static Transform FireWorksPrefab()
         {
-            return Prefab("FireWorks", go => {
-                Add<ParticleSystem>(go);
-                Add<AudioSource>(go);
-            }).transform;
+            GameObject old = Engine.GetPrefab("FireWorks");
+            if (old != null) return old.transform;
+            var go = New("FireWorks");
+            Add<ParticleSystem>(go);
+            Add<AudioSource>(go);
+            Engine.RegisterPrefab(go.name, Engine.MakePrefab(go));
+            return go.transform;
         }
 
         // The egg GameManagerGlobal drops at random "EggsProto" places (a plain egg: no special name).
         static GameObject EggPrefab()
         {
-            return Prefab("Egg", Egg);
-        }
-
-        // An egg: Sharp Vision makes its particles glow.
-        static void Egg(GameObject go)
-        {
-            Trigger(go, "Egg", 0.3f);
-            Add<ParticleSystem>(go);
-        }
-
-        // A pickup or trigger volume: a tagged trigger sphere on the Ignore Raycast layer (the camera
-        // does not bump into it).
-        static GameObject Trigger(GameObject go, string tag, float radius)
-        {
-            go.layer = IgnoreRaycastLayer;
-            go.tag = tag;
-            var sc = Add<SphereCollider>(go);
-            sc.isTrigger = true;
-            sc.radius = radius;
+            GameObject old = Engine.GetPrefab("Egg");
+            if (old != null) return old;
+            var go = Egg("Egg", Vector3.zero, null);
+            Engine.RegisterPrefab(go.name, Engine.MakePrefab(go));
             return go;
         }
 
-        static GameObject Place(string name, Vector3 at, GameObject parent = null)
+        static GameObject Egg(string name, Vector3 at, GameObject parent)
+        {
+            var go = Trigger(name, "Egg", at, parent, 0.3f);
+            Add<ParticleSystem>(go);
+            return go;
+        }
+
+        // A pickup or trigger volume; on the Ignore Raycast layer so that the camera does not bump into it.
+        static GameObject Trigger(string name, string tag, Vector3 at, GameObject parent, float radius)
         {
             var go = New(name, parent);
+            go.layer = IgnoreRaycastLayer;
+            go.tag = tag;
             go.transform.position = at;
+            var sc = Add<SphereCollider>(go);
+            sc.isTrigger = true;
+            sc.radius = radius;
             return go;
         }
 
@@ -268,9 +265,10 @@ namespace Host
 
             for (int i = 0; i < SpawnPoints.Length; i++)
             {
-                var sp = Place("SpawnPoint" + i.ToString("00"), SpawnPoints[i]);
+                var sp = New("SpawnPoint" + i.ToString("00"));
                 sp.tag = "SpawnPoint";
                 sp.layer = IgnoreRaycastLayer;
+                sp.transform.position = SpawnPoints[i];
                 var box = Add<BoxCollider>(sp);
                 box.isTrigger = true;
                 box.center = new Vector3(0, 1, 0);
@@ -278,12 +276,12 @@ namespace Host
             }
 
             var eggs = New("Eggs");
-            for (int i = 0; i < EggPlaces.Length; i++) Egg(Place("Egg" + (i + 1).ToString("00"), EggPlaces[i], eggs));
+            for (int i = 0; i < EggPlaces.Length; i++) Egg("Egg" + (i + 1).ToString("00"), EggPlaces[i], eggs);
             var protos = New("EggsProto");
-            for (int i = 0; i < ExtraEggPlaces.Length; i++) Place("EggPlace" + (i + 1).ToString("00"), ExtraEggPlaces[i], protos);
-            for (int i = 0; i < FoodPlaces.Length; i++) Trigger(Place("Food" + (i + 1).ToString("00"), FoodPlaces[i]), "Food", 0.5f);
+            for (int i = 0; i < ExtraEggPlaces.Length; i++) New("EggPlace" + (i + 1).ToString("00"), protos).transform.position = ExtraEggPlaces[i];
+            for (int i = 0; i < FoodPlaces.Length; i++) Trigger("Food" + (i + 1).ToString("00"), "Food", FoodPlaces[i], null, 0.5f);
 
-            Trigger(Place("Finish", FinishPlace), "Finish", 2f);
+            Trigger("Finish", "Finish", FinishPlace, null, 2f);
             Skeleton();
 
             var exploder = New("Exploder");
@@ -295,11 +293,8 @@ namespace Host
         // A skeleton pacing near the start: an enemy that takes a life when it touches the player.
         static void Skeleton()
         {
-            var go = Place("Skeleton", SkeletonPath[0]);
-            go.tag = "Enemy";
-            var body = Add<SphereCollider>(go);
-            body.isTrigger = true;
-            body.radius = 1f;
+            var go = Trigger("Skeleton", "Enemy", SkeletonPath[0], null, 1f);
+            go.layer = 0;
             Add<PhotonView>(go);
             Add<iTweenPath>(go).nodes.AddRange(SkeletonPath);
             var model = New("SkeletonModel", go);

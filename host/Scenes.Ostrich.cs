@@ -1,36 +1,21 @@
-using System;
 using UnityEngine;
 using UnityStub;
 
 namespace Host
 {
     // The player: the ostrich prefab NetworkHelper instantiates (playerPrefab for body type 0, playerPrefab2
-    // for the others), with the bones and children GameManager, HatControl and OstrichController look up,
-    // and the prefabs its scripts spawn (companion, dirt, oxygen bubble, bugs, bonus spheres).
+    // for the others), with the bones and children GameManager, HatControl and OstrichController look up.
     public static partial class Scenes
     {
         static readonly string[] OstrichClips = { "idle", "walk", "trott", "run", "runAlt", "jumpPose", "kick", "headDown", "dance" };
 
-        // A prefab built once per engine (prefabs outlive scene loads) and registered under its name for
-        // Resources.Load, PhotonNetwork.Instantiate and the pools. Call it while a scene is being built:
-        // the scripts on it must not wake.
-        static GameObject Prefab(string name, Action<GameObject> build)
+        // Built once per engine (prefabs outlive scene loads); returns the prefab registered under that name.
+        public static GameObject OstrichPrefab(string name = "Ostrich")
         {
-            GameObject go = Engine.GetPrefab(name);
-            if (go != null) return go;
-            go = New(name);
-            build(go);
-            Engine.RegisterPrefab(name, Engine.MakePrefab(go));
-            return go;
-        }
+            GameObject old = Engine.GetPrefab(name);
+            if (old != null) return old;
 
-        public static GameObject OstrichPrefab(string name)
-        {
-            return Prefab(name, Ostrich);
-        }
-
-        static void Ostrich(GameObject go)
-        {
+            var go = New(name);
             go.tag = "Player";
             Add<PhotonView>(go);
             Add<AudioSource>(go);
@@ -67,48 +52,27 @@ namespace Host
             oc.HeadDownSound = Clip("HeadDown");
             oc.HeadUpSound = Clip("HeadUp");
             oc.FoodSound = Clip("Food");
-            oc.Bug = Prefab("Bug", bug => Trigger(bug, "Bug", 0.2f));
+            oc.Bug = SmallPrefab("Bug", "Bug");
 
             var gm = Add<GameManager>(go);
             gm.HitSound = Clip("Hit");
             gm.HitSoundAmphora = Clip("HitAmphora");
             gm.DirtSound = Clip("Dirt");
-            gm.DirtPrefab = Prefab("RoadDirt", p => Add<ParticleSystem>(p));
-            gm.BubblePrefab = Prefab("OxygenBubble", p => Add<ParticleSystem>(p));
+            gm.DirtPrefab = Engine.MakePrefab(Add<ParticleSystem>("RoadDirt").gameObject);
+            gm.BubblePrefab = Engine.MakePrefab(Add<ParticleSystem>("OxygenBubble").gameObject);
             gm.Skins = new Texture[11];
             for (int i = 0; i < gm.Skins.Length; i++) gm.Skins[i] = new Texture2D(4, 4) { name = "OstrichSkin" + i };
-            gm.companion = Prefab("ChickenCompanion", Companion);
+            gm.companion = CompanionPrefab();
 
             var hm = Add<HitManager>(go);
             hm.HitSound = gm.HitSound;
             hm.HitSoundAmphora = gm.HitSoundAmphora;
             hm.HitSoundAmphora2 = Clip("HitAmphora2");
-            hm.BonusSphere = Prefab("BonusSphere", BonusSphere);
+            hm.BonusSphere = BonusSpherePrefab();
 
             Add<HatControl>(go);
-        }
-
-        // A pet chicken that follows its owner (GameManager.companion; spawned from the "FX" pool).
-        static void Companion(GameObject go)
-        {
-            Add<PhotonView>(go);
-            Add<AudioSource>(go);
-            Add<Rigidbody>(go);
-            Add<SphereCollider>(go).radius = 0.3f;
-            Clips(Add<Animation>(go), "idle", "walk");
-            Add<SkinnedMeshRenderer>("ChickenMesh", go);
-            Add<ParticleSystem>("Ripple", go);
-            Add<ParticleSystem>("FeatherFX", go);
-            Add<AiChicken>(go);
-        }
-
-        // A pickup thrown out by a kick (HitManager.CreateBonus): a small sphere that flies to the player.
-        static void BonusSphere(GameObject go)
-        {
-            go.tag = "BonusSphere";
-            Add<SphereCollider>(go).radius = 0.2f;
-            Add<Rigidbody>(go);
-            Add<iTweenFollow>(go);
+            Engine.RegisterPrefab(name, Engine.MakePrefab(go));
+            return go;
         }
 
         static AudioClip Clip(string name) { return new AudioClip(name, 1f); }
@@ -118,6 +82,50 @@ namespace Host
         {
             foreach (string name in names) anim.AddClip(new AnimationClip(name, 1f), name);
             return anim;
+        }
+
+        // A pet chicken that follows its owner (GameManager.companion; spawned from the "FX" pool).
+        static GameObject CompanionPrefab()
+        {
+            GameObject old = Engine.GetPrefab("ChickenCompanion");
+            if (old != null) return old;
+            var go = New("ChickenCompanion");
+            Add<PhotonView>(go);
+            Add<AudioSource>(go);
+            Add<Rigidbody>(go);
+            Add<SphereCollider>(go).radius = 0.3f;
+            Clips(Add<Animation>(go), "idle", "walk");
+            Add<SkinnedMeshRenderer>("ChickenMesh", go);
+            Add<ParticleSystem>("Ripple", go);
+            Add<ParticleSystem>("FeatherFX", go);
+            Add<AiChicken>(go);
+            Engine.RegisterPrefab(go.name, Engine.MakePrefab(go));
+            return go;
+        }
+
+        // A pickup thrown out by a kick (HitManager.CreateBonus): a small sphere that flies to the player.
+        static GameObject BonusSpherePrefab()
+        {
+            GameObject old = Engine.GetPrefab("BonusSphere");
+            if (old != null) return old;
+            var go = SmallPrefab("BonusSphere", "BonusSphere");
+            Add<Rigidbody>(go);
+            Add<iTweenFollow>(go);
+            return go;
+        }
+
+        // A tagged trigger sphere, registered for Resources.Load under its name.
+        static GameObject SmallPrefab(string name, string tag)
+        {
+            GameObject old = Engine.GetPrefab(name);
+            if (old != null) return old;
+            var go = New(name);
+            go.tag = tag;
+            var sc = Add<SphereCollider>(go);
+            sc.isTrigger = true;
+            sc.radius = 0.2f;
+            Engine.RegisterPrefab(name, Engine.MakePrefab(go));
+            return go;
         }
     }
 }

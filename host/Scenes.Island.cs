@@ -119,19 +119,19 @@ namespace Host
             return go;
         }
 
-        static UILabel UiLabel(string name, GameObject parent, string text = "")
+        static UILabel Label(string name, GameObject parent, string text = "")
         {
             var label = Add<UILabel>(Ui(name, parent));
             label.text = text;
             return label;
         }
 
-        static T UiButton<T>(string name, GameObject parent, string text) where T : Component
+        static T Button<T>(string name, GameObject parent, string text) where T : Component
         {
             var go = Ui(name, parent);
             Add<BoxCollider>(go);
             Add<UIButton>(go);
-            UiLabel("Label", go, text);
+            Label("Label", go, text);
             return Add<T>(go);
         }
 
@@ -140,18 +140,18 @@ namespace Host
         {
             var hud = Ui("HUD", ui);
             foreach (string name in new[] { "HUDText", "HUDTextScore", "HUDBars" }) Add<HUDText>(Ui(name, hud));
-            UiLabel("LabelScore", hud, "00000");
-            UiLabel("LabelScoreOpponent", hud);
-            Add<LabelTime>(UiLabel("LabelTime", hud, "00:00").gameObject);
+            Label("LabelScore", hud, "00000");
+            Label("LabelScoreOpponent", hud);
+            Add<LabelTime>(Label("LabelTime", hud, "00:00").gameObject);
             var lives = Ui("LifeBar", hud);
             for (int i = 1; i <= 3; i++) Add<UISprite>(Ui("Life" + i, lives));
             Add<UIRepeatProgressBar>(lives);
             Add<LifeBarControl>(lives);
-            UiLabel("EggsFoundLabel", hud, "0");
-            UiLabel("LabelPicturesCount", Ui("CameraGroup", hud), "0");
+            Label("EggsFoundLabel", hud, "0");
+            Label("LabelPicturesCount", Ui("CameraGroup", hud), "0");
             var bonus = Ui("BonusTime", hud);
             Add<UISlider>(Ui("BonusSlider", bonus));
-            UiLabel("BonusLabel", bonus);
+            Label("BonusLabel", bonus);
         }
 
         // The five abilities as radio checkboxes (keys 1-5 switch them).
@@ -171,27 +171,27 @@ namespace Host
         {
             var panel = Ui("MenuPausePanel", Ui("MenuObjects", ui));
             Add<UIPanel>(panel);
-            UiButton<ButtonContinue>("ButtonContinue", panel, "Continue");
-            UiButton<ButtonRestart>("ButtonRestart", panel, "Restart");
-            UiButton<ButtonGameOver>("ButtonGiveUp", panel, "Give up");
+            Button<ButtonContinue>("ButtonContinue", panel, "Continue");
+            Button<ButtonRestart>("ButtonRestart", panel, "Restart");
+            Button<ButtonGameOver>("ButtonGiveUp", panel, "Give up");
         }
 
         static void BuyLifeMenu(GameObject ui)
         {
             var menu = Ui("MenuBuyLife", ui);
-            UiLabel("LabelBuyLife", menu, "Buy a life for Gold Eggs?");
-            UiLabel("LabelEggsAmount", menu);
-            UiButton<ButtonBuyLife>("ButtonBuyLife", menu, "Buy");
-            UiButton<ButtonGameOver>("ButtonNoLife", menu, "Give up");
+            Label("LabelBuyLife", menu, "Buy a life for Gold Eggs?");
+            Label("LabelEggsAmount", menu);
+            Button<ButtonBuyLife>("ButtonBuyLife", menu, "Buy");
+            Button<ButtonGameOver>("ButtonNoLife", menu, "Give up");
             Ui("MenuRegisterNewPlayer", ui);
         }
 
         static void MedalMenu(GameObject ui, GameManagerGlobal gm)
         {
             var menu = Ui("MenuMedal", ui);
-            gm.MedalHeaderLabel = UiLabel("MedalHeader", menu);
-            gm.MedalNameLabel = UiLabel("MedalName", menu);
-            gm.MedalTextLabel = UiLabel("MedalText", menu);
+            gm.MedalHeaderLabel = Label("MedalHeader", menu);
+            gm.MedalNameLabel = Label("MedalName", menu);
+            gm.MedalTextLabel = Label("MedalText", menu);
         }
 
         // The message panel: 0 a new medal, 1 a special unlock, 2 a progress milestone; it hides itself.
@@ -199,12 +199,12 @@ namespace Host
         {
             var menu = Ui("MenuMessages", ui);
             var achieved = Ui("MessageAchievement", menu);
-            UiLabel("LabelAchievement", achieved, "Medal unlocked! +1 Gold Egg");
+            Label("LabelAchievement", achieved, "Medal unlocked! +1 Gold Egg");
             var special = Ui("MessageSpecial", menu);
-            UiLabel("LabelSpecial", special, "Something special unlocked! Visit the Nest.");
+            Label("LabelSpecial", special, "Something special unlocked! Visit the Nest.");
             var progress = Ui("MessageProgress", menu);
-            var desc = UiLabel("LabelPercentDesc", progress);
-            Add<LabelcomletePercentRounded>(UiLabel("LabelPercent", progress).gameObject).desc = desc;
+            var desc = Label("LabelPercentDesc", progress);
+            Add<LabelcomletePercentRounded>(Label("LabelPercent", progress).gameObject).desc = desc;
             var panel = Add<AUtoHidePanel>(menu);
             panel.menuControlName = menu.name;
             panel.delay = 5f;
@@ -213,7 +213,7 @@ namespace Host
 
             var lost = Ui("LostLifePanel", ui);
             Add<UIPanel>(lost);
-            UiLabel("LabelLostLife", lost, "You lost a life!");
+            Label("LabelLostLife", lost, "You lost a life!");
             var fade = Add<TweenAlpha>(lost);
             fade.from = 1f;
             fade.to = 0f;
@@ -226,9 +226,9 @@ namespace Host
         {
             var menu = Ui("MenuEndScreen", ui);
             Add<AudioSource>(menu);
-            UiLabel("LooseLabel", menu, "Game Over");
-            UiLabel("WinLabel", menu, "Island Completed!");
-            UiButton<ButtonEndGame>("ButtonEndGame", menu, "Continue");
+            Label("LooseLabel", menu, "Game Over");
+            Label("WinLabel", menu, "Island Completed!");
+            Button<ButtonEndGame>("ButtonEndGame", menu, "Continue");
             var end = Add<GuiEnd>(menu);
             end.NewBestScore = new Texture2D(512, 64) { name = "New Best Score!" };
             end.LevelUpTexture = new Texture2D(512, 128) { name = "Level Up!" };

@@ -53,6 +53,9 @@ namespace Host
                 case "peer": Peer(a, rest); break;
                 default: Say("unknown command: " + w[0]); break;
             }
+            foreach (UILabel label in Game.ChangedLabels)
+                if (label != null) Say("[label " + label.name + "] " + label.text);
+            Game.ChangedLabels.Clear();
             return !Engine.QuitRequested;
         }
 

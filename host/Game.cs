@@ -26,15 +26,19 @@ namespace Host
                 Engine.FrameStart += InControl.InputManager.Update;
                 Engine.FrameStart += PhotonHost.Dispatch;
                 Engine.FrameStart += SayLevel;
-                NGUIHost.LabelChanged = label => { if (!Engine.Building) Engine.Print("[label " + label.name + "] " + label.text); };
+                NGUIHost.LabelChanged = label => { if (!Engine.Building && !ChangedLabels.Contains(label)) ChangedLabels.Add(label); };
             }
             Engine.SceneNames = Scenes.Names;
             Engine.SceneSetup = Scenes.Setup;
             Engine.Reset(dataPath);
             level = null;
+            ChangedLabels.Clear();
             InControl.InputManager.Setup();
             Engine.LoadScene(Scenes.Names[0]);
         }
+
+        // Labels whose text changed since the last command; the host prints their last text once.
+        public static readonly List<UILabel> ChangedLabels = new List<UILabel>();
 
         static string level;
 

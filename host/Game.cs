@@ -49,8 +49,26 @@ namespace Host
                         if (!f.IsLiteral && !f.IsInitOnly) initial[f] = Copy(f.GetValue(null));
                 }
             }
-            foreach (var kv in initial) kv.Key.SetValue(null, Copy(kv.Value));
+            foreach (var kv in initial) Restore(kv.Key, kv.Value);
             MessengerInternal.eventTable.Clear();
+        }
+
+        // A list or table is refilled in place, so fields that share one (Messenger's event table) still share it.
+        static void Restore(FieldInfo f, object value)
+        {
+            IDictionary d = f.GetValue(null) as IDictionary;
+            IList l = f.GetValue(null) as IList;
+            if (d != null && value is IDictionary)
+            {
+                d.Clear();
+                foreach (DictionaryEntry e in (IDictionary)value) d[e.Key] = e.Value;
+            }
+            else if (l != null && !l.IsFixedSize && value is IList)
+            {
+                l.Clear();
+                foreach (object o in (IList)value) l.Add(o);
+            }
+            else f.SetValue(null, Copy(value));
         }
 
         static object Copy(object value)

@@ -1,12 +1,261 @@
 using UnityEngine;
+using UnityStub;
 
 namespace Host
 {
+    // The Nest (IslandId 0): the island base with the wardrobe, the colour filter gates, the trophies,
+    // the egg pile and converter, the gold and egg counters and the finish back to the main menu.
     public static partial class Scenes
     {
+        // Trophy signs: hidden unless their achievement is owned (SignId < 9000); 9001 is the egg pile's sign.
+        static readonly (string name, int signId, SteamManager.Achievement ach)[] NestSigns =
+        {
+            ("TrophyCountTree", 14, SteamManager.Achievement.COUNT_TREE),
+            ("TrophyFisher", 11, SteamManager.Achievement.FISHER),
+            ("TrophyGoal", 62, SteamManager.Achievement.GOAL),
+            ("StatuetteOsrik", 101, SteamManager.Achievement.OSRIK),
+            ("StatuetteDedrik", 102, SteamManager.Achievement.DEDRIK),
+            ("SignEggs", 9001, SteamManager.Achievement.ISLAND_COMPLETED),
+        };
+
+        // Badges: lit when earned, tooltip on hover; the menu ones are NGUI sprites.
+        static readonly (string name, SteamManager.Achievement ach, bool menu)[] NestBadges =
+        {
+            ("BadgeEggMaster", SteamManager.Achievement.EGG_MASTER, false),
+            ("BadgeSharpVision", SteamManager.Achievement.SHARP_VISION, false),
+            ("BadgeCamera", SteamManager.Achievement.CAMERA, true),
+        };
+
+        // Colour filter gates: filter id (-1 resets) and its sign text 9199 + 1 + id.
+        static readonly (string name, int id)[] NestFilters =
+        {
+            ("FilterNormal", -1), ("FilterHotSun", 0), ("FilterGreenWorld", 1), ("FilterNegative", 2),
+            ("FilterDream", 3), ("FilterGray", 4), ("FilterCartoon", 5),
+        };
+
         static void Nest()
         {
             Common("MainCamera");
+            NestBaseTemp();
+            Add<InitNest>("InitNest");
+            GameObject cam = GameObject.Find("MainCamera");
+
+            var finish = New("Finish");
+            finish.tag = "Finish";
+            finish.transform.position = new Vector3(0f, 0f, -10f);
+            Add<BoxCollider>(finish).isTrigger = true;
+            Add<Sign>(finish).SignId = 9002;
+
+            Wardrobe();
+            NestFilterGates(cam.AddComponent<FilterControlCamera>(), GameObject.Find("MenuCamera").AddComponent<FilterControlCamera>());
+            NestTrophies();
+
+            var counters = New("Counters");
+            Add<UITable>(counters);
+            Add<UpdateTable>(counters);
+            Add<EggsGoldCount>(Add<UILabel>("LabelGold", counters).gameObject);
+            Add<EggsNormalCount>(Add<UILabel>("LabelEggs", counters).gameObject);
+        }
+
+        // TEMP until the island set-up is merged.
+        static void NestBaseTemp()
+        {
+            GameObject cam = GameObject.Find("MainCamera");
+            Add<WowCamera>(cam);
+            Add<Camera>("MenuCamera");
+            foreach (string n in new[] { "MenuBuyLife", "MenuRegisterNewPlayer", "MenuMedal", "MenuObjects", "CameraGroup", "MenuEndScreen", "MenuMessages" }) New(n);
+            Add<TweenAlpha>("LostLifePanel");
+            Add<HUDText>("HUDText");
+            foreach (string n in new[] { "LabelScore", "LabelScoreOpponent", "LabelPicturesCount", "LabelCornerMessage" }) Add<UILabel>(n);
+            for (int i = 1; i <= 5; i++)
+            {
+                var perk = New("CheckboxPerk" + i);
+                Add<BoxCollider>(perk);
+                Add<UIButton>(perk);
+                Add<UICheckbox>(perk);
+            }
+            var spawn = New("SpawnPoint00");
+            spawn.tag = "SpawnPoint";
+            Add<BoxCollider>(spawn).isTrigger = true;
+            var ex = New("ExplosionObject");
+            ex.tag = "ExplosionObject";
+            Add<ExploderObject>(ex);
+            var om = New("OstrichModel");
+            Add<AudioSource>(om);
+            var gmg = Add<GameManagerGlobal>(om);
+            gmg.IslandId = 0;
+            gmg.WindSound = Clip("Wind");
+            gmg.MedalHeaderLabel = Add<UILabel>("MedalHeader", GameObject.Find("MenuMedal"));
+            gmg.MedalNameLabel = Add<UILabel>("MedalName", GameObject.Find("MenuMedal"));
+            gmg.MedalTextLabel = Add<UILabel>("MedalText", GameObject.Find("MenuMedal"));
+        }
+
+        // A display ostrich: the body, tail and hat bones that AiLocker, HatControl and SkinControl look up.
+        static GameObject DisplayOstrich(string name, GameObject parent)
+        {
+            var go = New(name, parent);
+            Add<SkinnedMeshRenderer>("_duToonOstrich_25176", go).sharedMaterials = new[] { new Material { name = "duToonOstrich" } };
+            var pelvis = New("Bip01 Pelvis", New("Bip01", go));
+            New("TailMod", pelvis);
+            var hatBone = New("HatBone", New("head", pelvis));
+            for (int i = 200; i <= 212; i++) New("Hat" + i, hatBone);
+            New("Glasses02", hatBone);
+            Add<HatControl>(go);
+            return go;
+        }
+
+        static GUIContent[] NestSkins()
+        {
+            var skins = new GUIContent[11];
+            for (int i = 0; i < skins.Length; i++) skins[i] = new GUIContent(new Texture2D(4, 4) { name = "OstrichSkin" + i });
+            return skins;
+        }
+
+        // One wardrobe option: a button whose CheckboxChecked sends "app_check" (id, param); with a radio
+        // root it is a checkbox of that group, without one a plain button.
+        static UIButton Option(string name, GameObject parent, int id, string param, Transform radio, bool on = false)
+        {
+            var go = New(name, parent);
+            Add<BoxCollider>(go);
+            var button = Add<UIButton>(go);
+            if (radio != null)
+            {
+                var box = Add<UICheckbox>(go);
+                box.radioButtonRoot = radio;
+                box.isChecked = on;
+            }
+            var check = Add<CheckboxChecked>(go);
+            check.id = id;
+            check.param = param;
+            check.isButton = radio == null;
+            return button;
+        }
+
+        static UIButton[] Options(GameObject parent, string group, string param, int count)
+        {
+            var list = new UIButton[count];
+            for (int i = 0; i < count; i++) list[i] = Option(group + i, parent, i, param, parent.transform);
+            return list;
+        }
+
+        // The wardrobe: the locker (tag "Locker", a hint sign on it), its camera with the preview models and
+        // the option panels, shown by AiLocker after a kick.
+        static void Wardrobe()
+        {
+            Add<UILabel>("PanelWardrobe");
+            var locker = New("Locker");
+            locker.tag = "Locker";
+            locker.transform.position = new Vector3(4f, 0f, 4f);
+            var box = Add<BoxCollider>(locker);
+            box.center = new Vector3(0f, 1f, 0f);
+            box.size = new Vector3(1.2f, 2f, 1.2f);
+            Add<Sign>(locker).SignId = 9117;
+
+            var cam = New("LockerCamera");
+            Add<Camera>(cam);
+            var model = New("WardrobeModel", cam);
+            var ui = New("WardrobeUI", cam);
+            var tabs = New("Tabs", ui);
+            Option("TabGame", tabs, 0, "workshop", tabs.transform, true);
+            Option("TabWorkshop", tabs, 1, "workshop", tabs.transform);
+            var game = New("SkinsGame", ui);
+            var workshop = New("SkinsWorkshop", ui);
+            var ws = Options(workshop, "SkinWs", "skinws", 3);
+            Add<UITexture>("Preview", Option("SkinDefault", workshop, 99, "skin", workshop.transform).gameObject);
+            workshop.SetActive(false);
+
+            var ai = Add<AiLocker>(locker);
+            ai.Door = New("Door", locker);
+            ai.lockerCamera = cam;
+            ai.currentModel = model;
+            ai.ostrich1 = DisplayOstrich("PreviewOstrich", model);
+            ai.ostrich2 = DisplayOstrich("PreviewOstrichSlim", model);
+            ai.skinsGame = game;
+            ai.skinsWorkshop = workshop;
+            ai.SkinsMap = NestSkins();
+            ai.Skins = Options(game, "Skin", "skin", 11);
+            ai.SkinsWs = ws;
+            ai.Hats = Options(New("Hats", ui), "Hat", "hat", 13);
+            ai.Glases = Options(New("Glasses", ui), "Glasses", "glasses", 3);
+            ai.oTypes = Options(New("Types", ui), "Type", "otype", 2);
+            Option("ButtonTail", ui, 0, "otail", null);
+            Option("ButtonHeight", ui, 0, "osize", null);
+            Option("ButtonWidth", ui, 1, "osize", null);
+            cam.SetActive(false);
+        }
+
+        // Filter gates: walking through one (from its +z side) switches both cameras' colour filter.
+        static void NestFilterGates(FilterControlCamera main, FilterControlCamera menu)
+        {
+            foreach (FilterControlCamera f in new[] { main, menu })
+            {
+                Add<ColorCorrectionCurves>(f.gameObject);
+                Add<ColorCorrectionLut>(f.gameObject);
+                f.lutTex = new Texture2D[6];
+                for (int i = 0; i < f.lutTex.Length; i++) f.lutTex[i] = new Texture2D(16, 16) { name = "Lut" + i };
+            }
+            var lockMat = new Material { name = "FilterLocked" };
+            for (int i = 0; i < NestFilters.Length; i++)
+            {
+                var gate = New(NestFilters[i].name);
+                gate.transform.position = new Vector3(10f + 3f * i, 0f, 10f);
+                Add<BoxCollider>(gate).isTrigger = true;
+                var image = Add<MeshRenderer>("Image", gate);
+                image.sharedMaterial = new Material { name = NestFilters[i].name };
+                Add<BoxCollider>(image.gameObject).enabled = false;
+                Add<Sign>(gate).SignId = 9200 + NestFilters[i].id;
+                var fc = Add<FilterControl>(gate);
+                fc.id = NestFilters[i].id;
+                fc.mainCameraFilter = main;
+                fc.menuCameraFilter = menu;
+                fc.imgRenderer = image;
+                fc.lockMat = lockMat;
+            }
+        }
+
+        // Trophy signs and badges, the egg pile with its sign, the egg converter and a display ostrich.
+        static void NestTrophies()
+        {
+            for (int i = 0; i < NestSigns.Length; i++)
+            {
+                var sign = Add<Sign>(NestSigns[i].name);
+                sign.transform.position = new Vector3(-10f, 0f, 3f * i);
+                sign.SignId = NestSigns[i].signId;
+                sign.achievement = NestSigns[i].ach;
+                Add<BoxCollider>(sign.gameObject).isTrigger = true;
+            }
+            var lit = new Material { name = "BadgeLit" };
+            foreach (var b in NestBadges)
+            {
+                var go = New(b.name);
+                if (b.menu) Add<UISprite>(go).color = new Color(1f, 1f, 1f, 0.3f);
+                else Add<MeshRenderer>(go).sharedMaterial = new Material { name = "BadgeDark" };
+                Add<BoxCollider>(go);
+                var badge = Add<Badge>(go);
+                badge.achievement = b.ach;
+                badge.ActiveMaterial = lit;
+                badge.IsMenu = b.menu;
+            }
+
+            var egg = New("NestEgg");
+            Add<SphereCollider>(egg).radius = 0.1f;
+            var pile = Add<PileOfEggs>("EggsPile");
+            pile.transform.position = new Vector3(-5f, 0f, 5f);
+            pile.EggInstance = Engine.MakePrefab(egg);
+            Add<BoxCollider>("PileBase", pile.gameObject);
+
+            var converter = New("EggsConverter");
+            Add<Spin>(converter);
+            var tween = Add<TweenPosition>(converter);
+            tween.style = UITweener.Style.PingPong;
+            tween.to = new Vector3(0f, 0.5f, 0f);
+            Add<EggsConverter>(converter);
+
+            var display = DisplayOstrich("OstrichDisplay", null);
+            display.transform.position = new Vector3(0f, 8f, 6f);
+            display.AddComponent<SkinControl>().SkinsMap = NestSkins();
+            display.AddComponent<Animation>().AddClip(new AnimationClip("idle", 1f), "idle");
+            display.AddComponent<OstrichInCameraAI>();
         }
     }
 }

@@ -1,0 +1,94 @@
+using System.Linq;
+using Host;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    public class NestTests : GameTest
+    {
+        static SteamManager Steam { get { return Object.FindObjectOfType<SteamManager>(); } }
+
+        static GameObject Player { get { return NetworkHelper.Instance.main_player; } }
+
+        static string Skin(GameObject ostrich)
+        {
+            return ostrich.transform.Find("_duToonOstrich_25176").renderer.material.mainTexture.name;
+        }
+
+        [Fact]
+        public void WardrobeSavesOwnedLooksAndRebuildsTheOstrich()
+        {
+            Steam.UnlockAchievement(SteamManager.Achievement.TIGER);
+            Run("load Nest", "frames 2");
+            GameObject before = Player;
+            // On entry nothing wires the ostrich's HitManager (Nest is level 2), so the locker gets what a kick sends it.
+            Commands.Obj("Locker").SendMessage("HitObject", (object)0);
+            Run("wait 1");
+            Assert.True(Commands.Obj("LockerCamera").activeSelf);
+            Assert.False(Commands.Obj("OstrichModel").activeSelf);
+
+            Run("click Skin4", "click Skin3", "click ButtonHeight", "click Hat2");
+            Assert.Equal("OstrichSkin3", Skin(Commands.Obj("PreviewOstrich")));
+            Assert.Equal(0.6f, Commands.Obj("WardrobeModel").transform.localScale.y, 3);
+            Assert.Equal(3, PlayerPrefs.GetInt("oSkin"));
+            Assert.Equal(0, PlayerPrefs.GetInt("KeyHatOn"));
+
+            Run("key Escape", "wait 2.5");
+            Assert.NotSame(before, Player);
+            Assert.Equal("OstrichSkin3", Skin(Player));
+            Assert.Equal(0.6f, Commands.Obj("OstrichModel").transform.localScale.y, 3);
+            Assert.False(Commands.Obj("LockerCamera").activeSelf);
+
+            // The rebuilt ostrich's HitManager is wired: its kick (the hit a kick sends 0.8 s in) opens the wardrobe.
+            Player.transform.position = new Vector3(4f, 0f, 2.9f);
+            Player.SendMessage("HitObject");
+            Run("wait 1");
+            Assert.True(Commands.Obj("LockerCamera").activeSelf);
+            Assert.DoesNotContain(Said, l => l.StartsWith("Error"));
+        }
+
+        [Fact]
+        public void UnlockedFilterGateChangesAndSavesTheCameraFilter()
+        {
+            Steam.UnlockPhotoFilter(0);
+            Run("load Nest", "frames 2");
+            Player.transform.position = Commands.Obj("FilterHotSun").transform.position + Vector3.forward;
+            Run("touch FilterHotSun Ostrich1", "stay FilterHotSun Ostrich1");
+            var lut = Find<ColorCorrectionLut>("MainCamera");
+            Assert.True(lut.enabled);
+            Assert.False(Find<ColorCorrectionCurves>("MainCamera").enabled);
+            Assert.Equal("Lut0", lut.lutTexture.name);
+            Assert.Equal(0, PlayerPrefs.GetInt("filter", -1));
+            Assert.Contains("Hot Sun", Find<UILabel>("LabelCornerMessage").text);
+
+            Assert.Equal("FilterLocked", Commands.Obj("FilterDream/Image").renderer.sharedMaterial.name);
+            Assert.True(Commands.Obj("FilterDream/Image").collider.enabled);
+            Assert.False(Commands.Obj("FilterHotSun/Image").collider.enabled);
+        }
+
+        [Fact]
+        public void OwnedTrophiesShowWithTheirTextsAndThePileAndConverterFollowTheSave()
+        {
+            foreach (var a in new[] { SteamManager.Achievement.OSRIK, SteamManager.Achievement.EGG_MASTER,
+                SteamManager.Achievement.EGGS_CONVERTER, SteamManager.Achievement.EGGS_CONVERTER_SPEED })
+                Steam.UnlockAchievement(a);
+            Steam.Eggs = 40;
+            Run("load Nest", "frames 2");
+            Assert.False(Commands.Obj("StatuetteDedrik").activeSelf);
+            Run("touch StatuetteOsrik Ostrich1");
+            Assert.Contains("Osrik the Fast", Find<UILabel>("LabelCornerMessage").text);
+            Run("touch SignEggs Ostrich1");
+            Assert.Contains("40 eggs collected", Find<UILabel>("LabelCornerMessage").text);
+
+            Run("hover BadgeEggMaster", "wait 0.5");
+            Assert.Contains("[Tooltip] [00FF00]Eggs Master[-] | You got Eggs Master skill.", Said);
+            Assert.Equal("BadgeLit", Commands.Obj("BadgeEggMaster").renderer.sharedMaterial.name);
+            Assert.Equal("BadgeDark", Commands.Obj("BadgeSharpVision").renderer.sharedMaterial.name);
+
+            Assert.Equal(15 + 16, UnityStub.Engine.AllObjects().Count(o => o.name.StartsWith("NestEgg")));
+            Assert.Equal(new Vector3(0f, 0f, 0.5f), Find<Spin>("EggsConverter").rotationsPerSecond);
+            Assert.False(Find<TweenPosition>("EggsConverter").enabled);
+        }
+    }
+}

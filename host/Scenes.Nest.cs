@@ -46,6 +46,15 @@ namespace Host
             Add<BoxCollider>(finish).isTrigger = true;
             Add<Sign>(finish).SignId = 9002;
 
+            // A pond: an ostrich whose head goes under it is sent back to the spawn point (GameManager.KillMe).
+            var water = New("Water");
+            water.transform.position = new Vector3(30f, 2f, 30f);
+            water.transform.localScale = new Vector3(6f, 1f, 6f);
+            var swarm = New("ButterflySwarm");
+            swarm.transform.position = new Vector3(-3f, 1.5f, 12f);
+            Add<SphereCollider>(swarm).isTrigger = true;
+            PhotoCamera(cam);
+
             Wardrobe();
             NestFilterGates(cam.AddComponent<FilterControlCamera>(), GameObject.Find("MenuCamera").AddComponent<FilterControlCamera>());
             NestTrophies();
@@ -88,6 +97,34 @@ namespace Host
             gmg.MedalHeaderLabel = Add<UILabel>("MedalHeader", GameObject.Find("MenuMedal"));
             gmg.MedalNameLabel = Add<UILabel>("MedalName", GameObject.Find("MenuMedal"));
             gmg.MedalTextLabel = Add<UILabel>("MedalText", GameObject.Find("MenuMedal"));
+        }
+
+        // The photo camera under the main camera (Screenshot) and the photo dialog it opens (ButtonScreenshot,
+        // ButtonScreenshotCancel), with the photo trophy lists.
+        static void PhotoCamera(GameObject mainCamera)
+        {
+            // The camera first: Screenshot.Awake hides the dialog before the dialog's scripts wake.
+            var cam = New("ScreenshotCamera", mainCamera);
+            Add<Camera>(cam).targetTexture = new RenderTexture(512, 512, 24);
+            Add<AudioSource>(cam).clip = Clip("Shutter");
+            var shot = Add<Screenshot>(cam);
+            var menu = New("MenuScreenshot");
+            var labels = new UILabel[4];
+            string[] names = { "TodoList1", "TodoList2", "TodoList1Real", "TodoList2Real" };
+            for (int i = 0; i < labels.Length; i++) labels[i] = Add<UILabel>(names[i], menu);
+            Add<UITexture>("ScreenshotPicture", menu);
+            var publish = New("ButtonPublish", menu);
+            Add<BoxCollider>(publish);
+            Add<UITexture>(publish);
+            Add<ButtonScreenshot>(publish);
+            var cancel = New("ButtonPhotoCancel", menu);
+            Add<BoxCollider>(cancel);
+            Add<UIButton>(cancel);
+            Add<ButtonScreenshotCancel>(cancel);
+            shot.todo_list1 = labels[0];
+            shot.todo_list2 = labels[1];
+            shot.todo_list1_real = labels[2];
+            shot.todo_list2_real = labels[3];
         }
 
         // A display ostrich: the body, tail and hat bones that AiLocker, HatControl and SkinControl look up.

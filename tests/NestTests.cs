@@ -90,5 +90,54 @@ namespace Tests
             Assert.Equal(new Vector3(0f, 0f, 0.5f), Find<Spin>("EggsConverter").rotationsPerSecond);
             Assert.False(Find<TweenPosition>("EggsConverter").enabled);
         }
+
+        [Fact]
+        public void GoldAndEggCountersFollowGoldChanged()
+        {
+            Steam.Gold = 5;
+            Run("load Nest", "frames 2");
+            Assert.Equal("5", Find<UILabel>("LabelGold").text);
+            Steam.Eggs = 9;
+            Steam.UnlockAchievement(SteamManager.Achievement.DOLL);
+            Assert.Equal("6", Find<UILabel>("LabelGold").text);
+            Assert.Equal("9", Find<UILabel>("LabelEggs").text);
+        }
+
+        [Fact]
+        public void NestPausesTakesWidePhotosAndFallingOnlyTeleportsBack()
+        {
+            Steam.UnlockAchievement(SteamManager.Achievement.CAMERA);
+            Steam.m_photo_left = 5;
+            Run("load Nest", "frames 2", "key Escape");
+            Assert.True(Commands.Obj("MenuObjects").activeSelf);
+            Assert.Equal(0f, Time.timeScale);
+            Run("frames 1", "key Escape", "frames 2");
+            Assert.False(Commands.Obj("MenuObjects").activeSelf);
+
+            Transform cam = Commands.Obj("ScreenshotCamera").transform;
+            Commands.Obj("ButterflySwarm").transform.position = cam.position + cam.forward * 12f;
+            Run("key T", "frames 3");
+            Assert.True(Steam.IsPhotoTrophyUnlocked(18));
+            Assert.Contains(Said, l => l.EndsWith("You got photo of [00FF00]Swarm of Butterflies[-]"));
+            Assert.Equal("4", Find<UILabel>("LabelPicturesCount").text);
+            Run("click ButtonPhotoCancel");
+
+            Player.transform.position = Vector3.Scale(Commands.Obj("Water").transform.position, new Vector3(1f, 0f, 1f));
+            Run("frames 2");
+            Assert.Equal(Commands.Obj("SpawnPoint00").transform.position, Player.transform.position);
+            Assert.Equal(3, SteamManager.LivesCurrent);
+            Assert.DoesNotContain(Said, l => l.StartsWith("Error"));
+        }
+
+        [Fact]
+        public void FinishLeavesTheNestForTheMainMenu()
+        {
+            Run("load Nest", "frames 2", "touch Ostrich1 Finish", "frames 1");
+            Assert.True(Commands.Obj("MenuEndScreen").activeSelf);
+            Assert.False(Player.activeSelf);
+            Run("wait 5");
+            Assert.Equal("MainMenu", Application.loadedLevelName);
+            Assert.DoesNotContain(Said, l => l.StartsWith("Error"));
+        }
     }
 }

@@ -1,3 +1,4 @@
+using PathologicalGames;
 using UnityEngine;
 using UnityStub;
 
@@ -35,68 +36,60 @@ namespace Host
 
         static void Nest()
         {
+            // The island base (Scenes.Island.cs) with island id 0: no score HUD is looked up, and the
+            // finish goes straight back to the main menu.
             Common("MainCamera");
-            NestBaseTemp();
+            var ui = UiRoot();
+            var gm = OstrichModel(0);
+            Hud(ui);
+            Perks(ui);
+            PauseMenu(ui);
+            BuyLifeMenu(ui);
+            MedalMenu(ui, gm);
+            MessagesMenu(ui);
+            EndScreen(ui);
+            Label("LabelCornerMessage", ui);
             Add<InitNest>("InitNest");
-            GameObject cam = GameObject.Find("MainCamera");
 
-            var finish = New("Finish");
-            finish.tag = "Finish";
-            finish.transform.position = new Vector3(0f, 0f, -10f);
-            Add<BoxCollider>(finish).isTrigger = true;
-            Add<Sign>(finish).SignId = 9002;
-
+            var spawn = New("SpawnPoint00");
+            spawn.tag = "SpawnPoint";
+            spawn.layer = IgnoreRaycastLayer;
+            spawn.transform.position = new Vector3(0f, 0f, 2f);
+            Add<BoxCollider>(spawn).isTrigger = true;
+            New("Sun");
+            var exploder = New("Exploder");
+            exploder.tag = "ExplosionObject";
+            Add<ExploderObject>(exploder);
+            PoolManager.CreatePool("FX");
+            Trigger("Finish", "Finish", new Vector3(0f, 0f, -10f), null, 2f).AddComponent<Sign>().SignId = 9002;
             // A pond: an ostrich whose head goes under it is sent back to the spawn point (GameManager.KillMe).
             var water = New("Water");
-            water.transform.position = new Vector3(30f, 2f, 30f);
+            water.transform.position = new Vector3(30f, 1.5f, 30f);
             water.transform.localScale = new Vector3(6f, 1f, 6f);
             var swarm = New("ButterflySwarm");
             swarm.transform.position = new Vector3(-3f, 1.5f, 12f);
-            Add<SphereCollider>(swarm).isTrigger = true;
-            PhotoCamera(cam);
+            Add<SphereCollider>(swarm);
 
+            // The island camera without its ambience (AmbientControl keeps the first player and would lose it
+            // when the wardrobe rebuilds the ostrich).
+            GameObject cam = GameObject.Find("MainCamera");
+            Add<AudioSource>(cam);
+            Add<SENaturalBloomAndDirtyLens>(cam);
+            Add<WowCamera>(cam).collisionLayers = Physics.DefaultRaycastLayers;
+            Add<Underwater>(cam);
+            Add<iTweenCameraFadeIn>(cam);
+            PhotoCamera(cam);
             Wardrobe();
-            NestFilterGates(cam.AddComponent<FilterControlCamera>(), GameObject.Find("MenuCamera").AddComponent<FilterControlCamera>());
+            var menuCam = New("MenuCamera");
+            Add<Camera>(menuCam);
+            NestFilterGates(cam.AddComponent<FilterControlCamera>(), menuCam.AddComponent<FilterControlCamera>());
             NestTrophies();
 
-            var counters = New("Counters");
+            var counters = New("Counters", ui);
             Add<UITable>(counters);
             Add<UpdateTable>(counters);
-            Add<EggsGoldCount>(Add<UILabel>("LabelGold", counters).gameObject);
-            Add<EggsNormalCount>(Add<UILabel>("LabelEggs", counters).gameObject);
-        }
-
-        // TEMP until the island set-up is merged.
-        static void NestBaseTemp()
-        {
-            GameObject cam = GameObject.Find("MainCamera");
-            Add<WowCamera>(cam);
-            Add<Camera>("MenuCamera");
-            foreach (string n in new[] { "MenuBuyLife", "MenuRegisterNewPlayer", "MenuMedal", "MenuObjects", "CameraGroup", "MenuEndScreen", "MenuMessages" }) New(n);
-            Add<TweenAlpha>("LostLifePanel");
-            Add<HUDText>("HUDText");
-            foreach (string n in new[] { "LabelScore", "LabelScoreOpponent", "LabelPicturesCount", "LabelCornerMessage" }) Add<UILabel>(n);
-            for (int i = 1; i <= 5; i++)
-            {
-                var perk = New("CheckboxPerk" + i);
-                Add<BoxCollider>(perk);
-                Add<UIButton>(perk);
-                Add<UICheckbox>(perk);
-            }
-            var spawn = New("SpawnPoint00");
-            spawn.tag = "SpawnPoint";
-            Add<BoxCollider>(spawn).isTrigger = true;
-            var ex = New("ExplosionObject");
-            ex.tag = "ExplosionObject";
-            Add<ExploderObject>(ex);
-            var om = New("OstrichModel");
-            Add<AudioSource>(om);
-            var gmg = Add<GameManagerGlobal>(om);
-            gmg.IslandId = 0;
-            gmg.WindSound = Clip("Wind");
-            gmg.MedalHeaderLabel = Add<UILabel>("MedalHeader", GameObject.Find("MenuMedal"));
-            gmg.MedalNameLabel = Add<UILabel>("MedalName", GameObject.Find("MenuMedal"));
-            gmg.MedalTextLabel = Add<UILabel>("MedalText", GameObject.Find("MenuMedal"));
+            Add<EggsGoldCount>(Label("LabelGold", counters).gameObject);
+            Add<EggsNormalCount>(Label("LabelEggs", counters).gameObject);
         }
 
         // The photo camera under the main camera (Screenshot) and the photo dialog it opens (ButtonScreenshot,
@@ -262,9 +255,11 @@ namespace Host
                 Add<BoxCollider>(sign.gameObject).isTrigger = true;
             }
             var lit = new Material { name = "BadgeLit" };
-            foreach (var b in NestBadges)
+            for (int i = 0; i < NestBadges.Length; i++)
             {
+                var b = NestBadges[i];
                 var go = New(b.name);
+                go.transform.position = new Vector3(-14f, 1f, 3f * i);
                 if (b.menu) Add<UISprite>(go).color = new Color(1f, 1f, 1f, 0.3f);
                 else Add<MeshRenderer>(go).sharedMaterial = new Material { name = "BadgeDark" };
                 Add<BoxCollider>(go);
@@ -290,9 +285,9 @@ namespace Host
 
             var display = DisplayOstrich("OstrichDisplay", null);
             display.transform.position = new Vector3(0f, 8f, 6f);
-            display.AddComponent<SkinControl>().SkinsMap = NestSkins();
-            display.AddComponent<Animation>().AddClip(new AnimationClip("idle", 1f), "idle");
-            display.AddComponent<OstrichInCameraAI>();
+            Add<SkinControl>(display).SkinsMap = NestSkins();
+            Clips(Add<Animation>(display), "idle");
+            Add<OstrichInCameraAI>(display);
         }
     }
 }

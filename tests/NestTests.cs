@@ -132,7 +132,11 @@ namespace Tests
         [Fact]
         public void FinishLeavesTheNestForTheMainMenu()
         {
-            Run("load Nest", "frames 2", "touch Ostrich1 Finish", "frames 1");
+            NetworkHelper.Instance.OnStartSingle(false);
+            GameObject entered = Player;
+            Run("load Nest", "frames 2");
+            Assert.Same(entered, Player);
+            Run("touch Ostrich1 Finish", "frames 1");
             Assert.True(Commands.Obj("MenuEndScreen").activeSelf);
             Assert.False(Player.activeSelf);
             Run("wait 5");

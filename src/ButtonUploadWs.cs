@@ -7,7 +7,7 @@ using Steamworks;
 /// </summary>
 public class ButtonUploadWs : MonoBehaviour {
 	// Steam app id of the game
-	private const uint SteamAppId = 0u;
+	private const uint SteamAppId = 337270u;
 
 	private UGCUpdateHandle_t m_UGCUpdateHandle;
 	private PublishedFileId_t m_PublishedFileId;

@@ -7,12 +7,13 @@ namespace Tests
 {
     public class InputTests : GameTest
     {
-        static InputControl Jump { get { return InputManager.ActiveDevice.GetControl((InputControlType)PlayerPrefs.GetInt("JumpIC", 70)); } }
+        // The island's GameManagerGlobal reads the bindings (JumpIC, 70 by default) when the level loads.
+        static InputControl Jump { get { return InputManager.ActiveDevice.GetControl(GameManagerGlobal.InputControlJump); } }
 
         [Fact]
         public void SpaceReachesTheJumpControlForOneFrame()
         {
-            Run("key Space");
+            Run("load level1", "key Space");
             Assert.Equal(InputControlType.Button16, Jump.Target);
             Assert.True(Jump.WasPressed);
             Run("frames 1");
@@ -22,12 +23,13 @@ namespace Tests
         [Fact]
         public void ReboundJumpKeyMovesTheActionAndSurvivesARestart()
         {
+            // As GuiAssignKey stores a captured key.
             var profile = (KeyboardAndMouseProfileOI)((UnityInputDevice)InputManager.ActiveDevice).Profile;
             PlayerPrefs.SetInt("JumpIC", (int)profile.SetKeyboardSource("JumpICK", KeyCode.J));
             PlayerPrefs.Save();
 
             Restart();
-            Run("key Space");
+            Run("load level1", "key Space");
             Assert.False(Jump.IsPressed);
             Run("key J");
             Assert.True(Jump.WasPressed);

@@ -29,6 +29,17 @@ namespace Tests
         }
 
         [Fact]
+        public void PartnersScoreRpcReachesTheOpponentLabel()
+        {
+            NetworkHelper helper = OnMap(2);
+            Run("peer join Rival lvl=2 pwd=secret dif=0");
+            helper.Connect("secret");
+            Run("wait 3", "load level2", "frames 5", "peer rpc SetScoreRemote 150", "wait 4");
+
+            Assert.Equal("Rival: 00150", Find<UILabel>("LabelScoreOpponent").text);
+        }
+
+        [Fact]
         public void ADifferentPasswordDoesNotMeet()
         {
             NetworkHelper helper = OnMap(2);

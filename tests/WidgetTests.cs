@@ -1,36 +1,22 @@
-using UnityEngine;
-using UnityStub;
+using Host;
 using Xunit;
 
 namespace Tests
 {
     public class WidgetTests : GameTest
     {
+        static bool Shown(string heart) { return Commands.Obj("LifeBar/" + heart).activeSelf; }
+
         [Fact]
-        public void LivesBarShowsOneHeartALifeAndFollowsABoughtLife()
+        public void LivesBarDropsAHeartWhenALifeIsLost()
         {
-            Engine.BeginBuild();
-            var bar = new GameObject("LifeBar");
-            for (int i = 0; i < 5; i++) new GameObject("Heart" + i).transform.parent = bar.transform;
-            bar.AddComponent<UIRepeatProgressBar>();
-            bar.AddComponent<LifeBarControl>();
-            Engine.EndBuild();
-            var steam = Object.FindObjectOfType<SteamManager>();
+            Run("load level1", "wait 1.5");
+            Assert.True(Shown("Life3"));
 
-            Run("wait 2");
-            Assert.Equal(3, Hearts(bar));
-
-            steam.Gold = 1;
-            Assert.True(steam.BuyLife(1));
-            Run("wait 2");
-            Assert.Equal(4, Hearts(bar));
-        }
-
-        static int Hearts(GameObject bar)
-        {
-            int shown = 0;
-            foreach (Transform heart in bar.transform) if (heart.gameObject.activeSelf) shown++;
-            return shown;
+            Run("touch Ostrich1 Skeleton", "wait 3");
+            Assert.Equal(2, SteamManager.LivesCurrent);
+            Assert.True(Shown("Life2"));
+            Assert.False(Shown("Life3"));
         }
     }
 }

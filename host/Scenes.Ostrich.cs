@@ -7,7 +7,7 @@ namespace Host
     // for the others), with the bones and children GameManager, HatControl and OstrichController look up.
     public static partial class Scenes
     {
-        static readonly string[] OstrichClips = { "idle", "walk", "trott", "run", "runAlt", "jumpPose", "kick", "headDown", "dance" };
+        static readonly string[] OstrichClips = { "idle", "walk", "trott", "run", "runAlt", "jumpPose", "headDown", "dance" };
 
         // Built once per engine (prefabs outlive scene loads); returns the prefab registered under that name.
         public static GameObject OstrichPrefab(string name = "Ostrich")
@@ -23,6 +23,8 @@ namespace Host
             cc.height = 1.4f;
             cc.center = new Vector3(0f, 0.7f, 0f);
             var anim = Clips(Add<Animation>(go), OstrichClips);
+            // The kick outlasts its hit, which comes 0.8 s into the kick played at speed 1.5.
+            anim.AddClip(new AnimationClip("kick", 2f), "kick");
 
             Add<ParticleSystem>("FeatherFX", go);
             Add<ParticleSystem>("Ripple", go);

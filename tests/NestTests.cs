@@ -20,11 +20,10 @@ namespace Tests
         public void WardrobeSavesOwnedLooksAndRebuildsTheOstrich()
         {
             Steam.UnlockAchievement(SteamManager.Achievement.TIGER);
-            Run("load Nest", "frames 2");
+            Run("load Nest", "wait 2");
             GameObject before = Player;
-            // On entry nothing wires the ostrich's HitManager (Nest is level 2), so the locker gets what a kick sends it.
-            Commands.Obj("Locker").SendMessage("HitObject", (object)0);
-            Run("wait 1");
+            Player.transform.position = new Vector3(4f, 0f, 2.9f);
+            Run("key E", "wait 2");
             Assert.True(Commands.Obj("LockerCamera").activeSelf);
             Assert.False(Commands.Obj("OstrichModel").activeSelf);
 
@@ -40,10 +39,9 @@ namespace Tests
             Assert.Equal(0.6f, Commands.Obj("OstrichModel").transform.localScale.y, 3);
             Assert.False(Commands.Obj("LockerCamera").activeSelf);
 
-            // The rebuilt ostrich's HitManager is wired: its kick (the hit a kick sends 0.8 s in) opens the wardrobe.
+            // The rebuilt ostrich's HitManager is wired too: its kick opens the wardrobe again.
             Player.transform.position = new Vector3(4f, 0f, 2.9f);
-            Player.SendMessage("HitObject");
-            Run("wait 1");
+            Run("key E", "wait 2");
             Assert.True(Commands.Obj("LockerCamera").activeSelf);
             Assert.DoesNotContain(Said, l => l.StartsWith("Error"));
         }

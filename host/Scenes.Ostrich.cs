@@ -23,6 +23,7 @@ namespace Host
             cc.height = 1.4f;
             cc.center = new Vector3(0f, 0.7f, 0f);
             var anim = Clips(Add<Animation>(go), OstrichClips);
+            anim.GetClip("kick").length = 1.5f; // the kick lands 0.8 s in at speed 1.5 (OstrichController), so the clip must outlast 1.2 s
 
             Add<ParticleSystem>("FeatherFX", go);
             Add<ParticleSystem>("Ripple", go);

@@ -163,13 +163,21 @@ namespace Tests
         }
 
         [Fact]
-        public void MenuTrackPlays()
+        public void MenuTrackPlaysAndPauseInALevelSwitchesToItAndBack()
         {
             Run("wait 4");
             var music = Find<AudioSource>("ClientServer");
             Assert.True(music.isPlaying);
             Assert.Equal("MenuMusic", music.clip.name);
             Assert.Equal(0.4f, music.volume, 3);
+
+            Run("load level1", "wait 6");
+            Assert.Equal("LevelMusic", music.clip.name);
+            Run("key Escape", "wait 6");
+            Assert.Equal("MenuMusic", music.clip.name);
+            Run("key Escape", "wait 6");
+            Assert.Equal("LevelMusic", music.clip.name);
+            Assert.True(music.isPlaying);
         }
     }
 }

@@ -85,7 +85,7 @@ namespace PathologicalGames
 			else
 			{
 				GameObject copy = (GameObject)Instantiate(prefab.gameObject, pos, rot);
-				copy.name = prefab.name + (spawned.Count + CountIdle()).ToString("000");
+				copy.name = prefab.name + Count(prefab).ToString("000");
 				inst = copy.transform;
 				inst.parent = transform;
 			}
@@ -114,11 +114,12 @@ namespace PathologicalGames
 			return instance != null && spawned.ContainsKey(instance);
 		}
 
-		int CountIdle()
+		// Each prefab numbers its own copies, as PoolManager's prefab pools do (none is idle when a copy is made).
+		int Count(Transform prefab)
 		{
 			int n = 0;
-			foreach (List<Transform> list in despawned.Values)
-				n += list.Count;
+			foreach (Transform p in spawned.Values)
+				if (p == prefab) n++;
 			return n;
 		}
 	}

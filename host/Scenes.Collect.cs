@@ -59,7 +59,6 @@ namespace Host
             if (id == 5) Trigger("EggYellowComp", "EggSpecial", new Vector3(0, 0, 6), null, 0.3f);
             if (id == 6) Trigger("Food03", "Food", new Vector3(-3, 0, -8), null, 0.5f);
             if (id == 9) Lagoon();
-            PetChicken();
         }
 
         // A fish on the beach that jumps now and then (a slow one: it does not slip back into the sea).
@@ -150,20 +149,6 @@ namespace Host
             var water = GameObject.Find("Water").transform;
             water.position = new Vector3(0, 2, 10);
             water.localScale = new Vector3(8, 1, 8);
-        }
-
-        // The pet chicken (Scenes.Ostrich.cs) is kicked through HitManager's "Pumpkin" branch (TakeControl,
-        // then HitObject) and lays the golden companion egg when well fed.
-        static void PetChicken()
-        {
-            var chicken = CompanionPrefab();
-            chicken.tag = "Pumpkin";
-            var ai = chicken.GetComponent<AiChicken>();
-            if (ai.compEgg != null) return;
-            ai.compEgg = Engine.GetPrefab("EggYellowComp") ?? Engine.MakePrefab(Trigger("EggYellowComp", "EggSpecial", Vector3.zero, null, 0.3f));
-            Engine.RegisterPrefab("EggYellowComp", ai.compEgg);
-            ai.FeedSound = Clip("Feed");
-            ai.KickedSound = Clip("Kicked");
         }
     }
 }

@@ -86,12 +86,14 @@ namespace Host
             return anim;
         }
 
-        // A pet chicken that follows its owner (GameManager.companion; spawned from the "FX" pool).
+        // A pet chicken that follows its owner (GameManager.companion; spawned from the "FX" pool); well fed, it
+        // lays the golden companion egg.
         static GameObject CompanionPrefab()
         {
             GameObject old = Engine.GetPrefab("ChickenCompanion");
             if (old != null) return old;
             var go = New("ChickenCompanion");
+            go.tag = "Pumpkin"; // kicked as HitManager kicks a pumpkin: TakeControl, then HitObject
             Add<PhotonView>(go);
             Add<AudioSource>(go);
             Add<Rigidbody>(go);
@@ -100,7 +102,10 @@ namespace Host
             Add<SkinnedMeshRenderer>("ChickenMesh", go);
             Add<ParticleSystem>("Ripple", go);
             Add<ParticleSystem>("FeatherFX", go);
-            Add<AiChicken>(go);
+            var ai = Add<AiChicken>(go);
+            ai.compEgg = SmallPrefab("EggYellowComp", "EggSpecial");
+            ai.FeedSound = Clip("Feed");
+            ai.KickedSound = Clip("Kicked");
             Engine.RegisterPrefab(go.name, Engine.MakePrefab(go));
             return go;
         }

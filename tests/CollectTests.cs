@@ -220,8 +220,7 @@ namespace Tests
         public void J55_CompanionHatchesEatsGrowsAndLeavesAfterFiveKicks()
         {
             Run("load level5", "wait 2", "touch Ostrich1 EggYellowComp", "frames 1");
-            var chick = Object.FindObjectOfType<AiChicken>();
-            Assert.True(chick.isCompanion);
+            var chick = Object.FindObjectsOfType<AiChicken>().Single(c => c.isCompanion);
             Assert.Equal(Ostrich.transform, chick.owner);
             Assert.Equal(0, Steam.m_comp[0]);
             float size = chick.transform.localScale.x;

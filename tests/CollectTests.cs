@@ -151,7 +151,8 @@ namespace Tests
                 Random.seed = 1;
                 Run("stay Ostrich1 " + food, "frames 1");
             }
-            Assert.Equal(hat != null, hat != null && Steam.IsAchieved(hat.Value));
+            Ach[] hats = { Ach.SANTA_HAT, Ach.PUMPKIN_HEAD };
+            Assert.Equal(hats.Where(h => h == hat), hats.Where(Steam.IsAchieved));
             Assert.True(Steam.IsAchieved(Ach.CAMERA));
             Assert.Contains("[HUD HUDText] You found [00FF00]Photo Camera[-]! | Press [P] to shoot.", Said);
             Assert.Equal("25", Text("LabelPicturesCount"));

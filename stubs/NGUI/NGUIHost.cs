@@ -19,6 +19,8 @@ public static class NGUIHost
 		if (go == null || !go.activeInHierarchy) return false;
 		Collider col = go.collider;
 		if (col != null && !col.enabled) return false;
+		UnityEngine.UI.Selectable selectable = go.GetComponent<UnityEngine.UI.Selectable>();
+		if (selectable != null && !selectable.interactable) return false;
 		UIButton button = go.GetComponent<UIButton>();
 		return button == null || button.isEnabled;
 	}
@@ -117,6 +119,8 @@ public static class NGUIHost
 			string kind = label != null ? "label \"" + label.text.Replace("\n", "\\n") + "\"" : tex != null ? "texture " + (tex.mainTexture != null ? tex.mainTexture.name : "none") : w.GetType().Name;
 			parts.Add(kind + " color " + Hex(w.color) + " alpha " + F(w.color.a));
 		}
+		UnityEngine.UI.Text text = go.GetComponent<UnityEngine.UI.Text>();
+		if (text != null) parts.Add("text \"" + text.text + "\"");
 		UIButton button = go.GetComponent<UIButton>();
 		if (button != null) parts.Add("button " + (button.isEnabled ? "enabled" : "disabled"));
 		UICheckbox checkbox = go.GetComponent<UICheckbox>();

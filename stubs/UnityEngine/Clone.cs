@@ -43,6 +43,7 @@ namespace UnityStub
 		static GameObject CopyTree(GameObject src, Transform parent, Dictionary<Object, Object> map, List<(Component, Component)> pairs, List<GameObject> made)
 		{
 			var go = new GameObject(src.name, false);
+			if (src.transform is RectTransform) pairs.Add((src.transform, go.transform.BecomeRect()));
 			made.Add(go);
 			map[src] = go;
 			map[src.transform] = go.transform;

@@ -68,6 +68,7 @@ namespace UnityEngine
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 		public Component AddComponent(Type componentType)
 		{
+			if (componentType == typeof(RectTransform)) return tr as RectTransform ?? tr.BecomeRect();
 			foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
 				if (rc.type != null && !rc.type.IsAbstract && GetComponent(rc.type) == null) AddComponent(rc.type);
 			var c = (Component)Activator.CreateInstance(componentType, true);

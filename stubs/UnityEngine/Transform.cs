@@ -94,6 +94,23 @@ namespace UnityEngine
 			}
 			Engine.HierarchyActiveChanged(owner, was);
 		}
+		// uGUI: a RectTransform takes the place of the plain Transform, keeping its hierarchy and local values.
+		internal RectTransform BecomeRect()
+		{
+			var r = new RectTransform();
+			Transform t = r;
+			t.owner = owner;
+			t.parentTr = parentTr;
+			t.lpos = lpos;
+			t.lrot = lrot;
+			t.lscale = lscale;
+			t.children.AddRange(children);
+			foreach (Transform c in children) c.parentTr = r;
+			if (parentTr != null) parentTr.children[parentTr.children.IndexOf(this)] = r;
+			owner.comps[owner.comps.IndexOf(this)] = r;
+			owner.tr = r;
+			return r;
+		}
 		internal void AttachRaw(Transform parent)
 		{
 			parentTr = parent;

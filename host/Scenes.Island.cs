@@ -32,6 +32,7 @@ namespace Host
             MessagesMenu(ui);
             EndScreen(ui);
             IslandCamera();
+            IslandPhotos();
             World();
         }
 

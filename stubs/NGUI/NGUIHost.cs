@@ -116,7 +116,7 @@ public static class NGUIHost
 		{
 			UILabel label = w as UILabel;
 			UITexture tex = w as UITexture;
-			string kind = label != null ? "label \"" + label.text.Replace("\n", "\\n") + "\"" : tex != null ? "texture " + (tex.mainTexture != null ? tex.mainTexture.name : "none") : w.GetType().Name;
+			string kind = label != null ? "label \"" + label.text.Replace("\n", "\\n") + "\"" : tex != null ? "texture " + (tex.mainTexture != null ? tex.mainTexture.name + " " + tex.mainTexture.width + "x" + tex.mainTexture.height : "none") : w.GetType().Name;
 			parts.Add(kind + " color " + Hex(w.color) + " alpha " + F(w.color.a));
 		}
 		UnityEngine.UI.Text text = go.GetComponent<UnityEngine.UI.Text>();

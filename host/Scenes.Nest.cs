@@ -80,6 +80,7 @@ namespace Host
             Add<iTweenCameraFadeIn>(cam);
             PhotoCamera(cam);
             Wardrobe();
+            Workshop();
             var menuCam = New("MenuCamera");
             Add<Camera>(menuCam);
             NestFilterGates(cam.AddComponent<FilterControlCamera>(), menuCam.AddComponent<FilterControlCamera>());

@@ -1,5 +1,6 @@
 using System.IO;
 using Host;
+using Steamworks;
 using UnityEngine;
 using Xunit;
 using Achievement = SteamManager.Achievement;
@@ -46,6 +47,48 @@ namespace Tests
             Assert.Equal("0", Find<UILabel>("LabelPicturesCount").text);
             Assert.Equal(1, Steam.m_photo_published);
             Assert.DoesNotContain(Said, l => l.StartsWith("Error"));
+        }
+
+        [Fact]
+        public void WorkshopSkinChosenInTheFileBrowserIsUploadedAndItsPageOpens()
+        {
+            Png("skins/tiger.png", 32);
+            Png("skins/tiger_preview.png", 16);
+            string cwd = Directory.GetCurrentDirectory();
+            try
+            {
+                // The browser starts in the working folder.
+                Directory.SetCurrentDirectory(Dir);
+                Run("load Nest", "wait 2");
+                NetworkHelper.Instance.main_player.transform.position = new Vector3(4f, 0f, 2.9f);
+                Run("key E", "wait 2", "click TabWorkshop");
+                Assert.Equal("WorkshopSkinPreview", Find<UITexture>("SkinDefault/Preview").mainTexture.name);
+
+                // The skin: skins/ then tiger.png; the preview: skins/ then tiger_preview.png.
+                Run("click ButtonBrowseSkin", "wait 0.3", "click ItemF0", "click OpenButton", "frames 3", "click ItemF0", "click ActionButton", "frames 2");
+                Run("click ButtonBrowsePreview", "wait 0.3", "click ItemF0", "click OpenButton", "frames 3", "click ItemF1", "click ActionButton", "frames 2");
+            }
+            finally
+            {
+                Directory.SetCurrentDirectory(cwd);
+            }
+            Assert.False(Commands.Obj("DirectoryFinderWidget_Unity").activeSelf);
+            Assert.Equal(32, Find<UITexture>("ImageSkin").mainTexture.width);
+            Assert.Equal(16, Find<UITexture>("ImagePreview").mainTexture.width);
+
+            Run("type InputItemName Tiger", "click ButtonUploadWs", "frames 5");
+            PublishedFileId_t item = Steam.ugcSubscribedItems[0].id;
+            Assert.Equal("http://steamcommunity.com/sharedfiles/filedetails/?id=" + item, SteamStandIn.LastOverlay);
+            Assert.True(File.Exists(Path.Combine(Dir, "steam_workshop", item.ToString(), "content", "tiger.png")));
+            Assert.True(Steam.IsAchieved(Achievement.APPRENTICE));
+            Assert.DoesNotContain(Said, l => l.StartsWith("Error"));
+        }
+
+        void Png(string name, int size)
+        {
+            string path = Path.Combine(Dir, name);
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllBytes(path, new Texture2D(size, size).EncodeToPNG());
         }
     }
 }

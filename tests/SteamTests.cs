@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using Steamworks;
 using UnityEngine;
 using Xunit;
@@ -80,34 +79,6 @@ namespace Tests
             Assert.Equal(5000, entries[1].m_nScore);
             Assert.Equal(2, entries[1].m_nGlobalRank);
             Assert.Equal("Rival", Steam.friendImages[entries[0].m_steamIDUser].name);
-        }
-
-        [Fact]
-        public void WorkshopUploadEndsOnTheNewItemsPageAndUnlocksApprentice()
-        {
-            var button = new GameObject("ButtonUploadWs");
-            button.AddComponent<BoxCollider>();
-            new GameObject("Label").AddComponent<UILabel>().transform.parent = button.transform;
-            var upload = button.AddComponent<ButtonUploadWs>();
-            upload.itemName = new GameObject("InputName").AddComponent<UIInput>();
-            upload.itemDesc = new GameObject("InputDesc").AddComponent<UIInput>();
-            upload.pathToSkin = Png("skins/tiger.png", 32);
-            upload.pathToPreview = Png("preview.png", 16);
-
-            Run("type InputName Tiger", "click ButtonUploadWs", "frames 5");
-
-            PublishedFileId_t item = Steam.ugcSubscribedItems[0].id;
-            Assert.Equal("http://steamcommunity.com/sharedfiles/filedetails/?id=" + item, SteamStandIn.LastOverlay);
-            Assert.True(Steam.IsAchieved(Achievement.APPRENTICE));
-            Assert.True(button.collider.enabled);
-        }
-
-        string Png(string name, int size)
-        {
-            string path = Path.Combine(Dir, name);
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
-            File.WriteAllBytes(path, new Texture2D(size, size).EncodeToPNG());
-            return path;
         }
     }
 }

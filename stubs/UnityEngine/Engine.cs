@@ -142,6 +142,7 @@ namespace UnityStub
 			loadedLevel = SceneNames.IndexOf(name);
 			loadedLevelName = name;
 			levelLoadTime = time;
+			LightmapSettings.lightmaps = new LightmapData[0]; // a scene brings its own lightmaps, or none
 			BeginBuild();
 			bool known;
 			try { known = SceneSetup != null && SceneSetup(name); }

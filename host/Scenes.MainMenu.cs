@@ -56,6 +56,7 @@ namespace Host
             Add<InputPaste>(key);
             Add<ButtonPasteKey>(Button("ButtonPasteKey", register, "Paste"));
             Add<ButtonRegisterCancel>(Button("ButtonRegisterCancel", register, "Cancel"));
+            MainMenuExtras();
         }
 
         // Volume and camera sliders (the label carries GuiSettingsVolume, the slider sends it OnSliderChange),

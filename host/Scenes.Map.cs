@@ -62,6 +62,7 @@ namespace Host
             }
             main.SetActive(false);
             multi.SetActive(false);
+            MapExtras();
         }
 
         // "Ranks": the island's five places (avatar, "#rank name score", tooltip) in "FriendsScore",

@@ -90,6 +90,7 @@ namespace Host
             Add<UpdateTable>(counters);
             Add<EggsGoldCount>(Label("LabelGold", counters).gameObject);
             Add<EggsNormalCount>(Label("LabelEggs", counters).gameObject);
+            NestExtras();
         }
 
         // The photo camera under the main camera (Screenshot) and the photo dialog it opens (ButtonScreenshot,

@@ -1,0 +1,163 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Host;
+using Steamworks;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    // Issue 17: saved settings a player changes, applied at the next start (J3), and the world's small rules.
+    public class SettingsTests : GameTest
+    {
+        static GameObject Player { get { return NetworkHelper.Instance.main_player; } }
+
+        // The camera's yaw after one frame of the mouse moved right on island 1.
+        float Turn()
+        {
+            Run("load level1", "frames 5");
+            float before = Camera.main.transform.eulerAngles.y;
+            Run("axis Mouse X 1", "frames 1", "axis Mouse X 0");
+            return (Camera.main.transform.eulerAngles.y - before + 540f) % 360f - 180f;
+        }
+
+        [Fact]
+        public void QualityChosenInTheMenuIsAppliedAtTheNextStart()
+        {
+            Run("set PopupQuality Simple");
+            Restart();
+            Assert.Equal(2, QualitySettings.GetQualityLevel());
+            Assert.Equal("Simple", Find<UIPopupList>("PopupQuality").selection);
+        }
+
+        [Fact]
+        public void CameraSensitivityIsAppliedAtTheNextStart()
+        {
+            float normal = Turn();
+            Run("load MainMenu", "set CameraSensSlider 0.8");
+            Restart();
+            Assert.NotEqual(0f, normal);
+            Assert.Equal(2f * normal, Turn(), 3);
+        }
+
+        [Fact]
+        public void FilterChosenInTheNestIsAppliedAtTheNextStart()
+        {
+            UnityEngine.Object.FindObjectOfType<SteamManager>().UnlockPhotoFilter(2);
+            Run("load Nest", "frames 2");
+            Player.transform.position = Commands.Obj("FilterNegative").transform.position + Vector3.forward;
+            Run("touch FilterNegative Ostrich1", "stay FilterNegative Ostrich1");
+            Restart();
+            Assert.Equal("Lut2", Find<ColorCorrectionLut>("Main Camera").lutTexture.name);
+            Assert.True(Find<ColorCorrectionLut>("Main Camera").enabled);
+            Assert.False(Find<ColorCorrectionCurves>("Main Camera").enabled);
+        }
+
+        [Fact]
+        public void BoundPhotoKeyIsShownAtTheNextStart()
+        {
+            Run("click ButtonKeyPhoto", "frames 3", "key P", "frames 2");
+            Restart();
+            Assert.Equal("P", Find<UILabel>("CameraHotKeyLabel").text);
+        }
+
+        [Fact]
+        public void SoundVolumeIsAppliedToTheIslandSoundsAndAMissingBundleLeavesThemSilent()
+        {
+            Run("set SoundSlider 0.2");
+            Restart();
+            Run("load level1", "wait 2");
+            var surf = Find<AudioSource>("Surf");
+            Assert.Equal(0.2f * Find<SoundControl>("Surf").SoundMod, surf.volume, 3);
+            Assert.Null(surf.clip);
+            Assert.False(surf.isPlaying);
+        }
+
+        [Fact]
+        public void TerrainAndLightmapsAreKeptAcrossScenesAndTheTerrainIsOffInTheNest()
+        {
+            Terrain terrain = Find<Terrain>("IslandTerrain");
+            Run("load level1", "frames 1");
+            Assert.Same(terrain, Find<Terrain>("IslandTerrain"));
+            Assert.True(terrain.enabled);
+            Assert.Equal(2, LightmapSettings.lightmaps.Length);
+            Run("load Nest", "frames 1");
+            Assert.False(terrain.enabled);
+            Assert.False(terrain.collider.enabled);
+            Run("load level2", "frames 1");
+            Assert.True(terrain.enabled && terrain.collider.enabled);
+        }
+
+        [Fact]
+        public void CompanionFallenBelowTheWorldIsHidden()
+        {
+            SteamUserStats.SetStat("comp_0", 0);
+            SteamUserStats.StoreStats();
+            Restart();
+            Run("load level1", "frames 5");
+            GameObject chicken = UnityEngine.Object.FindObjectsOfType<AiChicken>().Single(c => c.isCompanion).gameObject;
+            Run("frames 5");
+            Assert.True(chicken.activeSelf);
+            chicken.transform.position = new Vector3(2f, -1f, 2f);
+            Run("frames 1");
+            Assert.False(chicken.activeSelf);
+        }
+
+        [Fact]
+        public void ClockStartsAgainOnEachIsland()
+        {
+            Run("load level1", "wait 5.5");
+            Assert.Equal("00:05", Find<UILabel>("LabelTime").text);
+            Run("load level2", "wait 2.5");
+            Assert.Equal("00:02", Find<UILabel>("LabelTime").text);
+        }
+
+        [Fact]
+        public void RainFollowsTheOstrichOnTheWater()
+        {
+            Run("load level1", "frames 5", "hold D", "hold W", "wait 1", "release D", "release W", "frames 1");
+            Vector3 rain = Commands.Obj("Rain").transform.position, ostrich = Player.transform.position;
+            Assert.True(ostrich.x > 1f && ostrich.z > 1f);
+            Assert.Equal(Commands.Obj("Water").transform.position.y, rain.y);
+            Assert.True(Vector3.Distance(new Vector3(ostrich.x, rain.y, ostrich.z), rain) < 0.05f);
+        }
+
+        // The map's camera sends messages nothing receives (jobs.md F6 and the ODD ones beside it).
+        static readonly string[] KnownMapErrors =
+        {
+            "Error: SendMessage ActivateButton has no receiver!", "Error: SendMessage MoveCamera has no receiver!",
+            "Error: SendMessage UnlockButton has no receiver!",
+        };
+
+        static readonly Type[] Scripts =
+        {
+            typeof(ChangeResolution), typeof(CameraSettings), typeof(FpsCounter), typeof(FilterControlCamera), typeof(WowCamera),
+            typeof(ShowHint), typeof(PopupQuality), typeof(CameraHotKey), typeof(LabelInstructionsRotate), typeof(InputDeviceOi),
+            typeof(ButtonClickOnCommand), typeof(AmbientControl), typeof(SoundControl), typeof(Underwater), typeof(Rain),
+            typeof(DontDestroy), typeof(ScrollUV), typeof(MoveGuiTexture), typeof(CombineChildren), typeof(RandomColor),
+            typeof(RandomNoSound), typeof(ParticleMagnet), typeof(MoveObject), typeof(MoveRandom), typeof(MoveRandomEx),
+            typeof(MoveToPlayer), typeof(DestroyOutOfWorld), typeof(FireOnTrigger), typeof(HitToParent), typeof(OstrichInCameraAI),
+            typeof(AnimationExtras), typeof(EnergyBarValueChangerNGUI), typeof(AUtoHidePanel), typeof(LabelcomletePercentRounded),
+            typeof(LabelTime), typeof(LifeBarControl), typeof(UpdateGrid), typeof(UpdateTable), typeof(FriendScoreControl),
+            typeof(GamePlusControl), typeof(PercentMenu), typeof(iTweenCameraFadeIn),
+        };
+
+        [Fact]
+        public void EachSceneRuns600FramesWithItsScriptsAndNoException()
+        {
+            var seen = new HashSet<Type>();
+            foreach (string scene in new[] { "MainMenu", "map", "level1", "Nest" })
+            {
+                Run("load " + scene);
+                foreach (GameObject go in UnityStub.Engine.AllObjects())
+                    foreach (Component c in go.GetComponents<Component>()) seen.Add(c.GetType());
+                // The companion chicken is spawned only for a player who owns one: its prefab carries the script.
+                if (UnityStub.Engine.GetPrefab("ChickenCompanion").GetComponent<DestroyOutOfWorld>() != null) seen.Add(typeof(DestroyOutOfWorld));
+                Run("frames 600");
+            }
+            Assert.DoesNotContain(Scripts, t => !seen.Contains(t));
+            Assert.DoesNotContain(Said, l => (l.StartsWith("Error") || l.Contains("Exception")) && !KnownMapErrors.Contains(l));
+        }
+    }
+}

@@ -34,6 +34,7 @@ namespace Host
             IslandCamera();
             IslandPhotos();
             World();
+            IslandExtras();
         }
 
         // NGUI's root with its own camera on the UI layer (the message panel finds it for its fireworks).

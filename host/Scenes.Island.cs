@@ -32,7 +32,9 @@ namespace Host
             MessagesMenu(ui);
             EndScreen(ui);
             IslandCamera();
+            IslandPhotos();
             World();
+            IslandExtras();
             Collecting(id, ui);
         }
 

@@ -80,6 +80,7 @@ namespace Host
             Add<iTweenCameraFadeIn>(cam);
             PhotoCamera(cam);
             Wardrobe();
+            Workshop();
             var menuCam = New("MenuCamera");
             Add<Camera>(menuCam);
             NestFilterGates(cam.AddComponent<FilterControlCamera>(), menuCam.AddComponent<FilterControlCamera>());
@@ -90,6 +91,7 @@ namespace Host
             Add<UpdateTable>(counters);
             Add<EggsGoldCount>(Label("LabelGold", counters).gameObject);
             Add<EggsNormalCount>(Label("LabelEggs", counters).gameObject);
+            NestExtras();
         }
 
         // The photo camera under the main camera (Screenshot) and the photo dialog it opens (ButtonScreenshot,

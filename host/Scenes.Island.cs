@@ -33,6 +33,7 @@ namespace Host
             EndScreen(ui);
             IslandCamera();
             World();
+            Creatures(id);
         }
 
         // NGUI's root with its own camera on the UI layer (the message panel finds it for its fireworks).

@@ -120,8 +120,9 @@ namespace UnityEngine
 	{
 		internal override Bounds WorldBounds()
 		{
+			float top = transform.position.y;
 			Bounds b = new Bounds();
-			b.SetMinMax(new Vector3(-100000f, -1f, -100000f), new Vector3(100000f, 0f, 100000f));
+			b.SetMinMax(new Vector3(-100000f, top - 1f, -100000f), new Vector3(100000f, top, 100000f));
 			return b;
 		}
 	}
@@ -146,15 +147,25 @@ namespace UnityEngine
 			Transform t = transform;
 			Vector3 from = t.position, to = from + motion;
 			CollisionFlags flags = CollisionFlags.None;
-			if (to.y < 0f)
+			Terrain land = Terrain.activeTerrain;
+			float ground = land != null ? land.transform.position.y : 0f;
+			if (to.y < ground)
 			{
-				to.y = 0f;
+				to.y = ground;
 				flags = CollisionFlags.Below;
 			}
 			t.position = to;
-			isGrounded = flags == CollisionFlags.Below || (to.y <= 1e-4f && motion.y <= 0f);
+			isGrounded = flags == CollisionFlags.Below || (to.y <= ground + 1e-4f && motion.y <= 0f);
 			float dt = Time.deltaTime;
 			velocity = dt > 0f ? (to - from) / dt : Vector3.zero;
+			// Nothing blocks the move, but the solid colliders the controller now touches are reported as Unity does.
+			Bounds me = WorldBounds();
+			foreach (Object o in FindObjectsOfType(typeof(Collider)))
+			{
+				Collider c = (Collider)o;
+				if (c != this && c.enabled && !c.isTrigger && c.gameObject.activeInHierarchy && c.WorldBounds().Intersects(me))
+					SendMessage("OnControllerColliderHit", new ControllerColliderHit(this, c), SendMessageOptions.DontRequireReceiver);
+			}
 			return flags;
 		}
 	}

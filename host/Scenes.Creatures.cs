@@ -24,6 +24,7 @@ namespace Host
             for (int i = 0; i < Breakables.GetLength(0); i++)
                 Breakable((string)Breakables[i, 0], (string)Breakables[i, 1], (int)Breakables[i, 2], new Vector3(-12 + 3 * i, 0, YardZ), yard);
             Tag(New("Bush", yard), "Exploder").transform.position = new Vector3(-11, 0, YardZ);
+            Trigger("HangingEgg", "Some", new Vector3(0, 1.6f, YardZ - 4), yard, 0.2f);
             Palm("Palm", new Vector3(6, 0, YardZ), yard);
             PalmSkeleton(new Vector3(10, 0, YardZ), new Vector3(10, 0, YardZ + 4));
             Pumpkin(new Vector3(12, 0, YardZ), yard);
@@ -115,7 +116,7 @@ namespace Host
             Add<iTweenPath>(go).nodes.AddRange(new[] { at, to });
             var body = Trigger("SkeletonBody", "Enemy", at, go, 0.8f);
             body.layer = 0;
-            Clips(Add<Animation>(body), "idle", "run");
+            Loops(Add<Animation>(body), "idle", "run");
             Add<AiSkeleton>(go).transEnemies = new[] { body.transform };
         }
 
@@ -150,7 +151,7 @@ namespace Host
             Add<SphereCollider>(shark).isTrigger = true;
             Add<PhotonView>(shark);
             Add<iTweenPath>(shark).nodes.AddRange(new[] { new Vector3(-40, -0.5f, 40), new Vector3(-40, -0.5f, 60), new Vector3(-20, -0.5f, 60), new Vector3(-40, -0.5f, 40) });
-            Clips(Add<Animation>(shark), "Animation");
+            Loops(Add<Animation>(shark), "Animation");
             Add<AiShark>(shark);
         }
 
@@ -173,6 +174,7 @@ namespace Host
             HighGround(13);
             Nest("ChickenNest", ChickenPrefab(), new Vector3(-10, 14, 10));
             Nest("LobsterNest", LobsterPrefab(), new Vector3(10, 14, 10));
+            Lobster("Lobster").transform.position = new Vector3(0, 13.05f, 5);
             Trigger("Gate1", "Gate", new Vector3(-5, 13, 20), null, 1.5f);
             Trigger("Gate2", "Gate", new Vector3(5, 13, 20), null, 1.5f);
         }
@@ -224,11 +226,18 @@ namespace Host
         {
             GameObject old = Engine.GetPrefab("Lobster");
             if (old != null) return old;
-            var go = Creature("Lobster", "Enemy", "idle", "idle2", "move", "move2", "die");
+            var go = Lobster("Lobster");
+            Engine.RegisterPrefab(go.name, Engine.MakePrefab(go));
+            return go;
+        }
+
+        static GameObject Lobster(string name)
+        {
+            var go = Creature(name, "Enemy", "idle", "idle2", "move", "move2");
+            Clips(go.animation, "die");
             var ai = Add<AiLobster>(go);
             ai.FallSandSound = Clip("FallSand");
             ai.FallWaterSound = Clip("FallWater");
-            Engine.RegisterPrefab(go.name, Engine.MakePrefab(go));
             return go;
         }
 
@@ -241,9 +250,16 @@ namespace Host
             var sc = Add<SphereCollider>(go);
             sc.center = new Vector3(0, 0.3f, 0);
             sc.radius = 0.3f;
-            Clips(Add<Animation>(go), clips);
+            Loops(Add<Animation>(go), clips);
             Add<ParticleSystem>("Ripple", go);
             return go;
+        }
+
+        // Walking and idling clips loop.
+        static Animation Loops(Animation anim, params string[] names)
+        {
+            foreach (string name in names) Clips(anim, name).GetClip(name).wrapMode = WrapMode.Loop;
+            return anim;
         }
 
         // The ring of the City of Lost Chickens (a collectible; Resources.Load "ChickenRing" for the partner's drop).

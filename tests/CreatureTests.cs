@@ -164,5 +164,131 @@ namespace Tests
             Run("touch ChickenRing(Clone) Ostrich1", "frames 1");
             Assert.True(Achieved("CHICK_ISLAND"));
         }
+    
+        [Fact]
+        public void SkeletonWaitsThenWalksItsPathAndBack()
+        {
+            Run("load level1", "wait 2.5");
+            Transform skeleton = Commands.Obj("PalmSkeleton").transform;
+            Assert.Equal(-10f, skeleton.position.z);
+            Assert.True(Commands.Obj("SkeletonBody").animation.IsPlaying("idle"));
+            Run("wait 0.9");
+            Assert.InRange(skeleton.position.z, -9.5f, -6.5f);
+            Assert.True(Commands.Obj("SkeletonBody").animation.IsPlaying("run"));
+            Run("wait 2");
+            Assert.Equal(-6f, skeleton.position.z, 3);
+            Run("wait 3");
+            Assert.Equal(-10f, skeleton.position.z, 3);
+        }
+
+        [Fact]
+        public void SharkCirclesItsPathAndFishJumpUntilTheySinkBelowTheWater()
+        {
+            Run("load level2", "wait 2");
+            Transform shark = Commands.Obj("Shark").transform;
+            Assert.InRange(shark.position.z, 48f, 52f);
+            Run("wait 13.66");
+            Assert.InRange(shark.position.z, 48f, 52f);
+            Assert.Equal(-40f, shark.position.x, 3);
+
+            Transform fish = Commands.Obj("Fish01").transform;
+            float top = 0f;
+            for (int i = 0; i < 150; i++)
+            {
+                Run("frames 1");
+                top = Mathf.Max(top, fish.position.y);
+            }
+            Assert.True(top > 2f);
+            fish.position = new Vector3(fish.position.x, -1f, fish.position.z);
+            Run("frames 2");
+            Assert.False(fish.gameObject.activeSelf);
+            Assert.Contains("[HUD HUDBars] Bonus Lost", Said);
+        }
+
+        [Fact]
+        public void NestChickensWanderAroundTheirNest()
+        {
+            Run("load level13", "wait 6");
+            GameObject chicken = Spawned("Chicken");
+            Vector3 was = chicken.transform.position;
+            Run("wait 20");
+            Assert.NotEqual(was, chicken.transform.position);
+            foreach (AiChicken c in Object.FindObjectsOfType<AiChicken>())
+                Assert.InRange(Vector3.Distance(c.transform.position, Commands.Obj("ChickenNest").transform.position), 0f, 7f);
+        }
+
+        [Fact]
+        public void AStompStunsALobsterForFiveSeconds()
+        {
+            Run("load level13", "wait 2");
+            Transform lobster = Commands.Obj("Lobster").transform;
+            Ostrich.transform.position = lobster.position - Vector3.up * 0.05f;
+            Run("key Space", "wait 0.3", "touch Lobster rToe", "frames 1");
+            Vector3 stunned = lobster.position;
+            Assert.Equal("Untagged", lobster.tag);
+            Assert.True(lobster.animation.IsPlaying("die"));
+            Run("wait 4.5");
+            Assert.Equal(stunned, lobster.position);
+            Run("wait 1");
+            Assert.Equal("Enemy", lobster.tag);
+            Run("wait 8");
+            Assert.NotEqual(stunned, lobster.position);
+        }
+
+        [Fact]
+        public void CloudPlatformsFadeSoonerAtHigherDifficulty()
+        {
+            SteamUserStats.SetStat("difficulty", 2);
+            SteamUserStats.StoreStats();
+            Restart();
+            Run("load level11", "wait 2");
+            Assert.Equal(0.4f, Commands.Obj("Cloud1").renderer.material.GetColor("_TintColor").a, 1);
+            Run("wait 12");
+            Assert.True(Commands.Obj("Cloud1").activeSelf);
+            Run("wait 2");
+            Assert.False(Commands.Obj("Cloud1").activeSelf);
+            Assert.True(Commands.Obj("CloudStatic").activeSelf);
+        }
+
+        [Fact]
+        public void TheHeadPicksWhatHangsWithinItsReach()
+        {
+            Run("load level1", "wait 1", "touch head HangingEgg", "frames 1");
+            Assert.False(Commands.Obj("HangingEgg").activeSelf);
+            Assert.Contains("[HUD HUDTextScore] 50", Said);
+        }
+
+        [Fact]
+        public void J57_FinishOnIslandElevenRollsTheCreditsAndCountsTheGame()
+        {
+            Run("load level11", "wait 2", "touch Ostrich1 Finish", "wait 3");
+            Assert.True(GameManagerGlobal.IsGrandFinale);
+            Assert.True(Commands.Obj("CreditsPanel").activeSelf);
+            Assert.False(Commands.Obj("MenuCredits").activeSelf);
+            Assert.Equal("AdditionalMusic", Find<AudioSource>("ClientServer").clip.name);
+            Assert.True(Achieved("GRAND_FINALE"));
+            Assert.Contains("filters=8", SteamStandIn.Describe());
+            Vector3 cam = Camera.main.transform.position;
+            Run("wait 1");
+            Assert.Equal(3f, Camera.main.transform.position.y, 3);
+            Assert.NotEqual(cam, Camera.main.transform.position);
+
+            Run("key Escape", "wait 1");
+            Assert.False(Commands.Obj("CreditsPanel").activeSelf);
+            Assert.True(Commands.Obj("MenuEndScreen").activeSelf);
+            Assert.Contains("games_completed=1", SteamStandIn.Describe());
+        }
+
+        [Fact]
+        public void J57_LabyrinthsGrowAroundTheOstrichAsItMoves()
+        {
+            Run("load level11", "wait 2");
+            Assert.Single(Engine.AllObjects().Where(g => g.name.StartsWith("Floor")));
+            int platforms = Engine.AllObjects().Count(g => g.name.StartsWith("Platform"));
+            Run("hold D", "wait 5", "release D", "frames 5");
+            float x = Ostrich.transform.position.x;
+            Assert.Contains(Engine.AllObjects(), g => g.name.StartsWith("Floor") && g.transform.position.x > x);
+            Assert.True(Engine.AllObjects().Count(g => g.name.StartsWith("Platform")) > platforms);
+        }
     }
 }

@@ -9,7 +9,7 @@ namespace Host
     // nests of island 13, and the grand finale (clouds, labyrinths, credits) on island 11.
     public static partial class Scenes
     {
-        // Things to kick: a row south of the start, 3 apart (the exploder reaches 2), then the palm and its skeleton.
+        // Things to kick, in a row south of the start, 3 apart (a kick's blast reaches 2): name, tag, life.
         static readonly object[,] Breakables =
         {
             { "Amphora", "Amphora", 10 }, { "Chest", "Chest", 100 }, { "Fence", "Fence", 15 },
@@ -23,7 +23,7 @@ namespace Host
             var yard = New("KickYard");
             for (int i = 0; i < Breakables.GetLength(0); i++)
                 Breakable((string)Breakables[i, 0], (string)Breakables[i, 1], (int)Breakables[i, 2], new Vector3(-12 + 3 * i, 0, YardZ), yard);
-            Tag(New("Bush", yard), "Exploder").transform.position = new Vector3(-11, 0, YardZ);
+            Tag(New("Bush", yard), "Exploder").transform.position = new Vector3(-12.5f, 0, YardZ);
             Trigger("HangingEgg", "Some", new Vector3(0, 1.6f, YardZ - 4), yard, 0.2f);
             Palm("Palm", new Vector3(6, 0, YardZ), yard);
             PalmSkeleton(new Vector3(10, 0, YardZ), new Vector3(10, 0, YardZ + 4));
@@ -138,7 +138,8 @@ namespace Host
             ai.FallWaterSound = Clip("FallWater");
         }
 
-        // Fish jumping on the shore (fast ones) and a shark circling in the sea.
+        // Fish jumping on the shore (fast ones, high enough that the dip after a jump keeps them out of the water),
+        // and a shark circling in the sea.
         static void Sea()
         {
             for (int i = 0; i < 3; i++)
@@ -155,7 +156,7 @@ namespace Host
             Add<AiShark>(shark);
         }
 
-        // Islands 10 and 13 lie high (their birds are lost below 10 and 13): the ground is raised.
+        // Islands 10 and 13 lie high (their birds are lost below 10 and 13): the terrain, and so the ground, is raised.
         static void HighGround(float height)
         {
             GameObject.Find("Terrain").transform.position = new Vector3(0, height, 0);
@@ -299,12 +300,13 @@ namespace Host
             maze.StartFloor = Floor("MazeStart", false);
             maze.StartFloor.transform.position = new Vector3(0, 100, 0);
             maze.Prefab1 = Engine.MakePrefab(Tag(New("Flower"), "Exploder"));
-            maze.Prefab2 = Engine.MakePrefab(Breakable("MazeAmphora", "Amphora", 10, Vector3.zero, null).gameObject);
             maze.Prefab3 = Engine.MakePrefab(Tag(New("Bush3"), "Exploder"));
             maze.Prefab4 = Engine.MakePrefab(Tag(New("Bush4"), "Exploder"));
-            var egg = New("MazeEgg");
-            egg.SetActive(false);
-            maze.Prefab5 = Engine.MakePrefab(egg);
+            LifeManager pickup = Breakable("MazeAmphora", "Amphora", 10, Vector3.zero, null);
+            pickup.PopupObject.transform.parent = null;
+            maze.Prefab5 = Engine.MakePrefab(pickup.PopupObject);
+            pickup.PopupObject = null;
+            maze.Prefab2 = Engine.MakePrefab(pickup.gameObject);
 
             var credits = Ui("MenuCredits", GameObject.Find("UI Root"));
             Label("LabelCreditsHint", credits, "Press Cancel to skip");

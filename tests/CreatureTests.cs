@@ -28,7 +28,8 @@ namespace Tests
         }
 
         // Kicks, and stands the ostrich (facing +z, as it starts) one step before the target just before the hit
-        // lands, 0.8 s after the key (creatures walk); the next kick may come 1.5 s after this one.
+        // lands, 0.8 s after the key (creatures walk). A kick comes 1.5 s after the last one at the soonest, and
+        // not in the game's first 1.5 s (hence the tests' "wait 2" before kicking).
         void Kick(string target)
         {
             Run("key E", "wait 0.7");

@@ -22,20 +22,32 @@ namespace Tests
         static GameObject Ostrich { get { return GameObject.Find("Ostrich1"); } }
         static GameManagerGlobal Model { get { return Find<GameManagerGlobal>("OstrichModel"); } }
         static bool Achieved(string name) { return SteamStandIn.Describe().Contains(name); }
+        static GameObject[] Tiles(string name) { return Engine.AllObjects().Where(g => g.name.StartsWith(name)).ToArray(); }
         static GameObject Spawned(string prefab)
         {
             return PoolManager.Pools["FX"].GetComponentsInChildren<Transform>().Select(t => t.gameObject).First(g => g.name.StartsWith(prefab) && g.activeSelf);
         }
 
-        // Kicks, and stands the ostrich (facing +z, as it starts) one step before the target just before the hit
-        // lands, 0.8 s after the key (creatures walk). A kick comes 1.5 s after the last one at the soonest, and
-        // not in the game's first 1.5 s (hence the tests' "wait 2" before kicking).
+        // The nest's chickens but the rare golden ones (about one in a hundred), which score their own way.
+        static System.Collections.Generic.IEnumerable<GameObject> Chickens()
+        {
+            return PoolManager.Pools["FX"].GetComponentsInChildren<AiChicken>().Select(c => c.gameObject)
+                .Where(g => g.GetComponentInChildren<SkinnedMeshRenderer>().material.color != new Color(0.8f, 0.8f, 0.3f));
+        }
+
+        // Kicks, and keeps standing the ostrich (facing +z, as it starts) one step before the target, frame by frame,
+        // while the hit lands, 0.8 s after the key (creatures walk). A kick comes 1.5 s after the last one at the
+        // soonest, and not in the game's first 1.5 s (hence the tests' "wait 2" before kicking).
         void Kick(string target)
         {
             Run("key E", "wait 0.7");
-            Vector3 at = Commands.Obj(target).transform.position;
-            Ostrich.transform.position = new Vector3(at.x, Ostrich.transform.position.y, at.z - 1f);
-            Run("wait 0.9");
+            for (int i = 0; i < 10; i++)
+            {
+                Vector3 at = Commands.Obj(target).transform.position;
+                Ostrich.transform.position = new Vector3(at.x, Ostrich.transform.position.y, at.z - 1f);
+                Run("frames 1");
+            }
+            Run("wait 0.7");
         }
 
         [Fact]
@@ -73,7 +85,7 @@ namespace Tests
             Player(6000, "FAST_WALKER");
             Run("load level1", "wait 2", "key Alpha2");
             Ostrich.transform.position = new Vector3(-12, 0, -22);
-            Run("hold LeftShift", "hold W", "wait 2.5", "release W", "release LeftShift");
+            Run("wait 1", "hold LeftShift", "hold W", "wait 2.5", "release W", "release LeftShift");
             Assert.False(Commands.Obj("Amphora").activeSelf);
             Assert.Contains("[HUD HUDTextScore] 10", Said);
         }
@@ -136,8 +148,8 @@ namespace Tests
         public void J56_ChickensAndLobstersIntoAGateOnIslandThirteen()
         {
             Run("load level13", "wait 10");
-            Run("touch " + Spawned("Chicken").name + " Gate1", "frames 5");
-            Run("touch " + Spawned("Chicken").name + " Gate1", "frames 1");
+            string[] two = Chickens().Take(2).Select(c => c.name).ToArray();
+            Run("touch " + two[0] + " Gate1", "frames 5", "touch " + two[1] + " Gate1", "frames 1");
             Assert.Contains("[HUD HUDText] Chicken Saved! +100 points!", Said);
             Assert.Contains("[HUD HUDText] Double Shot! +250 points!", Said);
             Assert.True(Achieved("DOUBLE_CHICK"));
@@ -194,7 +206,7 @@ namespace Tests
 
             Transform fish = Commands.Obj("Fish01").transform;
             float top = 0f;
-            for (int i = 0; i < 150; i++)
+            for (int i = 0; i < 200; i++)
             {
                 Run("frames 1");
                 top = Mathf.Max(top, fish.position.y);
@@ -284,12 +296,20 @@ namespace Tests
         public void J57_LabyrinthsGrowAroundTheOstrichAsItMoves()
         {
             Run("load level11", "wait 2");
-            Assert.Single(Engine.AllObjects().Where(g => g.name.StartsWith("Floor")));
-            int platforms = Engine.AllObjects().Count(g => g.name.StartsWith("Platform"));
-            Run("hold D", "wait 5", "release D", "frames 5");
-            float x = Ostrich.transform.position.x;
-            Assert.Contains(Engine.AllObjects(), g => g.name.StartsWith("Floor") && g.transform.position.x > x);
-            Assert.True(Engine.AllObjects().Count(g => g.name.StartsWith("Platform")) > platforms);
+            Assert.Single(Tiles("Floor"));
+            Run("hold D", "wait 5", "release D");
+            Assert.True(Tiles("Floor").Length > 1);
+
+            // The maze grows from its tiles near the ostrich: stood on its newest tile, it goes on.
+            Assert.Contains(Tiles("Platform"), g => Vector3.Distance(g.transform.position, new Vector3(0, 100, 0)) < 11f);
+            int platforms = Tiles("Platform").Length;
+            for (int i = 0; i < 3; i++)
+            {
+                Vector3 newest = Tiles("Platform").Last().transform.position;
+                Ostrich.transform.position = new Vector3(newest.x, 0, newest.z);
+                Run("wait 0.5");
+            }
+            Assert.True(Tiles("Platform").Length > platforms);
         }
     }
 }

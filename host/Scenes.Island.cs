@@ -34,8 +34,9 @@ namespace Host
             IslandCamera();
             IslandPhotos();
             World();
-            IslandExtras();
+            Creatures(id);
             Collecting(id, ui);
+            IslandExtras();
         }
 
         // NGUI's root with its own camera on the UI layer (the message panel finds it for its fireworks).

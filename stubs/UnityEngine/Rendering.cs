@@ -160,12 +160,14 @@ namespace UnityEngine
 		{
 			get
 			{
+				// The loaded scene's own terrain comes before one kept from an earlier scene.
+				Terrain found = null;
 				foreach (Object o in FindObjectsOfType(typeof(Terrain)))
 				{
 					Terrain t = (Terrain)o;
-					if (t.enabled && t.gameObject.activeInHierarchy) return t;
+					if (t.enabled && t.gameObject.activeInHierarchy) found = t;
 				}
-				return null;
+				return found;
 			}
 		}
 

@@ -266,7 +266,7 @@ namespace Tests
         [Fact]
         public void TheHeadPicksWhatHangsWithinItsReach()
         {
-            Run("load level1", "wait 1", "touch head HangingEgg", "frames 1");
+            Run("load level1", "wait 1", "touch OstrichHead HangingEgg", "frames 1");
             Assert.False(Commands.Obj("HangingEgg").activeSelf);
             Assert.Contains("[HUD HUDTextScore] 50", Said);
         }

@@ -415,23 +415,27 @@ namespace Host
 
         static Transform FireWorksPrefab()
         {
-            GameObject old = Engine.GetPrefab("FireWorks");
-            if (old != null) return old.transform;
-            var go = New("FireWorks");
-            Add<ParticleSystem>(go);
-            Add<AudioSource>(go);
-            Engine.RegisterPrefab(go.name, Engine.MakePrefab(go));
-            return go.transform;
+            return Prefab("FireWorks", () =>
+            {
+                var go = New("FireWorks");
+                Add<ParticleSystem>(go);
+                Add<AudioSource>(go);
+                return go;
+            }).transform;
+        }
+
+        // A prefab built once per engine (prefabs outlive scene loads), registered under its name.
+        static GameObject Prefab(string name, Func<GameObject> build)
+        {
+            GameObject prefab = Engine.GetPrefab(name);
+            if (prefab == null) Engine.RegisterPrefab(name, prefab = Engine.MakePrefab(build()));
+            return prefab;
         }
 
         // The egg GameManagerGlobal drops at random "EggsProto" places (a plain egg: no special name).
         static GameObject EggPrefab()
         {
-            GameObject old = Engine.GetPrefab("Egg");
-            if (old != null) return old;
-            var go = Egg("Egg", Vector3.zero, null);
-            Engine.RegisterPrefab(go.name, Engine.MakePrefab(go));
-            return go;
+            return Prefab("Egg", () => Egg("Egg", Vector3.zero, null));
         }
 
         static GameObject Egg(string name, Vector3 at, GameObject parent)
@@ -652,76 +656,75 @@ namespace Host
         // Built once per engine (prefabs outlive scene loads); returns the prefab registered under that name.
         public static GameObject OstrichPrefab(string name = "Ostrich")
         {
-            GameObject old = Engine.GetPrefab(name);
-            if (old != null) return old;
-
-            var go = New(name);
-            go.tag = "Player";
-            Add<PhotonView>(go);
-            Add<AudioSource>(go);
-            var cc = Add<CharacterController>(go);
-            cc.height = 1.4f;
-            cc.center = new Vector3(0f, 0.7f, 0f);
-            var anim = Clips(Add<Animation>(go), OstrichClips);
-            // The kick outlasts its hit, which comes 0.8 s into the kick played at speed 1.5.
-            anim.AddClip(new AnimationClip("kick", 2f), "kick");
-
-            Add<ParticleSystem>("FeatherFX", go);
-            Add<ParticleSystem>("Ripple", go);
-            var body = Add<SkinnedMeshRenderer>("_duToonOstrich_25176", go);
-            body.sharedMaterials = new[] { new Material { name = "duToonOstrich" } };
-            var pelvis = New("Bip01 Pelvis", New("Bip01", go));
-            var head = New("head", New("Bip01 Neck", pelvis));
-            // The toes stomp lobsters and the head picks things up: small triggers the camera ignores.
-            foreach (GameObject part in new[] { New("rToe", New("Bip01 R Leg", pelvis)), New("lToe", New("Bip01 L Leg", pelvis)), head })
+            return Prefab(name, () =>
             {
-                part.layer = IgnoreRaycastLayer;
-                var sc = Add<SphereCollider>(part);
-                sc.isTrigger = true;
-                sc.radius = 0.1f;
-            }
-            New("TailMod", pelvis);
-            var hatBone = New("HatBone", head);
-            for (int i = 200; i <= 212; i++) New("Hat" + i, hatBone);
-            New("Glasses02", hatBone);
+                var go = New(name);
+                go.tag = "Player";
+                Add<PhotonView>(go);
+                Add<AudioSource>(go);
+                var cc = Add<CharacterController>(go);
+                cc.height = 1.4f;
+                cc.center = new Vector3(0f, 0.7f, 0f);
+                var anim = Clips(Add<Animation>(go), OstrichClips);
+                // The kick outlasts its hit, which comes 0.8 s into the kick played at speed 1.5.
+                anim.AddClip(new AnimationClip("kick", 2f), "kick");
 
-            var oc = Add<OstrichController>(go);
-            oc.idleAnimation = anim.GetClip("idle");
-            oc.walkAnimation = anim.GetClip("walk");
-            oc.trottAnimation = anim.GetClip("trott");
-            oc.runAnimation = anim.GetClip("run");
-            oc.runAltAnimation = anim.GetClip("runAlt");
-            oc.jumpPoseAnimation = anim.GetClip("jumpPose");
-            oc.kickAnimation = anim.GetClip("kick");
-            oc.headDownAnimation = anim.GetClip("headDown");
-            oc.danceAnimation = anim.GetClip("dance");
-            oc.ScreamSound0 = Clip("Scream0");
-            oc.ScreamSound1 = Clip("Scream1");
-            oc.ScreamSound2 = Clip("Scream2");
-            oc.HeadDownSound = Clip("HeadDown");
-            oc.HeadUpSound = Clip("HeadUp");
-            oc.FoodSound = Clip("Food");
-            oc.Bug = SmallPrefab("Bug", "Bug");
+                Add<ParticleSystem>("FeatherFX", go);
+                Add<ParticleSystem>("Ripple", go);
+                var body = Add<SkinnedMeshRenderer>("_duToonOstrich_25176", go);
+                body.sharedMaterials = new[] { new Material { name = "duToonOstrich" } };
+                var pelvis = New("Bip01 Pelvis", New("Bip01", go));
+                var head = New("head", New("Bip01 Neck", pelvis));
+                // The toes stomp lobsters and the head picks things up: small triggers the camera ignores.
+                foreach (GameObject part in new[] { New("rToe", New("Bip01 R Leg", pelvis)), New("lToe", New("Bip01 L Leg", pelvis)), head })
+                {
+                    part.layer = IgnoreRaycastLayer;
+                    var sc = Add<SphereCollider>(part);
+                    sc.isTrigger = true;
+                    sc.radius = 0.1f;
+                }
+                New("TailMod", pelvis);
+                var hatBone = New("HatBone", head);
+                for (int i = 200; i <= 212; i++) New("Hat" + i, hatBone);
+                New("Glasses02", hatBone);
 
-            var gm = Add<GameManager>(go);
-            gm.HitSound = Clip("Hit");
-            gm.HitSoundAmphora = Clip("HitAmphora");
-            gm.DirtSound = Clip("Dirt");
-            gm.DirtPrefab = Engine.MakePrefab(Add<ParticleSystem>("RoadDirt").gameObject);
-            gm.BubblePrefab = Engine.MakePrefab(Add<ParticleSystem>("OxygenBubble").gameObject);
-            gm.Skins = new Texture[11];
-            for (int i = 0; i < gm.Skins.Length; i++) gm.Skins[i] = new Texture2D(4, 4) { name = "OstrichSkin" + i };
-            gm.companion = CompanionPrefab();
+                var oc = Add<OstrichController>(go);
+                oc.idleAnimation = anim.GetClip("idle");
+                oc.walkAnimation = anim.GetClip("walk");
+                oc.trottAnimation = anim.GetClip("trott");
+                oc.runAnimation = anim.GetClip("run");
+                oc.runAltAnimation = anim.GetClip("runAlt");
+                oc.jumpPoseAnimation = anim.GetClip("jumpPose");
+                oc.kickAnimation = anim.GetClip("kick");
+                oc.headDownAnimation = anim.GetClip("headDown");
+                oc.danceAnimation = anim.GetClip("dance");
+                oc.ScreamSound0 = Clip("Scream0");
+                oc.ScreamSound1 = Clip("Scream1");
+                oc.ScreamSound2 = Clip("Scream2");
+                oc.HeadDownSound = Clip("HeadDown");
+                oc.HeadUpSound = Clip("HeadUp");
+                oc.FoodSound = Clip("Food");
+                oc.Bug = SmallPrefab("Bug", "Bug");
 
-            var hm = Add<HitManager>(go);
-            hm.HitSound = gm.HitSound;
-            hm.HitSoundAmphora = gm.HitSoundAmphora;
-            hm.HitSoundAmphora2 = Clip("HitAmphora2");
-            hm.BonusSphere = BonusSpherePrefab();
+                var gm = Add<GameManager>(go);
+                gm.HitSound = Clip("Hit");
+                gm.HitSoundAmphora = Clip("HitAmphora");
+                gm.DirtSound = Clip("Dirt");
+                gm.DirtPrefab = Engine.MakePrefab(Add<ParticleSystem>("RoadDirt").gameObject);
+                gm.BubblePrefab = Engine.MakePrefab(Add<ParticleSystem>("OxygenBubble").gameObject);
+                gm.Skins = new Texture[11];
+                for (int i = 0; i < gm.Skins.Length; i++) gm.Skins[i] = new Texture2D(4, 4) { name = "OstrichSkin" + i };
+                gm.companion = CompanionPrefab();
 
-            Add<HatControl>(go);
-            Engine.RegisterPrefab(name, Engine.MakePrefab(go));
-            return go;
+                var hm = Add<HitManager>(go);
+                hm.HitSound = gm.HitSound;
+                hm.HitSoundAmphora = gm.HitSoundAmphora;
+                hm.HitSoundAmphora2 = Clip("HitAmphora2");
+                hm.BonusSphere = BonusSpherePrefab();
+
+                Add<HatControl>(go);
+                return go;
+            });
         }
 
         static AudioClip Clip(string name) { return new AudioClip(name, 1f); }
@@ -737,24 +740,24 @@ namespace Host
         // lays the golden companion egg.
         static GameObject CompanionPrefab()
         {
-            GameObject old = Engine.GetPrefab("ChickenCompanion");
-            if (old != null) return old;
-            var go = New("ChickenCompanion");
-            go.tag = "Pumpkin"; // kicked as HitManager kicks a pumpkin: TakeControl, then HitObject
-            Add<PhotonView>(go);
-            Add<AudioSource>(go);
-            Add<Rigidbody>(go);
-            Add<SphereCollider>(go).radius = 0.3f;
-            Clips(Add<Animation>(go), "idle", "walk");
-            Add<SkinnedMeshRenderer>("ChickenMesh", go);
-            Add<ParticleSystem>("Ripple", go);
-            Add<ParticleSystem>("FeatherFX", go);
-            var ai = Add<AiChicken>(go);
-            ai.compEgg = SmallPrefab("EggYellowComp", "EggSpecial");
-            ai.FeedSound = Clip("Feed");
-            ai.KickedSound = Clip("Kicked");
-            Engine.RegisterPrefab(go.name, Engine.MakePrefab(go));
-            return go;
+            return Prefab("ChickenCompanion", () =>
+            {
+                var go = New("ChickenCompanion");
+                go.tag = "Pumpkin"; // kicked as HitManager kicks a pumpkin: TakeControl, then HitObject
+                Add<PhotonView>(go);
+                Add<AudioSource>(go);
+                Add<Rigidbody>(go);
+                Add<SphereCollider>(go).radius = 0.3f;
+                Clips(Add<Animation>(go), "idle", "walk");
+                Add<SkinnedMeshRenderer>("ChickenMesh", go);
+                Add<ParticleSystem>("Ripple", go);
+                Add<ParticleSystem>("FeatherFX", go);
+                var ai = Add<AiChicken>(go);
+                ai.compEgg = SmallPrefab("EggYellowComp", "EggSpecial");
+                ai.FeedSound = Clip("Feed");
+                ai.KickedSound = Clip("Kicked");
+                return go;
+            });
         }
 
         // A pickup thrown out by a kick (HitManager.CreateBonus): a small sphere that flies to the player.
@@ -771,15 +774,15 @@ namespace Host
         // A tagged trigger sphere, registered for Resources.Load under its name.
         static GameObject SmallPrefab(string name, string tag)
         {
-            GameObject old = Engine.GetPrefab(name);
-            if (old != null) return old;
-            var go = New(name);
-            go.tag = tag;
-            var sc = Add<SphereCollider>(go);
-            sc.isTrigger = true;
-            sc.radius = 0.2f;
-            Engine.RegisterPrefab(name, Engine.MakePrefab(go));
-            return go;
+            return Prefab(name, () =>
+            {
+                var go = New(name);
+                go.tag = tag;
+                var sc = Add<SphereCollider>(go);
+                sc.isTrigger = true;
+                sc.radius = 0.2f;
+                return go;
+            });
         }
 
         // What the ostrich collects, dodges and reads on the islands (issue 12). Every island: small pickups,
@@ -1099,11 +1102,7 @@ namespace Host
 
         static GameObject ChickenPrefab()
         {
-            GameObject old = Engine.GetPrefab("Chicken");
-            if (old != null) return old;
-            var go = Chicken("Chicken");
-            Engine.RegisterPrefab(go.name, Engine.MakePrefab(go));
-            return go;
+            return Prefab("Chicken", () => Chicken("Chicken"));
         }
 
         // A wandering chicken: kicked like a pumpkin (so tagged), into a gate for points.
@@ -1126,11 +1125,7 @@ namespace Host
 
         static GameObject LobsterPrefab()
         {
-            GameObject old = Engine.GetPrefab("Lobster");
-            if (old != null) return old;
-            var go = Lobster("Lobster");
-            Engine.RegisterPrefab(go.name, Engine.MakePrefab(go));
-            return go;
+            return Prefab("Lobster", () => Lobster("Lobster"));
         }
 
         static GameObject Lobster(string name)
@@ -1167,15 +1162,15 @@ namespace Host
         // The ring of the City of Lost Chickens (a collectible; Resources.Load "ChickenRing" for the partner's drop).
         static GameObject RingPrefab()
         {
-            GameObject old = Engine.GetPrefab("ChickenRing");
-            if (old != null) return old;
-            var go = Trigger("ChickenRing", "Untagged", Vector3.zero, null, 0.3f);
-            New("Lights", go);
-            var c = Add<Collectible>(go);
-            c.achievement = SteamManager.Achievement.CHICK_ISLAND;
-            c.ReplaceWith = EggPrefab();
-            Engine.RegisterPrefab(go.name, Engine.MakePrefab(go));
-            return go;
+            return Prefab("ChickenRing", () =>
+            {
+                var go = Trigger("ChickenRing", "Untagged", Vector3.zero, null, 0.3f);
+                New("Lights", go);
+                var c = Add<Collectible>(go);
+                c.achievement = SteamManager.Achievement.CHICK_ISLAND;
+                c.ReplaceWith = EggPrefab();
+                return go;
+            });
         }
 
         // Island 11: cloud platforms that fade (sooner at higher difficulty), two labyrinths, the boat that

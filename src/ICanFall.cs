@@ -1,7 +1,6 @@
 /// <summary>
-/// An object that falls over when it is hit.
+/// Marks an object that falls over when it is hit (FallMeDown).
 /// </summary>
 public interface ICanFall
 {
-    void HitMeOnce();
 }

@@ -359,6 +359,19 @@ namespace Host
 
         static void Island(int id)
         {
+            var ui = GameBase(id);
+            IslandCamera();
+            IslandPhotos();
+            World();
+            Creatures(id);
+            Collecting(id, ui);
+            IslandExtras();
+        }
+
+        // What GameManagerGlobal needs in every scene it runs in (islands and the Nest): OstrichModel,
+        // the HUD, the ability checkboxes and the menus; returns the UI root.
+        static GameObject GameBase(int id)
+        {
             Common("MainCamera");
             var ui = UiRoot();
             var gm = OstrichModel(id);
@@ -369,12 +382,7 @@ namespace Host
             MedalMenu(ui, gm);
             MessagesMenu(ui);
             EndScreen(ui);
-            IslandCamera();
-            IslandPhotos();
-            World();
-            Creatures(id);
-            Collecting(id, ui);
-            IslandExtras();
+            return ui;
         }
 
         // NGUI's root with its own camera on the UI layer (the message panel finds it for its fireworks).
@@ -1281,18 +1289,9 @@ namespace Host
 
         static void Nest()
         {
-            // The island base (Scenes.Island.cs) with island id 0: no score HUD is looked up, and the
-            // finish goes straight back to the main menu.
-            Common("MainCamera");
-            var ui = UiRoot();
-            var gm = OstrichModel(0);
-            Hud(ui);
-            Perks(ui);
-            PauseMenu(ui);
-            BuyLifeMenu(ui);
-            MedalMenu(ui, gm);
-            MessagesMenu(ui);
-            EndScreen(ui);
+            // The islands' base with island id 0: no score HUD is looked up, and the finish goes
+            // straight back to the main menu.
+            var ui = GameBase(0);
             Label("LabelCornerMessage", ui);
             Add<InitNest>("InitNest");
 

@@ -268,6 +268,9 @@ namespace Host
             go.mainUiControl = main;
             go.multiUiControl = multi;
 
+            IslandPopup(ui, main, multi);
+
+            var locked = new Material { name = "MarkerLocked" };
             GameObject butterfly = Engine.MakePrefab(New("Butterfly"));
             GameObject islands = New("Islands", ui), world = New("Islands3D");
             for (int id = 1; id <= 13; id++)
@@ -282,8 +285,10 @@ namespace Host
                 GameObject marker = New("MapMarker" + id, world);
                 marker.tag = "MapMarker";
                 marker.transform.position = pos;
+                Add<MeshRenderer>(marker);
                 Add<MapMarker>(marker);
                 var old = Add<iTweenMapMarker>(marker);
+                old.UnlockMaterial = locked;
                 old.MainCamera = cam;
                 old.LevelToLoad = "level" + id;
                 old.IslandId = id;
@@ -305,6 +310,21 @@ namespace Host
             main.SetActive(false);
             multi.SetActive(false);
             MapExtras();
+        }
+
+        // The island pop-up: Play starts the island the map settled on, Multi opens its co-op panel; each hides
+        // or disables both buttons (a caption and a background each).
+        static void IslandPopup(GameObject ui, GameObject main, GameObject multi)
+        {
+            GameObject popup = Ui("IslandPopup", ui);
+            var play = Button<ButtonPlayIsland>("ButtonPlayIsland", popup, "Play");
+            var online = Button<ButtonMultiGui>("ButtonMultiGui", popup, "Multi");
+            Add<UISprite>("Background", play.gameObject);
+            Add<UISprite>("Background", online.gameObject);
+            play.anotherButton = online.GetComponent<UIButton>();
+            online.anotherButton = play.GetComponent<UIButton>();
+            play.mainUiControl = online.mainUiControl = main;
+            online.multiUiControl = multi;
         }
 
         // "Ranks": the island's five places (avatar, "#rank name score", tooltip) in "FriendsScore",

@@ -176,6 +176,8 @@ public class ButtonGoIsland : MonoBehaviour {
             isCameraPositioned = true;
             ButtonActivateAndForwardEvent.currentIslandID = IslandId;
             ButtonActivateAndForwardEvent.IsButterfly = IsButterfly;
+            ButtonPlayIsland.IslandId = IslandId;
+            ButtonPlayIsland.IsButterfly = IsButterfly;
         }
     }
 

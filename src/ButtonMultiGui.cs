@@ -27,6 +27,7 @@ public class ButtonMultiGui : MonoBehaviour {
         anotherButton.isEnabled = false;
         mainUiControl.SetActive(true);
         NetworkHelper.Instance.Disconnect();
+        NetworkHelper.Instance.LevelId = ButtonPlayIsland.IslandId;
         multiUiControl.SetActive(true);
     }
 }

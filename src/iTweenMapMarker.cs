@@ -84,6 +84,11 @@ public class iTweenMapMarker : MonoBehaviour
 
     private void Start()
     {
+        if (!FindObjectOfType<SteamManager>().IsIslandUnlocked(this.IslandId))
+        {
+            this.LockMarker(false);
+        }
+
         if (this.UseColor)
         {
             iTween.ColorTo(this.gameObject, this.htColor);

@@ -96,15 +96,32 @@ namespace Tests
         }
 
         [Fact]
-        public void J23_OldMarkerGrowsOnHoverAndStartsItsIslandOnClick()
+        public void J23_OldMarkerGrowsOnHoverAndStartsItsIslandOnClickUnlessLocked()
         {
             OpenMap();
             Run("hover MapMarker1", "wait 1");
             Assert.True(GameObject.Find("MapMarker1").transform.localScale.x > 1.4f);
 
+            Run("click MapMarker5", "wait 4");
+            Assert.Equal("map", Application.loadedLevelName);
             Run("click MapMarker1", "wait 4");
             Assert.Equal("level1", Application.loadedLevelName);
             Assert.True(NetworkHelper.IsPlayerReady);
+        }
+
+        [Fact]
+        public void J24_PopupPlaysTheSettledIslandAndItsMultiMeetsThePartnerThere()
+        {
+            Win("Player", 500, 1);
+            OpenMap();
+            Run("click Checkbox1", "wait 4", "click ButtonPlayIsland", "wait 6");
+            Assert.Equal("level1", Application.loadedLevelName);
+
+            Restart();
+            Run("peer join Friend lvl=2 pwd=secret dif=0", "click ButtonPlay", "wait 8", "click ButtonMultiGui");
+            Run("type InputOpponent secret", "click ButtonMultiplayer", "wait 7");
+            Assert.Equal("level2", Application.loadedLevelName);
+            Assert.NotNull(GameObject.Find("Ostrich2"));
         }
 
         [Fact]

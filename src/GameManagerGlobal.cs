@@ -993,7 +993,8 @@ public class GameManagerGlobal : Photon.MonoBehaviour
 
 	/// <summary>
 	/// Guarded so only the first call ends the game. Time is set back to 1 because the end-screen
-	/// coroutine waits with scaled-time WaitForSeconds and would stall at timeScale 0.
+	/// coroutine waits with scaled-time WaitForSeconds and would stall at timeScale 0. The pause and
+	/// buy-life menus close, and the main camera, off while paused, takes the view back.
 	/// </summary>
 	public void GameOver()
 	{
@@ -1002,6 +1003,9 @@ public class GameManagerGlobal : Photon.MonoBehaviour
 		GameManagerGlobal.IsGameOver     = true;
         GameManagerGlobal.IsGrandFinale  = false;
         Time.timeScale                   = 1f;
+        this.pauseMenu.SetActive(false);
+        this.MenuBuyLife.SetActive(false);
+        this.MainCameraObject.SetActive(true);
 
         this.ClientServer.SendMessage("TurnMenuMusic", true);
 

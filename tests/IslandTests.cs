@@ -138,12 +138,13 @@ namespace Tests
             Run("key Escape", "click ButtonGiveUp", "frames 2");
             Assert.True(Active("MenuEndScreen"));
             Assert.True(GameManagerGlobal.IsGameOver);
+            Assert.False(Active("MenuObjects"));
         }
 
         [Fact]
         public void J46_LostLivesRespawnThenBuyLivesAtDoublingPricesThenGameOver()
         {
-            Player(0, 3);
+            Player(0, 7);
             Run("load level1", "frames 5", "hold D", "wait 1", "release D", "touch Ostrich1 Skeleton", "frames 2");
             Assert.True(Active("LostLifePanel"));
             Run("wait 3.5");
@@ -156,13 +157,13 @@ namespace Tests
             Assert.False(Active("MenuBuyLife"));
             Assert.Equal(0, SteamManager.LivesCurrent);
             Assert.Equal(2, GameManagerGlobal.LifePrice);
-            Assert.Equal(2, Object.FindObjectOfType<SteamManager>().Gold);
+            Assert.Equal(6, Object.FindObjectOfType<SteamManager>().Gold);
 
             Run("touch Ostrich1 Skeleton", "wait 3.5", "click ButtonBuyLife", "frames 2");
             Assert.Equal(4, GameManagerGlobal.LifePrice);
-            Assert.Equal(0, Object.FindObjectOfType<SteamManager>().Gold);
+            Assert.Equal(4, Object.FindObjectOfType<SteamManager>().Gold);
 
-            Run("touch Ostrich1 Skeleton", "wait 3.5");
+            Run("touch Ostrich1 Skeleton", "wait 3.5", "click ButtonNoLife", "frames 2");
             Assert.False(Active("MenuBuyLife"));
             Assert.True(Active("MenuEndScreen"));
             Assert.True(Active("LooseLabel"));

@@ -139,6 +139,9 @@ namespace Tests
             Assert.False(Player.activeSelf);
             Run("wait 5");
             Assert.Equal("MainMenu", Application.loadedLevelName);
+
+            Run("click ButtonNest", "wait 4", "key Escape", "click ButtonGiveUp", "wait 5");
+            Assert.Equal("MainMenu", Application.loadedLevelName);
             Assert.DoesNotContain(Said, l => l.StartsWith("Error"));
         }
     }

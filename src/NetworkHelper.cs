@@ -101,10 +101,10 @@ public class NetworkHelper : Photon.MonoBehaviour
     {
         if (levelName == string.Empty) return;
 
-        if (levelName == Application.loadedLevelName)
+        if (levelName == Application.loadedLevelName && main_player != null)
         {
             // Reloading the same scene moves the current player far above the level first, so it
-            // is out of the way during the delay.
+            // is out of the way during the delay. After a co-op Disconnect there is none to move.
             main_player.transform.position = new Vector3(0f, 1000f, 0f);
         }
 

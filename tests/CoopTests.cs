@@ -133,6 +133,17 @@ namespace Tests
         }
 
         [Fact]
+        public void J53_RestartInCoopReloadsTheIslandAlone()
+        {
+            PlayTogether();
+            Run("key Escape", "click ButtonRestart", "wait 6");
+            Assert.NotNull(GameObject.Find("Ostrich1"));
+            Assert.Equal("level1", Application.loadedLevelName);
+            Assert.Null(Net.player2);
+            Assert.False(PhotonNetwork.connected);
+        }
+
+        [Fact]
         public void J30_PartnerLeavesTheHudSaysSoDifficultyIsRestoredAndTheGameGoesOn()
         {
             Player(("difficulty", 1));

@@ -66,7 +66,8 @@ namespace Host
             if (verb == "join") PhotonHost.Join(p[0], PhotonHost.Props(p.Skip(1).ToArray()));
             else if (verb == "rpc") PhotonHost.Rpc(p[0], p.Skip(1).ToArray());
             else if (verb == "leave") PhotonHost.Leave();
-            else Say("peer join NAME [KEY=VALUE...] | peer rpc METHOD ARGS | peer leave");
+            else if (verb == "drop") PhotonHost.Drop();
+            else Say("peer join NAME [KEY=VALUE...] | peer rpc METHOD ARGS | peer leave | peer drop");
         }
 
         static void Say(string s) { Engine.Print(s); }

@@ -336,6 +336,7 @@ namespace Host
             Label("LabelStatus", multi);
             var connect = Button<ButtonMultiplayer>("ButtonMultiplayer", multi, "Connect");
             connect.opponentNameInput = input;
+            input.eventReceiver = connect.gameObject;
             connect.topLabel = Label("LabelTopPlayer", multi);
             var cancel = Button<ButtonCancelMulti>("ButtonCancelMulti", multi, "Cancel");
             cancel.menuMulti = multi;

@@ -210,6 +210,8 @@ public class NetworkHelper : Photon.MonoBehaviour
 	void OnJoinedLobby() {
         // LevelId starts at -1; without a level set, no room is joined or created.
         if (LevelId < 1) return;
+        // Back in the lobby from a room (Stage 3) means a same-named player was left: make an own room.
+        if (Stage == 3) { OnPhotonRandomJoinFailed(); return; }
 
         Stage = 2;
         // Matching on both lvl and pwd means only players of the same level with the same password
@@ -264,9 +266,13 @@ public class NetworkHelper : Photon.MonoBehaviour
 
 	void OnPhotonPlayerDisconnected(PhotonPlayer player) {
 		PhotonNetwork.RemoveRPCs(player);
-        GameManager gm = player2.GetComponent<GameManager>();
-        gm.DestroyCompanions();
-        player2.SetActive(false);
+        // player2 is still null when the partner leaves before its ostrich appears.
+        if (player2 != null)
+        {
+            GameManager gm = player2.GetComponent<GameManager>();
+            gm.DestroyCompanions();
+            player2.SetActive(false);
+        }
 		StartCoroutine(StopMultiPlayer());
 	}
 
@@ -277,12 +283,11 @@ public class NetworkHelper : Photon.MonoBehaviour
         if (PhotonNetwork.room.playerCount == 2)
         {
             // Two players with the same name cannot be told apart, so this side leaves and makes
-            // its own room.
+            // its own room once back in the lobby (OnJoinedLobby).
             if (PhotonNetwork.playerName.Equals(PhotonNetwork.otherPlayers[0].name))
             {
                 // if the name is the same
                 PhotonNetwork.LeaveRoom();
-                OnPhotonRandomJoinFailed();
             } else if (PhotonNetwork.room.open == true)
             {
                 PhotonNetwork.room.open = false;
@@ -302,7 +307,7 @@ public class NetworkHelper : Photon.MonoBehaviour
         }
     }
 
-    void OnDisconnectedFromServer() {
+    void OnConnectionFail(DisconnectCause cause) {
 		StartCoroutine(StopMultiPlayer());
 	}
 	

@@ -56,12 +56,17 @@ namespace Tests
         }
 
         [Fact]
-        public void J26_NoRoomMakesOneAndWaitsThenThePartnerJoinsAndTheIslandLoadsForBoth()
+        public void J26_NoRoomButOneOfTheSameNameMakesOneAndWaitsThenThePartnerJoinsAndTheIslandLoadsForBoth()
         {
             OpenPanel();
-            Connect();
+            // Only this player's namesake waits: this side leaves his room and makes its own. Enter connects.
+            Run("peer join " + SteamFriends.GetPersonaName() + " lvl=1 pwd=secret", "type InputOpponent secret", "submit InputOpponent", "wait 2");
             Assert.Equal("Waiting for your perfect match...\n", Text("LabelStatus"));
             Assert.False(Find<UIButton>("ButtonMultiplayer").isEnabled);
+            Assert.Equal(1, PhotonNetwork.room.playerCount);
+            Assert.True(PhotonNetwork.isMasterClient);
+
+            Run("peer join Rival lvl=1 pwd=other", "wait 1.5");
             Assert.Equal(1, PhotonNetwork.room.playerCount);
 
             Run("peer join Friend", "wait 1.5");
@@ -135,16 +140,23 @@ namespace Tests
         [Fact]
         public void J30_PartnerLeavesTheHudSaysSoDifficultyIsRestoredAndTheGameGoesOn()
         {
+            const string Gone = "[HUD HUDTextGlobal] Ostrich disconnected";
             Player(("difficulty", 1));
-            Run("peer join Friend lvl=1 pwd=secret dif=0");
             OpenPanel();
             Connect();
+            Run("peer join Bob", "peer leave", "wait 1");
+            Assert.Contains(Gone, Said);
+            Assert.Equal("", Text("LabelStatus"));
+            Assert.Equal(0, Net.Stage);
+
+            Run("peer join Friend lvl=1 pwd=secret dif=0", "submit InputOpponent", "wait 2");
             Assert.Equal(0, Steam.Difficulty);
             Run("wait 5");
             Assert.Equal("level1", Application.loadedLevelName);
 
+            Said.Clear();
             Run("peer leave", "wait 1");
-            Assert.Contains("[HUD HUDTextGlobal] Ostrich disconnected", Said);
+            Assert.Contains(Gone, Said);
             Assert.Equal(1, Steam.Difficulty);
             Assert.False(Active("Ostrich2"));
             Assert.False(PhotonNetwork.connected);
@@ -152,6 +164,17 @@ namespace Tests
             Run("touch Ostrich1 Egg01", "frames 2");
             Assert.Contains("[HUD HUDTextScore] 250", Said);
             Assert.DoesNotContain("[RPC -> partner] SetScoreRemoteProg(250)", Said);
+
+            // The connection is lost in the island of a new session.
+            Restart();
+            Run("peer join Friend lvl=1 pwd=secret dif=0");
+            OpenPanel();
+            Connect();
+            Said.Clear();
+            Run("wait 5", "peer drop", "wait 1");
+            Assert.Contains(Gone, Said);
+            Assert.Equal(1, Steam.Difficulty);
+            Assert.Equal(0, Net.Stage);
         }
     }
 }

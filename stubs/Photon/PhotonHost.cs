@@ -46,13 +46,9 @@ public static class PhotonHost
 		var p = new PhotonPlayer(++lastPlayerId, name);
 		PhotonNetwork.players[p.ID] = p;
 		Room room = PhotonNetwork.room;
-		if (room != null)
+		// The partner's game joins a random room of two filtered on its properties, or makes its own.
+		if (room != null && PhotonNetwork.Matches(room, props, 2))
 		{
-			if (!room.isOpen || (room.maxPlayers > 0 && room.players.Count >= room.maxPlayers))
-			{
-				Engine.Print("[peer] " + name + " cannot join: the room is closed or full");
-				return;
-			}
 			room.players.Add(p);
 			Engine.Print("[peer] " + name + " joins the room");
 			PhotonNetwork.incoming.Enqueue(() => PhotonNetwork.Send("OnPhotonPlayerConnected", p));
@@ -135,6 +131,13 @@ public static class PhotonHost
 			if (PhotonNetwork.autoCleanUpPlayerObjects) PhotonNetwork.DestroyOwnedBy(p);
 			PhotonNetwork.Send("OnPhotonPlayerDisconnected", p);
 		});
+	}
+
+	public static void Drop()
+	{
+		if (!PhotonNetwork.connected) { Engine.Print("[peer] not connected"); return; }
+		Engine.Print("[peer] the connection to the server is lost");
+		PhotonNetwork.Drop();
 	}
 
 	internal static void Sent(string call)

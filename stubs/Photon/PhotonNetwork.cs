@@ -122,10 +122,19 @@ public static class PhotonNetwork
 	public static void Disconnect()
 	{
 		if (state == ConnectionState.Disconnected || state == ConnectionState.Disconnecting) return;
+		Close(null);
+	}
+
+	// A lost connection (peer drop): what was still to come is lost, OnConnectionFail comes before the disconnect's messages.
+	internal static void Drop() { Close(DisconnectCause.TimeoutDisconnect); }
+
+	static void Close(object lostBy)
+	{
 		state = ConnectionState.Disconnecting;
 		incoming.Clear();
 		incoming.Enqueue(() =>
 		{
+			if (lostBy != null) Send("OnConnectionFail", lostBy);
 			bool wasInRoom = current != null;
 			if (wasInRoom) Exit();
 			state = ConnectionState.Disconnected;
@@ -170,7 +179,7 @@ public static class PhotonNetwork
 		return false;
 	}
 
-	static bool Matches(Room room, Hashtable expected, byte maxPlayers)
+	internal static bool Matches(Room room, Hashtable expected, byte maxPlayers)
 	{
 		if (!room.isOpen || !room.isVisible || (room.maxPlayers > 0 && room.players.Count >= room.maxPlayers)) return false;
 		if (maxPlayers != 0 && room.maxPlayers != maxPlayers) return false;

@@ -15,7 +15,7 @@ public enum PhotonTargets { All, Others, MasterClient }
 
 public enum ConnectionState { Disconnected, Connecting, Connected, Disconnecting }
 
-public enum DisconnectCause { DisconnectByServerUserLimit = 1042, MaxCcuReached = 32757 }
+public enum DisconnectCause { TimeoutDisconnect = 1040, DisconnectByServerUserLimit = 1042, MaxCcuReached = 32757 }
 
 public class PhotonView : Photon.MonoBehaviour
 {

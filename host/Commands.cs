@@ -92,6 +92,8 @@ namespace Host
             var sb = new StringBuilder(PathOf(go));
             sb.Append(go.activeInHierarchy ? " active" : " inactive").Append(" at ").Append(go.transform.position);
             sb.Append(" [").Append(string.Join(", ", go.GetComponents<Component>().Select(c => c.GetType().Name))).Append("]");
+            AudioSource au = go.GetComponent<AudioSource>();
+            if (au != null) sb.Append(" audio ").Append(au.clip != null ? au.clip.name : "none").Append(au.isPlaying ? " playing" : " stopped").Append(au.lastOneShot != null ? ", one-shot " + au.lastOneShot.name : "");
             string state = NGUIHost.Describe(go);
             if (!string.IsNullOrEmpty(state)) sb.Append(' ').Append(state);
             return sb.ToString();

@@ -34,7 +34,7 @@ namespace Host
             level = null;
             ChangedLabels.Clear();
             InControl.InputManager.Setup();
-            Engine.LoadScene(Scenes.Names[0]);
+            Engine.LoadScene("MainMenu");
         }
 
         // Labels whose text changed since the last command; the host prints their last text once.

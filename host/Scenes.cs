@@ -12,7 +12,9 @@ namespace Host
     // components and inspector fields. No geometry and no art: blank placeholders where a field needs one.
     public static class Scenes
     {
-        public static readonly List<string> Names = new List<string> { "MainMenu", "map", "Nest" };
+        // The build order the code counts on (MusicManager: 1 the menu track, 2 the additional one; HitManager:
+        // an ostrich from 3). Index 0 holds no scene of ours; the host starts MainMenu by name.
+        public static readonly List<string> Names = new List<string> { "", "MainMenu", "map", "Nest" };
 
         static Scenes()
         {
@@ -84,9 +86,6 @@ namespace Host
         static void MainMenu()
         {
             Common("Main Camera");
-            // In the menu scene the track of the scene (LevelMusic, level 0) is the menu track.
-            var music = Engine.AllObjects().Last(o => o.name == "ClientServer").GetComponent<MusicManager>();
-            music.LevelMusic = music.MenuMusic;
 
             var panel = New("MainUIPanel");
             Add<UIPanel>(panel);

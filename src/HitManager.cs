@@ -35,8 +35,8 @@ public class HitManager : Photon.MonoBehaviour {
 	List<GameObject> gobjects = new List<GameObject>();
 
 	public void OnLevelWasLoaded() {
-		// The menu and the map (levels 0 and 1) carry no ostrich to wire up, so nothing is looked up there.
-		if(Application.loadedLevel < 2)
+		// Levels below index 3 carry no ostrich to wire up, so nothing is looked up there.
+		if(Application.loadedLevel < 3)
 			return;
 		// Lets only call ostrich change when:
 		// 1) We are not using photon

@@ -19,7 +19,7 @@ namespace Host
             string a = w.Length > 1 ? w[1] : null, rest = w.Length > 2 ? w[2] : "";
             switch (w[0])
             {
-                case "quit": return false;
+                case "quit": Engine.Quit(); return false;
                 case "frames": Engine.Step(int.Parse(a)); break;
                 case "wait": Engine.Step((int)Math.Ceiling(float.Parse(a, Inv) / Engine.FrameStep)); break;
                 case "load": Engine.LoadScene(a); break;

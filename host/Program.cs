@@ -22,6 +22,7 @@ namespace Host
                     Console.WriteLine("error: " + (e.InnerException ?? e).Message);
                 }
             }
+            Engine.Quit();
             return 0;
         }
     }

@@ -73,8 +73,12 @@ namespace Tests
         [Fact]
         public void ExitEndsTheHost()
         {
+            Run("frames 1");
+            Object.FindObjectOfType<SteamManager>().m_photo_published = 3;
             Assert.False(Commands.Run("click ButtonExit"));
             Assert.True(Engine.QuitRequested);
+            Restart();
+            Assert.Equal(3, Stat("photo_published"));
         }
 
         [Fact]

@@ -26,7 +26,7 @@ namespace UnityEngine
 		}
 		public static bool CanStreamedLevelBeLoaded(string levelName) { return Engine.SceneNames.Contains(levelName); }
 		public static float GetStreamProgressForLevel(string levelName) { return CanStreamedLevelBeLoaded(levelName) ? 1f : 0f; }
-		public static void Quit() { Engine.QuitRequested = true; }
+		public static void Quit() { Engine.Quit(); }
 		public static void OpenURL(string url) { Engine.Print("OpenURL: " + url); }
 	}
 

@@ -158,6 +158,14 @@ namespace UnityStub
 			}
 		}
 
+		// The application quits, once: OnApplicationQuit to the live objects, as Unity sends it.
+		public static void Quit()
+		{
+			if (QuitRequested) return;
+			QuitRequested = true;
+			Broadcast(Lifecycle.OnApplicationQuit, false);
+		}
+
 		public static void Step(int frames = 1)
 		{
 			for (int i = 0; i < frames && !QuitRequested; i++) Frame();
@@ -394,8 +402,8 @@ namespace UnityStub
 
 	internal static class Lifecycle
 	{
-		internal const int Awake = 0, OnEnable = 1, Start = 2, Update = 3, FixedUpdate = 4, LateUpdate = 5, OnDisable = 6, OnDestroy = 7, OnGUI = 8, OnLevelWasLoaded = 9;
-		static readonly string[] names = { "Awake", "OnEnable", "Start", "Update", "FixedUpdate", "LateUpdate", "OnDisable", "OnDestroy", "OnGUI", "OnLevelWasLoaded" };
+		internal const int Awake = 0, OnEnable = 1, Start = 2, Update = 3, FixedUpdate = 4, LateUpdate = 5, OnDisable = 6, OnDestroy = 7, OnGUI = 8, OnLevelWasLoaded = 9, OnApplicationQuit = 10;
+		static readonly string[] names = { "Awake", "OnEnable", "Start", "Update", "FixedUpdate", "LateUpdate", "OnDisable", "OnDestroy", "OnGUI", "OnLevelWasLoaded", "OnApplicationQuit" };
 		static readonly Dictionary<Type, MethodInfo[]> cache = new Dictionary<Type, MethodInfo[]>();
 
 		internal static MethodInfo Get(Type type, int which)

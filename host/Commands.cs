@@ -43,6 +43,7 @@ namespace Host
                 case "touch": Obj(a).SendMessage("OnTriggerEnter", Obj(rest).collider, SendMessageOptions.DontRequireReceiver); break;
                 case "leave": Obj(a).SendMessage("OnTriggerExit", Obj(rest).collider, SendMessageOptions.DontRequireReceiver); break;
                 case "stay": Obj(a).SendMessage("OnTriggerStay", Obj(rest).collider, SendMessageOptions.DontRequireReceiver); break;
+                case "clip": GUIUtility.systemCopyBuffer = (a + " " + rest).Trim(); break;
                 case "show": Say(Show(Obj(a))); break;
                 case "find":
                     foreach (GameObject go in Engine.AllObjects())

@@ -162,6 +162,8 @@ namespace Tests
             GUIUtility.systemCopyBuffer = "ABCD-1234";
             Run("click ButtonPasteKey");
             Assert.Equal("ABCD-1234", Find<UIInput>("InputKey").text);
+            Run("clip WXYZ 9876", "hold LeftControl", "key V", "release LeftControl");
+            Assert.Equal("WXYZ 9876", Find<UIInput>("InputKey").text);
             Run("click ButtonRegisterCancel");
             Assert.False(Commands.Obj("MenuRegisterKey").activeSelf);
         }

@@ -40,9 +40,9 @@ namespace Host
                     string axis = (a + " " + rest).Substring(0, cut);
                     Engine.SetAxis(axis, float.Parse((a + " " + rest).Substring(cut + 1), Inv));
                     break;
-                case "touch": Obj(a).SendMessage("OnTriggerEnter", Obj(rest).collider, SendMessageOptions.DontRequireReceiver); break;
-                case "leave": Obj(a).SendMessage("OnTriggerExit", Obj(rest).collider, SendMessageOptions.DontRequireReceiver); break;
-                case "stay": Obj(a).SendMessage("OnTriggerStay", Obj(rest).collider, SendMessageOptions.DontRequireReceiver); break;
+                case "touch": Trigger(a, rest, "OnTriggerEnter"); break;
+                case "leave": Trigger(a, rest, "OnTriggerExit"); break;
+                case "stay": Trigger(a, rest, "OnTriggerStay"); break;
                 case "clip": GUIUtility.systemCopyBuffer = (a + " " + rest).Trim(); break;
                 case "show": Say(Show(Obj(a))); break;
                 case "find":
@@ -59,6 +59,13 @@ namespace Host
                 if (label != null) Say("[label " + label.name + "] " + label.text);
             Game.ChangedLabels.Clear();
             return !Engine.QuitRequested;
+        }
+
+        // As in Unity, no trigger fires with an inactive object (SendMessage skips an inactive OBJECT).
+        static void Trigger(string obj, string other, string message)
+        {
+            GameObject o = Obj(other);
+            if (o.activeInHierarchy) Obj(obj).SendMessage(message, o.collider, SendMessageOptions.DontRequireReceiver);
         }
 
         static void Peer(string verb, string rest)

@@ -42,6 +42,8 @@ namespace Tests
             Assert.Equal(shown, Said.Where(s => s.StartsWith("[HUD HUDTextScore]")).Select(s => s.Substring(19)));
             Assert.Equal("02500", Text("LabelScore"));
             Assert.True(Steam.IsAchieved(Ach.LICENSE_TO_EGG) && Steam.IsAchieved(Ach.EGG_CHAIN) && Steam.IsAchieved(Ach.RARE_EGG));
+            Run("touch Ostrich1 Egg01", "frames 10");
+            Assert.Equal("3/6", Text("EggsFoundLabel"));
         }
 
         [Fact]

@@ -682,13 +682,16 @@ namespace Host
                 body.sharedMaterials = new[] { new Material { name = "duToonOstrich" } };
                 var pelvis = New("Bip01 Pelvis", New("Bip01", go));
                 var head = New("head", New("Bip01 Neck", pelvis));
-                // The toes stomp lobsters and the head picks things up: small triggers the camera ignores.
+                // The toes stomp lobsters and sound the steps, the head picks things up: small triggers the camera ignores.
                 foreach (GameObject part in new[] { New("rToe", New("Bip01 R Leg", pelvis)), New("lToe", New("Bip01 L Leg", pelvis)), head })
                 {
                     part.layer = IgnoreRaycastLayer;
                     var sc = Add<SphereCollider>(part);
                     sc.isTrigger = true;
                     sc.radius = 0.1f;
+                    if (part == head) continue;
+                    Add<AudioSource>(part);
+                    Add<StepSound>(part).StepClip = Clip("Step");
                 }
                 New("TailMod", pelvis);
                 var hatBone = New("HatBone", head);

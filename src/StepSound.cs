@@ -12,17 +12,12 @@ public class StepSound : MonoBehaviour {
 		this.controller = controller;
 	}
 
+	// A step every StepInterval while the ostrich walks, trots or runs: moving, as its controller
+	// plays those animations, and not jumping or kicking.
 	void Update () {
-		if (controller == null || StepClip == null || audio == null) return;
-
-		OstrichController.CharacterState state = controller.CurrentState;
-		float interval = StepInterval;
-		if (state == OstrichController.CharacterState.Trotting) interval *= 0.75f;
-		else if (state == OstrichController.CharacterState.Running) interval *= 0.5f;
-		else if (state != OstrichController.CharacterState.Walking) return;
-
-		if (Time.time < nextStep) return;
-		nextStep = Time.time + interval;
+		if (controller == null || Time.time < nextStep || controller.CurrentState > OstrichController.CharacterState.Running
+		    || controller.GetComponent<CharacterController>().velocity.sqrMagnitude < 0.1f) return;
+		nextStep = Time.time + StepInterval;
 		audio.PlayOneShot(StepClip);
 	}
 }

@@ -48,6 +48,7 @@ namespace Tests
             float walked = Ostrich.transform.position.z;
             Assert.InRange(walked, 1f, 2.5f);
             Assert.Equal("walk", Playing);
+            Assert.Equal("Step", Find<AudioSource>("rToe").lastOneShot.name);
 
             Run("hold LeftShift", "wait 1");
             Assert.True(Ostrich.transform.position.z - walked > 4f);

@@ -839,11 +839,16 @@ namespace Host
             if (id == 2) TreasureMap();
             if (id == 3) GreatOstrich(Egg("EggGiant", new Vector3(0, 0, 20), eggs));
             if (id == 4)
+            {
+                var portals = new Teleport[PortalPlaces.Length];
                 for (int i = 0; i < PortalPlaces.Length; i++)
                 {
                     Egg("EggYellow" + (i + 1).ToString("00"), PortalPlaces[i] + new Vector3(0, 0, 4), eggs);
-                    Add<Teleport>(Trigger("Teleport" + (i + 1).ToString("00"), "Untagged", PortalPlaces[i], null, 1.5f));
+                    portals[i] = Add<Teleport>(Trigger("Teleport" + (i + 1).ToString("00"), "Untagged", PortalPlaces[i], null, 1.5f));
                 }
+                // Each portal leads to the next one, the last to the first.
+                for (int i = 0; i < portals.Length; i++) portals[i].Pair = portals[(i + 1) % portals.Length];
+            }
             if (id == 5) Trigger("EggYellowComp", "EggSpecial", new Vector3(0, 0, 6), null, 0.3f);
             if (id == 6) Trigger("Food03", "Food", new Vector3(-3, 0, -8), null, 0.5f);
             if (id == 9) Lagoon();

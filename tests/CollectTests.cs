@@ -57,6 +57,8 @@ namespace Tests
             Run("touch Teleport01 Ostrich1", "frames 1");
             Assert.False(Find<Teleport>("Teleport01").NotWorking);
             Assert.False(Active("ItemFrame"));
+            Run("touch Teleport01 Ostrich1", "frames 1");
+            Assert.Equal(new Vector3(30, 0, 32), Ostrich.transform.position);
 
             Run("touch Ostrich1 EggYellow02", "touch Teleport02 Ostrich1", "touch Ostrich1 EggYellow03", "touch Teleport03 Ostrich1", "frames 1");
             Assert.Contains("[HUD HUDText] Bonus! \"[00FF00]Network Restored![-]\"", Said);

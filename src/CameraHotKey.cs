@@ -7,8 +7,8 @@ public class CameraHotKey : MonoBehaviour {
 	void Awake ()
 	{
 		var device = InputManager.ActiveDevice as UnityInputDevice;
-		// Stored as the int form of InputControlType; defaults to Action5 if unset.
-		var action=(InputControlType)PlayerPrefs.GetInt("PhotoIC", (int)InputControlType.Action5);
+		// Stored as the int form of InputControlType; defaults to Action4 (14), as GameManagerGlobal reads it.
+		var action=(InputControlType)PlayerPrefs.GetInt("PhotoIC", (int)InputControlType.Action4);
 		UILabel label=GetComponent<UILabel>();
         label.text=device.GetControl(action).Handle;
 	}

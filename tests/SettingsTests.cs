@@ -57,6 +57,7 @@ namespace Tests
         [Fact]
         public void BoundPhotoKeyIsShownAtTheNextStart()
         {
+            Assert.Equal("T", Find<UILabel>("CameraHotKeyLabel").text);
             Run("click ButtonKeyPhoto", "frames 3", "key P", "frames 2");
             Restart();
             Assert.Equal("P", Find<UILabel>("CameraHotKeyLabel").text);

@@ -152,9 +152,10 @@ public class SteamManager : MonoBehaviour
 		new AchievementInfo(Achievement.FULL_PRIDE, 0, "Full Pride", "You have three pet companions."),
 		new AchievementInfo(Achievement.SUPREMACY, 0, "Supremacy", "You won three co-op games."));
 
-	// Island chain: winning an island opens these ones (3 comes with TREASURE_ISLAND, 13 with CHICK_ISLAND).
+	// Island chain: winning an island opens these ones (3 comes with TREASURE_ISLAND, 6 with GIANT_EGG,
+	// 13 with CHICK_ISLAND).
 	private static readonly int[][] nextIslands = {
-		new int[0], new[] { 2 }, new[] { 4 }, new int[0], new[] { 5 }, new[] { 6, 7 }, new int[0],
+		new int[0], new[] { 2 }, new[] { 4 }, new int[0], new[] { 5 }, new[] { 7 }, new int[0],
 		new[] { 8 }, new[] { 9 }, new[] { 10 }, new[] { 11 }, new[] { 12 }, new int[0], new int[0],
 	};
 
@@ -439,6 +440,7 @@ public class SteamManager : MonoBehaviour
 	{
 		if (islandId == 0 || islandId == 1) return true;
 		if (islandId == 3 && IsAchieved(Achievement.TREASURE_ISLAND)) return true;
+		if (islandId == 6 && IsAchieved(Achievement.GIANT_EGG)) return true;
 		if (islandId == 13 && IsAchieved(Achievement.CHICK_ISLAND)) return true;
 		return islandId > 1 && islandId < IslandCount && (islands & (1 << islandId)) != 0;
 	}

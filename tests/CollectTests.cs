@@ -68,11 +68,13 @@ namespace Tests
         [Fact]
         public void J38_GiantEggLaidInTheStatuesNestStaysThereOnTheNextVisit()
         {
+            Steam.SaveScore(5, 800, true, 0, 50, 0, 60f);
+            Assert.False(Steam.IsIslandUnlocked(6));
             Run("load level3", "frames 5", "touch Ostrich1 EggGiant", "touch StatueNest Ostrich1", "frames 1");
             Assert.Contains("[HUD HUDText] You sacrificed Giant Egg!", Said);
             Assert.False(Active("ItemFrame"));
             Assert.NotNull(GameObject.Find("EggGiantInNest(Clone)"));
-            Assert.True(Steam.IsAchieved(Ach.GIANT_EGG));
+            Assert.True(Steam.IsAchieved(Ach.GIANT_EGG) && Steam.IsIslandUnlocked(6));
 
             Restart();
             Run("load level3", "frames 5");

@@ -300,9 +300,24 @@ public class SteamManager : MonoBehaviour
 		if (instance == this && IsSteamRunning) SteamAPI.RunCallbacks();
 	}
 
+	private void Start()
+	{
+		ShowNotify();
+	}
+
 	private void OnLevelWasLoaded(int level)
 	{
-		if (instance == this) LivesCurrent = MaxLives;
+		if (instance != this) return;
+		LivesCurrent = MaxLives;
+		ShowNotify();
+	}
+
+	// The settings checkbox shows the saved notify choice; ButtonNotifyFriends finds the value it
+	// already holds, so nothing is stored.
+	private void ShowNotify()
+	{
+		ButtonNotifyFriends notify = FindObjectOfType<ButtonNotifyFriends>();
+		if (statsReceived && m_notify >= 0 && notify != null) notify.GetComponent<UICheckbox>().isChecked = m_notify == 1;
 	}
 
 	private void OnApplicationQuit()

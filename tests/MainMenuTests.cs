@@ -119,6 +119,7 @@ namespace Tests
             Assert.Equal(0, Stat("notify"));
 
             Seed(("difficulty", 1));
+            Assert.False(Find<UICheckbox>("ButtonNotifyFriends").isChecked);
             Assert.StartsWith("Congratulations", Find<UILabel>("PromptLabel").text);
             Run("click ButtonPromptNo");
             Assert.Equal(1, Stat("reviewed"));

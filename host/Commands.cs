@@ -19,7 +19,7 @@ namespace Host
             string a = w.Length > 1 ? w[1] : null, rest = w.Length > 2 ? w[2] : "";
             switch (w[0])
             {
-                case "quit": return false;
+                case "quit": Engine.Quit(); return false;
                 case "frames": Engine.Step(int.Parse(a)); break;
                 case "wait": Engine.Step((int)Math.Ceiling(float.Parse(a, Inv) / Engine.FrameStep)); break;
                 case "load": Engine.LoadScene(a); break;
@@ -40,9 +40,10 @@ namespace Host
                     string axis = (a + " " + rest).Substring(0, cut);
                     Engine.SetAxis(axis, float.Parse((a + " " + rest).Substring(cut + 1), Inv));
                     break;
-                case "touch": Obj(a).SendMessage("OnTriggerEnter", Obj(rest).collider, SendMessageOptions.DontRequireReceiver); break;
-                case "leave": Obj(a).SendMessage("OnTriggerExit", Obj(rest).collider, SendMessageOptions.DontRequireReceiver); break;
-                case "stay": Obj(a).SendMessage("OnTriggerStay", Obj(rest).collider, SendMessageOptions.DontRequireReceiver); break;
+                case "touch": Trigger(a, rest, "OnTriggerEnter"); break;
+                case "leave": Trigger(a, rest, "OnTriggerExit"); break;
+                case "stay": Trigger(a, rest, "OnTriggerStay"); break;
+                case "clip": GUIUtility.systemCopyBuffer = (a + " " + rest).Trim(); break;
                 case "show": Say(Show(Obj(a))); break;
                 case "find":
                     foreach (GameObject go in Engine.AllObjects())
@@ -58,6 +59,13 @@ namespace Host
                 if (label != null) Say("[label " + label.name + "] " + label.text);
             Game.ChangedLabels.Clear();
             return !Engine.QuitRequested;
+        }
+
+        // As in Unity, no trigger fires with an inactive object (SendMessage skips an inactive OBJECT).
+        static void Trigger(string obj, string other, string message)
+        {
+            GameObject o = Obj(other);
+            if (o.activeInHierarchy) Obj(obj).SendMessage(message, o.collider, SendMessageOptions.DontRequireReceiver);
         }
 
         static void Peer(string verb, string rest)
@@ -93,6 +101,8 @@ namespace Host
             var sb = new StringBuilder(PathOf(go));
             sb.Append(go.activeInHierarchy ? " active" : " inactive").Append(" at ").Append(go.transform.position);
             sb.Append(" [").Append(string.Join(", ", go.GetComponents<Component>().Select(c => c.GetType().Name))).Append("]");
+            AudioSource au = go.GetComponent<AudioSource>();
+            if (au != null) sb.Append(" audio ").Append(au.clip != null ? au.clip.name : "none").Append(au.isPlaying ? " playing" : " stopped").Append(au.lastOneShot != null ? ", one-shot " + au.lastOneShot.name : "");
             string state = NGUIHost.Describe(go);
             if (!string.IsNullOrEmpty(state)) sb.Append(' ').Append(state);
             return sb.ToString();

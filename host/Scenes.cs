@@ -12,7 +12,9 @@ namespace Host
     // components and inspector fields. No geometry and no art: blank placeholders where a field needs one.
     public static class Scenes
     {
-        public static readonly List<string> Names = new List<string> { "MainMenu", "map", "Nest" };
+        // The build order the code counts on (MusicManager: 1 the menu track, 2 the additional one; HitManager:
+        // an ostrich from 3). Index 0 holds no scene of ours; the host starts MainMenu by name.
+        public static readonly List<string> Names = new List<string> { "", "MainMenu", "map", "Nest" };
 
         static Scenes()
         {
@@ -84,9 +86,6 @@ namespace Host
         static void MainMenu()
         {
             Common("Main Camera");
-            // In the menu scene the track of the scene (LevelMusic, level 0) is the menu track.
-            var music = Engine.AllObjects().Last(o => o.name == "ClientServer").GetComponent<MusicManager>();
-            music.LevelMusic = music.MenuMusic;
 
             var panel = New("MainUIPanel");
             Add<UIPanel>(panel);
@@ -704,13 +703,16 @@ namespace Host
                 body.sharedMaterials = new[] { new Material { name = "duToonOstrich" } };
                 var pelvis = New("Bip01 Pelvis", New("Bip01", go));
                 var head = New("head", New("Bip01 Neck", pelvis));
-                // The toes stomp lobsters and the head picks things up: small triggers the camera ignores.
+                // The toes stomp lobsters and sound the steps, the head picks things up: small triggers the camera ignores.
                 foreach (GameObject part in new[] { New("rToe", New("Bip01 R Leg", pelvis)), New("lToe", New("Bip01 L Leg", pelvis)), head })
                 {
                     part.layer = IgnoreRaycastLayer;
                     var sc = Add<SphereCollider>(part);
                     sc.isTrigger = true;
                     sc.radius = 0.1f;
+                    if (part == head) continue;
+                    Add<AudioSource>(part);
+                    Add<StepSound>(part).StepClip = Clip("Step");
                 }
                 New("TailMod", pelvis);
                 var hatBone = New("HatBone", head);
@@ -858,11 +860,16 @@ namespace Host
             if (id == 2) TreasureMap();
             if (id == 3) GreatOstrich(Egg("EggGiant", new Vector3(0, 0, 20), eggs));
             if (id == 4)
+            {
+                var portals = new Teleport[PortalPlaces.Length];
                 for (int i = 0; i < PortalPlaces.Length; i++)
                 {
                     Egg("EggYellow" + (i + 1).ToString("00"), PortalPlaces[i] + new Vector3(0, 0, 4), eggs);
-                    Add<Teleport>(Trigger("Teleport" + (i + 1).ToString("00"), "Untagged", PortalPlaces[i], null, 1.5f));
+                    portals[i] = Add<Teleport>(Trigger("Teleport" + (i + 1).ToString("00"), "Untagged", PortalPlaces[i], null, 1.5f));
                 }
+                // Each portal leads to the next one, the last to the first.
+                for (int i = 0; i < portals.Length; i++) portals[i].Pair = portals[(i + 1) % portals.Length];
+            }
             if (id == 5) Trigger("EggYellowComp", "EggSpecial", new Vector3(0, 0, 6), null, 0.3f);
             if (id == 6) Trigger("Food03", "Food", new Vector3(-3, 0, -8), null, 0.5f);
             if (id == 9) Lagoon();

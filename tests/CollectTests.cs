@@ -42,6 +42,8 @@ namespace Tests
             Assert.Equal(shown, Said.Where(s => s.StartsWith("[HUD HUDTextScore]")).Select(s => s.Substring(19)));
             Assert.Equal("02500", Text("LabelScore"));
             Assert.True(Steam.IsAchieved(Ach.LICENSE_TO_EGG) && Steam.IsAchieved(Ach.EGG_CHAIN) && Steam.IsAchieved(Ach.RARE_EGG));
+            Run("touch Ostrich1 Egg01", "frames 10");
+            Assert.Equal("3/6", Text("EggsFoundLabel"));
         }
 
         [Fact]
@@ -55,6 +57,8 @@ namespace Tests
             Run("touch Teleport01 Ostrich1", "frames 1");
             Assert.False(Find<Teleport>("Teleport01").NotWorking);
             Assert.False(Active("ItemFrame"));
+            Run("touch Teleport01 Ostrich1", "frames 1");
+            Assert.Equal(new Vector3(30, 0, 32), Ostrich.transform.position);
 
             Run("touch Ostrich1 EggYellow02", "touch Teleport02 Ostrich1", "touch Ostrich1 EggYellow03", "touch Teleport03 Ostrich1", "frames 1");
             Assert.Contains("[HUD HUDText] Bonus! \"[00FF00]Network Restored![-]\"", Said);
@@ -64,11 +68,13 @@ namespace Tests
         [Fact]
         public void J38_GiantEggLaidInTheStatuesNestStaysThereOnTheNextVisit()
         {
+            Steam.SaveScore(5, 800, true, 0, 50, 0, 60f);
+            Assert.False(Steam.IsIslandUnlocked(6));
             Run("load level3", "frames 5", "touch Ostrich1 EggGiant", "touch StatueNest Ostrich1", "frames 1");
             Assert.Contains("[HUD HUDText] You sacrificed Giant Egg!", Said);
             Assert.False(Active("ItemFrame"));
             Assert.NotNull(GameObject.Find("EggGiantInNest(Clone)"));
-            Assert.True(Steam.IsAchieved(Ach.GIANT_EGG));
+            Assert.True(Steam.IsAchieved(Ach.GIANT_EGG) && Steam.IsIslandUnlocked(6));
 
             Restart();
             Run("load level3", "frames 5");

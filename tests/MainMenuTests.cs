@@ -73,8 +73,12 @@ namespace Tests
         [Fact]
         public void ExitEndsTheHost()
         {
+            Run("frames 1");
+            Object.FindObjectOfType<SteamManager>().m_photo_published = 3;
             Assert.False(Commands.Run("click ButtonExit"));
             Assert.True(Engine.QuitRequested);
+            Restart();
+            Assert.Equal(3, Stat("photo_published"));
         }
 
         [Fact]
@@ -115,6 +119,7 @@ namespace Tests
             Assert.Equal(0, Stat("notify"));
 
             Seed(("difficulty", 1));
+            Assert.False(Find<UICheckbox>("ButtonNotifyFriends").isChecked);
             Assert.StartsWith("Congratulations", Find<UILabel>("PromptLabel").text);
             Run("click ButtonPromptNo");
             Assert.Equal(1, Stat("reviewed"));
@@ -158,6 +163,8 @@ namespace Tests
             GUIUtility.systemCopyBuffer = "ABCD-1234";
             Run("click ButtonPasteKey");
             Assert.Equal("ABCD-1234", Find<UIInput>("InputKey").text);
+            Run("clip WXYZ 9876", "hold LeftControl", "key V", "release LeftControl");
+            Assert.Equal("WXYZ 9876", Find<UIInput>("InputKey").text);
             Run("click ButtonRegisterCancel");
             Assert.False(Commands.Obj("MenuRegisterKey").activeSelf);
         }

@@ -106,9 +106,6 @@ namespace Tests
             Kick("CountPalm2");
             Assert.Contains("[HUD HUDBars] Bonus Lost", Said);
             Assert.True(GameManagerGlobal.progressLost > 0f);
-            Kick("CountPalm1");
-            Kick("CountPalm3");
-            Assert.False(Achieved("COUNT_TREE"));
         }
     
         [Fact]

@@ -149,6 +149,8 @@ namespace Tests
             Run("wait 3.5");
             Assert.Equal(Vector3.zero, Ostrich.transform.position);
             Assert.Equal(2, SteamManager.LivesCurrent);
+            Assert.True(Active("LifeBar/Life2"));
+            Assert.False(Active("LifeBar/Life3"));
 
             for (int i = 0; i < 3; i++) Run("touch Ostrich1 Skeleton", "wait 3.5");
             Assert.True(Active("MenuBuyLife"));

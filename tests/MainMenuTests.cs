@@ -73,7 +73,7 @@ namespace Tests
         [Fact]
         public void ExitEndsTheHost()
         {
-            Assert.False(Commands.Run("click ButtonExit"));
+            Run("click ButtonExit");
             Assert.True(Engine.QuitRequested);
         }
 
@@ -100,7 +100,7 @@ namespace Tests
 
             Run("release X", "click ButtonKeyJump", "frames 3", "key Escape", "frames 2");
             Assert.Equal("Space", Find<UILabel>("ButtonKeyJump/Label").text);
-            Assert.False(PlayerPrefs.HasKey("JumpIC"));
+            Assert.Equal(-1, PlayerPrefs.GetInt("JumpIC", -1));
             Assert.True(Commands.Obj("MenuShopGui").activeSelf);
         }
 

@@ -1,4 +1,3 @@
-using System;
 using Xunit;
 
 namespace Tests
@@ -19,8 +18,8 @@ namespace Tests
             Assert.Equal(5, got);
 
             Messenger<int>.AddListener("medal_received", listener);
-            Assert.ThrowsAny<Exception>(() => Messenger.AddListener("medal_received", () => got++));
-            Assert.ThrowsAny<Exception>(() => Messenger<string>.RemoveListener("medal_received", s => { }));
+            Assert.Throws<MessengerInternal.ListenerException>(() => Messenger.AddListener("medal_received", () => got++));
+            Assert.Throws<MessengerInternal.ListenerException>(() => Messenger<string>.RemoveListener("medal_received", s => { }));
         }
     }
 }

@@ -88,7 +88,8 @@ namespace Tests
         {
             string path = Path.Combine(Dir, name);
             Directory.CreateDirectory(Path.GetDirectoryName(path));
-            File.WriteAllBytes(path, new Texture2D(size, size).EncodeToPNG());
+            using (var file = File.Create(path))
+                new StbImageWriteSharp.ImageWriter().WritePng(new byte[size * size * 4], size, size, StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, file);
         }
     }
 }

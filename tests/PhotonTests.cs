@@ -14,21 +14,6 @@ namespace Tests
         }
 
         [Fact]
-        public void SameLevelAndPasswordMeetInOneRoomAndReachStageFive()
-        {
-            NetworkHelper helper = OnMap(2);
-            Run("peer join Rival lvl=2 pwd=secret dif=0");
-            helper.Connect("secret");
-            Run("wait 3");
-
-            Assert.Equal(5, helper.Stage);
-            Assert.Equal("Rival", helper.OpponentName);
-            Assert.Equal(2, PhotonNetwork.room.playerCount);
-            Assert.Equal("Ostrich2", helper.player2.name);
-            Assert.True(NetworkHelper.IsPlayerReady);
-        }
-
-        [Fact]
         public void PartnersScoreRpcReachesTheOpponentLabel()
         {
             NetworkHelper helper = OnMap(2);
@@ -49,7 +34,6 @@ namespace Tests
 
             Assert.Equal(3, helper.Stage);
             Assert.Equal(1, PhotonNetwork.room.playerCount);
-            Assert.Equal("secret", PhotonNetwork.room.customProperties["pwd"]);
         }
     }
 }

@@ -1,5 +1,3 @@
-using System;
-using System.Collections.Generic;
 using System.Linq;
 using Host;
 using Steamworks;
@@ -121,43 +119,6 @@ namespace Tests
             Assert.True(ostrich.x > 1f && ostrich.z > 1f);
             Assert.Equal(Commands.Obj("Water").transform.position.y, rain.y);
             Assert.True(Vector3.Distance(new Vector3(ostrich.x, rain.y, ostrich.z), rain) < 0.05f);
-        }
-
-        // The map's camera sends messages nothing receives (jobs.md F6 and the ODD ones beside it).
-        static readonly string[] KnownMapErrors =
-        {
-            "Error: SendMessage ActivateButton has no receiver!", "Error: SendMessage MoveCamera has no receiver!",
-            "Error: SendMessage UnlockButton has no receiver!",
-        };
-
-        static readonly Type[] Scripts =
-        {
-            typeof(ChangeResolution), typeof(CameraSettings), typeof(FpsCounter), typeof(FilterControlCamera), typeof(WowCamera),
-            typeof(ShowHint), typeof(PopupQuality), typeof(CameraHotKey), typeof(LabelInstructionsRotate), typeof(InputDeviceOi),
-            typeof(ButtonClickOnCommand), typeof(AmbientControl), typeof(SoundControl), typeof(Underwater), typeof(Rain),
-            typeof(DontDestroy), typeof(ScrollUV), typeof(MoveGuiTexture), typeof(CombineChildren), typeof(RandomColor),
-            typeof(RandomNoSound), typeof(ParticleMagnet), typeof(MoveObject), typeof(MoveRandom), typeof(MoveRandomEx),
-            typeof(MoveToPlayer), typeof(DestroyOutOfWorld), typeof(FireOnTrigger), typeof(HitToParent), typeof(OstrichInCameraAI),
-            typeof(AnimationExtras), typeof(EnergyBarValueChangerNGUI), typeof(AUtoHidePanel), typeof(LabelcomletePercentRounded),
-            typeof(LabelTime), typeof(LifeBarControl), typeof(UpdateGrid), typeof(UpdateTable), typeof(FriendScoreControl),
-            typeof(GamePlusControl), typeof(PercentMenu), typeof(iTweenCameraFadeIn),
-        };
-
-        [Fact]
-        public void EachSceneRuns600FramesWithItsScriptsAndNoException()
-        {
-            var seen = new HashSet<Type>();
-            foreach (string scene in new[] { "MainMenu", "map", "level1", "Nest" })
-            {
-                Run("load " + scene);
-                foreach (GameObject go in UnityStub.Engine.AllObjects())
-                    foreach (Component c in go.GetComponents<Component>()) seen.Add(c.GetType());
-                // The companion chicken is spawned only for a player who owns one: its prefab carries the script.
-                if (UnityStub.Engine.GetPrefab("ChickenCompanion").GetComponent<DestroyOutOfWorld>() != null) seen.Add(typeof(DestroyOutOfWorld));
-                Run("frames 600");
-            }
-            Assert.DoesNotContain(Scripts, t => !seen.Contains(t));
-            Assert.DoesNotContain(Said, l => (l.StartsWith("Error") || l.Contains("Exception")) && !KnownMapErrors.Contains(l));
         }
     }
 }

@@ -22,7 +22,6 @@ namespace InControl
 		public float Value { get; private set; }
 		public bool IsPressed { get; private set; }
 		public bool WasPressed { get { return IsPressed && !lastState; } }
-		public bool WasReleased { get { return !IsPressed && lastState; } }
 
 		internal void UpdateValue(float value)
 		{

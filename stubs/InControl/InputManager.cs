@@ -1,7 +1,6 @@
 // Stand-in for InControl: builds the devices from the loaded profiles, updates them every frame, tracks the active one.
 using System;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
 using System.Linq;
 using System.Reflection;
 
@@ -15,7 +14,6 @@ namespace InControl
 		public static event Action<InputDevice> OnActiveDeviceChanged;
 
 		public static InputDevice ActiveDevice { get; private set; }
-		public static ReadOnlyCollection<InputDevice> Devices { get { return devices.AsReadOnly(); } }
 
 		// Once: one device per non-joystick profile found in the loaded assemblies (the game's keyboard-and-mouse profile).
 		public static void Setup()

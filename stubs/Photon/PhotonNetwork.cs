@@ -13,7 +13,7 @@ public static class PhotonNetwork
 	static ConnectionState state;
 	static PhotonPlayer local;
 	static Room current;
-	static int lastViewId, lastRoom;
+	static int lastRoom;
 	internal static Dictionary<int, PhotonPlayer> players;
 	internal static List<Room> server;
 	internal static Queue<System.Action> incoming;
@@ -28,7 +28,7 @@ public static class PhotonNetwork
 		local = new PhotonPlayer(1, "");
 		players = new Dictionary<int, PhotonPlayer> { { 1, local } };
 		current = null;
-		lastViewId = lastRoom = 0;
+		lastRoom = 0;
 		server = new List<Room>();
 		incoming = new Queue<System.Action>();
 		networkObjects = new List<GameObject>();
@@ -213,19 +213,17 @@ public static class PhotonNetwork
 		GameObject prefab = Engine.GetPrefab(prefabName);
 		if (prefab == null) { Fail("Instantiate(" + prefabName + ")", "no prefab of that name"); return null; }
 		PhotonView[] views = prefab.GetComponentsInChildren<PhotonView>(true);
-		var saved = new int[views.Length * 2];
+		var saved = new int[views.Length];
 		for (int i = 0; i < views.Length; i++)
 		{
-			saved[2 * i] = views[i].ownerId;
-			saved[2 * i + 1] = views[i].id;
+			saved[i] = views[i].ownerId;
 			views[i].ownerId = owner.ID;
-			views[i].id = owner.ID * 1000 + (++lastViewId);
 		}
 		GameObject go;
 		try { go = (GameObject)Object.Instantiate(prefab, position, rotation); }
 		finally
 		{
-			for (int i = 0; i < views.Length; i++) { views[i].ownerId = saved[2 * i]; views[i].id = saved[2 * i + 1]; }
+			for (int i = 0; i < views.Length; i++) views[i].ownerId = saved[i];
 		}
 		networkObjects.Add(go);
 		return go;

@@ -20,9 +20,6 @@ public enum DisconnectCause { DisconnectByServerUserLimit = 1042, MaxCcuReached 
 public class PhotonView : Photon.MonoBehaviour
 {
 	internal int ownerId;
-	internal int id;
-
-	public int viewID { get { return id; } }
 
 	public bool isMine
 	{

@@ -6,11 +6,9 @@ namespace UnityEngine
 {
 	public sealed class Application
 	{
-		public static string persistentDataPath { get { return Engine.DataPath; } }
 		public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
 		public static int loadedLevel { get { return Engine.loadedLevel; } }
 		public static string loadedLevelName { get { return Engine.loadedLevelName; } }
-		public static bool isLoadingLevel { get { return Engine.pendingLevel != null; } }
 		public static bool isWebPlayer { get { return false; } }
 		public static bool isEditor { get { return false; } }
 		public static RuntimePlatform platform

@@ -53,12 +53,5 @@ namespace UnityEngine
 			return transform.position + transform.rotation * new Vector3(nx * hw, ny * hh, position.z);
 		}
 
-		public Vector3 WorldToScreenPoint(Vector3 position)
-		{
-			Vector3 l = Quaternion.Inverse(transform.rotation) * (position - transform.position);
-			float hh = HalfHeight(l.z), hw = hh * aspect;
-			if (hh == 0f) return new Vector3(0f, 0f, l.z);
-			return new Vector3((l.x / hw + 1f) * 0.5f * pixelWidth, (l.y / hh + 1f) * 0.5f * pixelHeight, l.z);
-		}
 	}
 }

@@ -21,7 +21,6 @@ namespace UnityStub
 			if (source == null)
 			{
 				var copy = (Object)shallow.Invoke(original, null);
-				copy.instanceId = Object.NextId();
 				copy.name = original.name + "(Clone)";
 				return copy;
 			}

@@ -13,16 +13,16 @@ namespace UnityEngine
 		public override string name { get { return owner != null ? owner.name : base.name; } set { if (owner != null) owner.name = value; else base.name = value; } }
 		public string tag { get { return owner.tag; } set { owner.tag = value; } }
 
-		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
-		public Animation animation { get { return GetComponent<Animation>(); } }
-		public Renderer renderer { get { return GetComponent<Renderer>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-		public Collider collider { get { return GetComponent<Collider>(); } }
-		public HingeJoint hingeJoint { get { return GetComponent<HingeJoint>(); } }
-		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
-		public GUIText guiText { get { return GetComponent<GUIText>(); } }
-		public GUITexture guiTexture { get { return GetComponent<GUITexture>(); } }
+		public Rigidbody rigidbody { get { return owner.rigidbody; } }
+		public Camera camera { get { return owner.camera; } }
+		public Animation animation { get { return owner.animation; } }
+		public Renderer renderer { get { return owner.renderer; } }
+		public AudioSource audio { get { return owner.audio; } }
+		public Collider collider { get { return owner.collider; } }
+		public HingeJoint hingeJoint { get { return owner.hingeJoint; } }
+		public ParticleSystem particleSystem { get { return owner.particleSystem; } }
+		public GUIText guiText { get { return owner.guiText; } }
+		public GUITexture guiTexture { get { return owner.guiTexture; } }
 
 		public T GetComponent<T>() where T : Component { return owner.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return owner.GetComponent(type); }

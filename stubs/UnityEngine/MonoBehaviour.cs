@@ -40,7 +40,6 @@ namespace UnityEngine
 			return r is IEnumerator e ? Scheduler.Start(this, e, methodName) : Scheduler.Finished();
 		}
 		public void StopCoroutine(string methodName) { Scheduler.Stop(this, methodName); }
-		public void StopAllCoroutines() { Scheduler.Stop(this, null); }
 	}
 }
 

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine: Object, the base of every engine object (fake null, instance ids, Destroy, Instantiate, Find).
+// Stand-in for UnityEngine: Object, the base of every engine object (fake null, Destroy, Instantiate, Find).
 using System;
 using System.Collections.Generic;
 using UnityStub;
@@ -7,15 +7,10 @@ namespace UnityEngine
 {
 	public class Object
 	{
-		static int nextId;
-		internal int instanceId = NextId();
 		internal bool destroyed;
 		string objName = "";
 
-		internal static int NextId() { return ++nextId; }
-
 		public virtual string name { get { return objName; } set { objName = value; } }
-		public int GetInstanceID() { return instanceId; }
 		public override string ToString() { return Alive(this) ? name + " (" + GetType().FullName + ")" : "null"; }
 
 		internal static bool Alive(Object o) { return (object)o != null && !o.destroyed; }
@@ -31,7 +26,6 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
 		public static void Destroy(Object obj, float t) { if (Alive(obj)) Engine.QueueDestroy(obj, t); }
-		public static void DestroyImmediate(Object obj) { if (Alive(obj)) Engine.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target as GameObject ?? (target as Component)?.gameObject;

@@ -17,7 +17,6 @@ namespace UnityEngine
 
 		public bool isPlaying { get; private set; }
 		public float startLifetime { get; set; } = 5f;
-		public int particleCount { get { Age(); return parts.Length; } }
 
 		public void Play() { isPlaying = true; }
 		public void Stop() { isPlaying = false; }

@@ -148,7 +148,7 @@ namespace UnityEngine
 			Vector3 from = t.position, to = from + motion;
 			CollisionFlags flags = CollisionFlags.None;
 			Terrain land = Terrain.activeTerrain;
-			float ground = land != null ? land.transform.position.y : 0f;
+			float ground = land != null ? land.SampleHeight(to) : 0f;
 			if (to.y < ground)
 			{
 				to.y = ground;
@@ -176,7 +176,6 @@ namespace UnityEngine
 		public Vector3 angularVelocity { get; set; }
 		public float mass { get; set; } = 1f;
 		public bool isKinematic { get; set; }
-		public bool useGravity { get; set; } = true;
 		public bool freezeRotation { get; set; }
 		public RigidbodyConstraints constraints { get; set; }
 		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }

@@ -87,7 +87,6 @@ namespace UnityEngine
 	public sealed class Mesh : Object
 	{
 		public Vector3[] vertices { get; set; } = new Vector3[0];
-		public int vertexCount { get { return vertices.Length; } }
 
 		public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes, bool useMatrices)
 		{
@@ -171,6 +170,7 @@ namespace UnityEngine
 			}
 		}
 
-		public float SampleHeight(Vector3 worldPosition) { return 0f; }
+		// The terrain is flat, its top at the object's height (as TerrainCollider's bounds).
+		public float SampleHeight(Vector3 worldPosition) { return transform.position.y; }
 	}
 }

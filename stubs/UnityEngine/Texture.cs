@@ -1,6 +1,5 @@
-// Stand-in for UnityEngine: textures holding RGBA pixels in memory, with real PNG encode/decode.
+// Stand-in for UnityEngine: textures holding RGBA pixels in memory, with real PNG decoding.
 using System;
-using System.IO;
 
 namespace UnityEngine
 {
@@ -68,11 +67,6 @@ namespace UnityEngine
 			return c;
 		}
 
-		public void SetPixels(Color[] colors)
-		{
-			for (int i = 0; i < colors.Length && i < w * h; i++) SetPixel(i % w, i / w, colors[i]);
-		}
-
 		public void Apply() { }
 
 		public bool Resize(int width, int height)
@@ -100,24 +94,6 @@ namespace UnityEngine
 			for (int y = 0; y < (int)source.height; y++)
 				for (int x = 0; x < (int)source.width; x++)
 					if (x0 + x >= 0 && x0 + x < sw && y0 + y >= 0 && y0 + y < sh) SetPixel(destX + x, destY + y, clear);
-		}
-
-		public byte[] EncodeToPNG()
-		{
-			int comps = HasAlpha ? 4 : 3;
-			var data = new byte[w * h * comps];
-			for (int y = 0; y < h; y++)
-				for (int x = 0; x < w; x++)
-				{
-					int s = ((h - 1 - y) * w + x) * 4, d = (y * w + x) * comps;
-					for (int k = 0; k < comps; k++) data[d + k] = px[s + k];
-				}
-			using (var ms = new MemoryStream())
-			{
-				new StbImageWriteSharp.ImageWriter().WritePng(data, w, h,
-					HasAlpha ? StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha : StbImageWriteSharp.ColorComponents.RedGreenBlue, ms);
-				return ms.ToArray();
-			}
 		}
 
 		public bool LoadImage(byte[] data)

@@ -1,10 +1,9 @@
-// Stand-in for iTween's visual path editor add-on: a named list of world-space nodes, read forward or back.
+// Stand-in for iTween's visual path editor add-on: a list of world-space nodes, read forward or back.
 using System.Collections.Generic;
 using UnityEngine;
 
 public class iTweenPath : MonoBehaviour
 {
-	public string pathName = "";
 	public List<Vector3> nodes = new List<Vector3>();
 
 	public Vector3[] nodesForward()

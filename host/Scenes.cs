@@ -1765,18 +1765,8 @@ namespace Host
         // A palm (AiTree) whose crown passes its touch of the terrain on to the palm (HitToParent): the sand thud.
         static void BeachPalm(Vector3 at)
         {
-            var go = New("BeachPalm");
-            go.tag = "Tree";
-            go.transform.position = at;
-            var sc = Add<SphereCollider>(go);
-            sc.center = new Vector3(0f, 0.5f, 0f);
-            sc.radius = 0.5f;
-            Add<Rigidbody>(go).isKinematic = true;
-            Add<AudioSource>(go);
-            Add<PhotonView>(go);
-            Add<AiTree>(go).FallSandSound = Clip("FallSand");
-            var crown = Trigger("Crown", "Untagged", at + new Vector3(0f, 4f, 0f), go, 1f);
-            Add<HitToParent>(crown);
+            GameObject go = Palm("BeachPalm", at, null).gameObject;
+            Add<HitToParent>(Trigger("Crown", "Untagged", at + new Vector3(0f, 4f, 0f), go, 1f));
         }
     }
 }

@@ -4,7 +4,6 @@ public class LifeManager : MonoBehaviour {
 
 	public int Life = 10;
 	public GameObject PopupObject;
-	public bool KeepWhenBroken;
 
 	private GameManagerGlobal gameManager;
 
@@ -37,6 +36,6 @@ public class LifeManager : MonoBehaviour {
 			}
 			PopupObject.SetActive(true);
 		}
-		if (!KeepWhenBroken) gameObject.SetActive(false);
+		gameObject.SetActive(false);
 	}
 }

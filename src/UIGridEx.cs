@@ -1,21 +1,10 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// Grid that lays out its active children in cells of cellWidth by cellHeight, maxPerLine to a line
-// (0 keeps them all on one line); inactive children leave no gap.
+// Grid that lays out its active children on one line, cellWidth apart; inactive children leave no gap.
 public class UIGridEx : MonoBehaviour
 {
-	public enum Arrangement
-	{
-		Horizontal,
-		Vertical,
-	}
-
-	public Arrangement arrangement = Arrangement.Horizontal;
-	public int maxPerLine = 0;
 	public float cellWidth = 200f;
-	public float cellHeight = 200f;
-	public bool sorted = false;
 
 	public void Reposition()
 	{
@@ -28,33 +17,13 @@ public class UIGridEx : MonoBehaviour
 				children.Add(child);
 			}
 		}
-		if (sorted)
-		{
-			children.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
-		}
 
-		int x = 0;
-		int y = 0;
-		foreach (Transform child in children)
+		for (int x = 0; x < children.Count; ++x)
 		{
-			Vector3 pos = child.localPosition;
-			if (arrangement == Arrangement.Horizontal)
-			{
-				pos.x = cellWidth * x;
-				pos.y = -cellHeight * y;
-			}
-			else
-			{
-				pos.x = cellWidth * y;
-				pos.y = -cellHeight * x;
-			}
-			child.localPosition = pos;
-
-			if (++x >= maxPerLine && maxPerLine > 0)
-			{
-				x = 0;
-				++y;
-			}
+			Vector3 pos = children[x].localPosition;
+			pos.x = cellWidth * x;
+			pos.y = 0f;
+			children[x].localPosition = pos;
 		}
 	}
 }

@@ -1,11 +1,10 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// Table whose active children take places in name order (FriendPlace0, FriendPlace1...), columns
-// to a row, each place cellSize apart; a hidden child gives its place to the next one.
+// Table whose active children take places in name order (FriendPlace0, FriendPlace1...), one to a
+// row, each place cellSize.y below the last; a hidden child gives its place to the next one.
 public class UITablePositioned : MonoBehaviour
 {
-	public int columns = 1;
 	public Vector2 cellSize = new Vector2(100f, 100f);
 
 	public void Reposition()
@@ -21,12 +20,11 @@ public class UITablePositioned : MonoBehaviour
 		}
 		children.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
 
-		int perRow = columns > 0 ? columns : children.Count;
 		for (int i = 0; i < children.Count; ++i)
 		{
 			Vector3 pos = children[i].localPosition;
-			pos.x = cellSize.x * (i % perRow);
-			pos.y = -cellSize.y * (i / perRow);
+			pos.x = 0f;
+			pos.y = -cellSize.y * i;
 			children[i].localPosition = pos;
 		}
 	}

@@ -16,24 +16,13 @@ public class iTweenFollow : MonoBehaviour {
 	void Update () {
 		if (Time.time < followTime) return;
 
-		Transform target = FindTarget();
-		if (target == null) return;
+		// Only the local player is followed (the one caller, HitManager, sets OneTarget).
+		GameObject player = GameObject.FindGameObjectWithTag("Player");
+		if (player == null) return;
+		Transform target = player.transform;
 
 		Vector3 way = target.position - transform.position;
 		float step = Speed * Time.deltaTime;
 		transform.position = way.magnitude <= step ? target.position : transform.position + way.normalized * step;
-	}
-
-	// OneTarget follows only the local player; otherwise the nearer of both ostriches.
-	Transform FindTarget() {
-		GameObject player = GameObject.FindGameObjectWithTag("Player");
-		if (OneTarget) return player != null ? player.transform : null;
-
-		GameObject partner = GameObject.FindGameObjectWithTag("Player2");
-		if (player == null) return partner != null ? partner.transform : null;
-		if (partner == null) return player.transform;
-		float toPlayer = Vector3.Distance(player.transform.position, transform.position);
-		float toPartner = Vector3.Distance(partner.transform.position, transform.position);
-		return toPlayer <= toPartner ? player.transform : partner.transform;
 	}
 }

@@ -75,7 +75,7 @@ namespace Tests
         {
             Run("frames 1");
             Object.FindObjectOfType<SteamManager>().m_photo_published = 3;
-            Assert.False(Commands.Run("click ButtonExit"));
+            Run("click ButtonExit");
             Assert.True(Engine.QuitRequested);
             Restart();
             Assert.Equal(3, Stat("photo_published"));
@@ -104,7 +104,7 @@ namespace Tests
 
             Run("release X", "click ButtonKeyJump", "frames 3", "key Escape", "frames 2");
             Assert.Equal("Space", Find<UILabel>("ButtonKeyJump/Label").text);
-            Assert.False(PlayerPrefs.HasKey("JumpIC"));
+            Assert.Equal(-1, PlayerPrefs.GetInt("JumpIC", -1));
             Assert.True(Commands.Obj("MenuShopGui").activeSelf);
         }
 

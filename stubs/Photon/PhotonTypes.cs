@@ -20,9 +20,6 @@ public enum DisconnectCause { TimeoutDisconnect = 1040, DisconnectByServerUserLi
 public class PhotonView : Photon.MonoBehaviour
 {
 	internal int ownerId;
-	internal int id;
-
-	public int viewID { get { return id; } }
 
 	public bool isMine
 	{

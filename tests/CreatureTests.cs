@@ -241,6 +241,8 @@ namespace Tests
             Assert.Equal(stunned, lobster.position);
             Run("wait 1");
             Assert.Equal("Enemy", lobster.tag);
+            // Out of the way: a lobster facing the ostrich only turns on the spot.
+            Ostrich.transform.position = stunned + Vector3.right * 20f;
             Run("wait 8");
             Assert.NotEqual(stunned, lobster.position);
         }

@@ -110,6 +110,7 @@ public class AiPumpkin : Photon.MonoBehaviour
 	IEnumerator CheckPosition()
 	{
 		kickedSelf = true;
+		changesTry = 0;
 
 		// Stops after 70 polls without change (about 7 seconds at 0.1 s), or once another player
 		// takes over.

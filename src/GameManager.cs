@@ -522,7 +522,7 @@ public class GameManager : Photon.MonoBehaviour
 		if (cc.gameObject.tag == "Egg")
 		{
 			
-			if (Time.time - timeSinceDoubleEgg < 3.0f)
+			if (IsMine && Time.time - timeSinceDoubleEgg < 3.0f)
 			{
 				hud.Add("Bonus! \"Triple Egg Chain!\"", Color.yellow, 0f);
 				gmGlobal.SetScore(450, true);
@@ -531,7 +531,7 @@ public class GameManager : Photon.MonoBehaviour
 				
 				timeSinceDoubleEgg = -10.0f;
 				
-			}else if (Time.time - timeSinceLastEgg < 1.4f)
+			}else if (IsMine && Time.time - timeSinceLastEgg < 1.4f)
 			{
 				hud.Add("Bonus! \"Double Egg!\"", Color.yellow, 0f);
 				gmGlobal.SetScore(150, true);
@@ -622,7 +622,8 @@ public class GameManager : Photon.MonoBehaviour
 				sc = gmGlobal.score;
 				extra = true;
 				
-				gmGlobal.DoReportEvent(SteamManager.Achievement.RARE_EGG);
+				if (IsMine)
+					gmGlobal.DoReportEvent(SteamManager.Achievement.RARE_EGG);
 			}else
 			{
 				extra = false;
@@ -741,7 +742,8 @@ public class GameManager : Photon.MonoBehaviour
 			gmGlobal.PlayEgg();
 			
 			cc.gameObject.SetActive(false);
-			gmGlobal.SetScore(50);
+			if (IsMine)
+				gmGlobal.SetScore(50);
 			FoundRoll();
 		
 		}else if (cc.gameObject.tag == "Fruit")
@@ -837,6 +839,8 @@ public class GameManager : Photon.MonoBehaviour
 				gmGlobal.PlayEgg();
 			cc.gameObject.SetActive(false);
 			
+			if (IsMine)
+			{
 			gmGlobal.DoReportEvent(SteamManager.Achievement.TREASURE_ISLAND);
 			
 			gmGlobal.SetScore(1500);
@@ -848,6 +852,7 @@ public class GameManager : Photon.MonoBehaviour
 			}else if (gmGlobal.eggsFound > 0)
 			{
 				gmGlobal.DoLostProgress(500);
+			}
 			}
 			
 		}else if (cc.gameObject.tag == "SpawnPoint")

@@ -92,6 +92,7 @@ public class GameManagerGlobal : Photon.MonoBehaviour
     public static float progressDone = 0.0f;
     public static float progressLost = 0.0f;
     private float bonusStartTime;
+    private float lastDPadX;
     private GameObject MenuBuyLife;
     public static bool MenuScreenshotActive = false;
     public static bool MenuBuyActive = false;
@@ -646,12 +647,14 @@ public class GameManagerGlobal : Photon.MonoBehaviour
         // The D-pad steps to the next or previous perk. Out-of-range, locked or unchanged ids are
         // rejected inside SetActivePerk.
         float dPadX = InputManager.ActiveDevice.DPadX;
+        bool dPadHeld = Mathf.Abs(this.lastDPadX) > 0.5f;
+        this.lastDPadX = dPadX;
 
-        if (dPadX > 0.5f)
+        if (dPadX > 0.5f && !dPadHeld)
         {
             this.SetActivePerk(this.ActivePerk + 1);
         }
-        else if (dPadX < -0.5f)
+        else if (dPadX < -0.5f && !dPadHeld)
         {
             this.SetActivePerk(this.ActivePerk - 1);
         }

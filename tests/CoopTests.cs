@@ -138,6 +138,37 @@ namespace Tests
         }
 
         [Fact]
+        public void J28_EggsThePartnerCollectsInAChainGiveUsNoBonusNorMedal()
+        {
+            PlayTogether();
+            Run("touch Ostrich2 Egg01", "touch Ostrich2 Egg02", "frames 2");
+            Assert.Equal(0, Find<GameManagerGlobal>("OstrichModel").score);
+            Assert.DoesNotContain("LICENSE_TO_EGG", SteamStandIn.Describe());
+        }
+
+        // The kicked ball's pose goes to the partner; kicked again once it has rested (the sender loop ended), it goes again.
+        [Fact]
+        public void J56_TheBallKickedAgainAfterItRestedIsSentAgain()
+        {
+            PlayTogether();
+            for (int kick = 0; kick < 2; kick++)
+            {
+                Said.Clear();
+                Transform ball = GameObject.Find("Pumpkin").transform, ostrich = GameObject.Find("Ostrich1").transform;
+                Run("key E", "wait 0.7");
+                for (int i = 0; i < 10; i++)
+                {
+                    ostrich.position = new Vector3(ball.position.x, ostrich.position.y, ball.position.z - 1f);
+                    Run("frames 1");
+                }
+                ball.position += Vector3.right;
+                Run("wait 0.5");
+                Assert.Contains(Said, s => s.StartsWith("[RPC -> partner] ChangeBallPosition("));
+                Run("wait 8");
+            }
+        }
+
+        [Fact]
         public void J53_RestartInCoopReloadsTheIslandAlone()
         {
             PlayTogether();

@@ -241,9 +241,9 @@ public class AiTree : Photon.MonoBehaviour
 				transform.localPosition = Vector3.Lerp(transform.localPosition, multiplayerPosition, Time.deltaTime * 8.0f);
 			}
 
-			if (multiplayerRotation != transform.rotation)
+			if (multiplayerRotation != transform.localRotation)
 			{
-				transform.rotation = Quaternion.Lerp(transform.rotation, multiplayerRotation, Time.deltaTime * 8.0f);
+				transform.localRotation = Quaternion.Lerp(transform.localRotation, multiplayerRotation, Time.deltaTime * 8.0f);
 			}
 		}
 		

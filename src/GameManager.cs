@@ -720,6 +720,7 @@ public class GameManager : Photon.MonoBehaviour
 							npackAi.isCompanion = true;
 							npackAi.owner = trans;
 							npackAi.compId = compIndex;
+							chickens[compIndex] = npackAi;
 						
 							npackAi.CheckUpgradeSize(steamManager.m_comp[compIndex]);
 							

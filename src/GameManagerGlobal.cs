@@ -156,9 +156,7 @@ public class GameManagerGlobal : Photon.MonoBehaviour
     {
         IsGamePaused = false;
 
-        InputManager.OnActiveDeviceChanged += delegate(InputDevice inputDevice) {
-            this.ControllerChange(inputDevice);
-        };
+        InputManager.OnActiveDeviceChanged += this.ControllerChange;
 
         UnityInputDevice current = InputManager.ActiveDevice as UnityInputDevice;
 
@@ -206,6 +204,11 @@ public class GameManagerGlobal : Photon.MonoBehaviour
     {
         Messenger<int>.RemoveListener("medal_received", this.OnMedalReceived);
         Messenger<int>.RemoveListener("photo_changed",  this.SetupPhotoCamera);
+    }
+
+    private void OnDestroy()
+    {
+        InputManager.OnActiveDeviceChanged -= this.ControllerChange;
     }
 
     // Use this for initialization
@@ -613,7 +616,7 @@ public class GameManagerGlobal : Photon.MonoBehaviour
                     this.menuMessageAchieve.SetActive(true);
                 }
             }
-            else if (this.TotalScore == TotalScoreCurrent && bonus_awarded < 5)
+            else if (this.TotalScore <= TotalScoreCurrent && bonus_awarded < 5)
             {
                 this.bonus_awarded = 5;
 
@@ -1113,7 +1116,7 @@ public class GameManagerGlobal : Photon.MonoBehaviour
         // Gold is read before SaveScore so the end screen can compare it with the later amount.
         this.goldEggsOnStart             = steamManager.Gold;
 
-        if ( this.eggsFound == this.eggsTotal )
+        if ( this.eggsTotal > 0 && this.eggsFound == this.eggsTotal )
         {
             this.DoReportEvent(SteamManager.Achievement.EGG_COLLECTOR);
         }

@@ -113,14 +113,14 @@ public class MusicManager : MonoBehaviour
 		if (!string.IsNullOrEmpty (AmbientMusicName) && AmbientMusic == null) 
 		{
 			if (LoadedClips.ContainsKey(AmbientMusicName)){
-				while (AmbientMusic==null){
+				while (AmbientMusic==null && LoadedClips.ContainsKey(AmbientMusicName)){
 					yield return new WaitForSeconds(0.5f);
-					AmbientMusic = LoadedClips[AmbientMusicName];
+					LoadedClips.TryGetValue(AmbientMusicName, out AmbientMusic);
 				}
 			}
 			else{
 				// A null entry marks the load as in progress. Other callers seeing the key poll it
-				// every 0.5 s until the clip appears.
+				// every 0.5 s until the clip appears, or until a failed load removes the entry.
 				LoadedClips.Add(AmbientMusicName, null);
 
 				yield return StartCoroutine (assetBundleLoader.LoadBundle<AudioClip>(1, AmbientMusicName, AmbientMusicBundle));
@@ -133,6 +133,9 @@ public class MusicManager : MonoBehaviour
 						AmbientAudioSource.audio.Play();
 					}
 				}
+				if (AmbientMusic == null) {
+					LoadedClips.Remove(AmbientMusicName);
+				}
 				yield return new WaitForSeconds(0.5f);
 			}
 
@@ -140,9 +143,9 @@ public class MusicManager : MonoBehaviour
 		
 		if (LevelMusic == null) {
 			if (LoadedClips.ContainsKey(LevelMusicName)){
-				while (LevelMusic==null){
+				while (LevelMusic==null && LoadedClips.ContainsKey(LevelMusicName)){
 					yield return new WaitForSeconds(0.5f);
-					LevelMusic = LoadedClips[LevelMusicName];
+					LoadedClips.TryGetValue(LevelMusicName, out LevelMusic);
 				}
 			}
 			else{
@@ -154,6 +157,9 @@ public class MusicManager : MonoBehaviour
 					LevelMusic = assetBundleLoader.Obj as AudioClip; 
 					LoadedClips[LevelMusicName] = LevelMusic;
 				}
+				if (LevelMusic == null) {
+					LoadedClips.Remove(LevelMusicName);
+				}
 				yield return new WaitForSeconds(0.5f);
 			}
 		}
@@ -162,9 +168,9 @@ public class MusicManager : MonoBehaviour
 		if (!string.IsNullOrEmpty (MenuMusicName) && LevelMusicName != MenuMusicName) {
 			if (MenuMusic == null) {
 				if (LoadedClips.ContainsKey(MenuMusicName)){
-					while (MenuMusic==null){
+					while (MenuMusic==null && LoadedClips.ContainsKey(MenuMusicName)){
 						yield return new WaitForSeconds(0.5f);
-						MenuMusic = LoadedClips[MenuMusicName];
+						LoadedClips.TryGetValue(MenuMusicName, out MenuMusic);
 					}
 				}
 				else{
@@ -175,6 +181,9 @@ public class MusicManager : MonoBehaviour
 					if (assetBundleLoader.Obj != null) {
 						MenuMusic = assetBundleLoader.Obj as AudioClip; 
 						LoadedClips[MenuMusicName] = MenuMusic;
+					}
+					if (MenuMusic == null) {
+						LoadedClips.Remove(MenuMusicName);
 					}
 					yield return new WaitForSeconds(0.5f);
 				}
@@ -188,9 +197,9 @@ public class MusicManager : MonoBehaviour
 		if (!string.IsNullOrEmpty (AdditionalMusicName) && AdditionalMusicName != MenuMusicName && AdditionalMusicName != LevelMusicName) {
 			if (AdditionalMusic == null) {
 				if (LoadedClips.ContainsKey(AdditionalMusicName)){
-					while (AdditionalMusic==null){
+					while (AdditionalMusic==null && LoadedClips.ContainsKey(AdditionalMusicName)){
 						yield return new WaitForSeconds(0.5f);
-						AdditionalMusic = LoadedClips[AdditionalMusicName];
+						LoadedClips.TryGetValue(AdditionalMusicName, out AdditionalMusic);
 					}
 				}
 				else{
@@ -201,6 +210,9 @@ public class MusicManager : MonoBehaviour
 					if (assetBundleLoader.Obj != null) {
 						AdditionalMusic = assetBundleLoader.Obj as AudioClip; 
 						LoadedClips[AdditionalMusicName] = AdditionalMusic;
+					}
+					if (AdditionalMusic == null) {
+						LoadedClips.Remove(AdditionalMusicName);
 					}
 				}
 			}

@@ -186,5 +186,26 @@ namespace Tests
             Assert.Equal("LevelMusic", music.clip.name);
             Assert.True(music.isPlaying);
         }
+
+        // J2: each scene's copy hands over its level track (the menu falls back to it) and an ambience whose
+        // bundle is missing; the failed load holds up no later scene's tracks.
+        [Fact]
+        public void AMusicBundleThatFailedToLoadHoldsUpNoLaterTrack()
+        {
+            Run("wait 4");
+            MusicManager.Instance.LevelMusicName = "Theme";
+            for (int i = 0; i < 2; i++)
+            {
+                var go = new GameObject("SceneMusic");
+                go.SetActive(false);
+                var copy = go.AddComponent<MusicManager>();
+                copy.LevelMusicName = "Theme";
+                copy.LevelMusic = new AudioClip("Theme" + i, 120f);
+                copy.AmbientMusicName = copy.AmbientMusicBundle = "wind";
+                go.SetActive(true);
+                Run("wait 6");
+                Assert.Same(copy.LevelMusic, Find<AudioSource>("ClientServer").clip);
+            }
+        }
     }
 }

@@ -59,6 +59,7 @@ namespace Host
         {
             var music = Add<MusicManager>("ClientServer", New("Persistent"));
             Add<AudioSource>(music.gameObject);
+            music.GetComponent<AudioSource>().loop = true; // the tracks loop; only the finale's plays once
             music.MenuMusic = new AudioClip("MenuMusic", 120f);
             music.LevelMusic = new AudioClip("LevelMusic", 120f);
             music.AdditionalMusic = new AudioClip("AdditionalMusic", 120f);

@@ -262,10 +262,15 @@ public class MusicManager : MonoBehaviour
 
 	public void TurnAdditionalMusic(bool isOn)
 	{
-		this.audio.loop = false;
-		// 777 selects AdditionalMusic. It plays once, without fade-in, unless a fade-out runs
-		// first.
-		StartCoroutine (ChangeMusic (777));
+		if (isOn) {
+			this.audio.loop = false;
+			// 777 selects AdditionalMusic. It plays once, without fade-in, unless a fade-out runs
+			// first.
+			StartCoroutine (ChangeMusic (777));
+		}
+		else {
+			StartCoroutine(ChangeMusic (Application.loadedLevel));
+		}
 
 	}
 
@@ -294,6 +299,10 @@ public class MusicManager : MonoBehaviour
 
 	IEnumerator ChangeMusic (int levelIndex)
 	{
+		// Only the additional track (777) plays once; every other track loops again.
+		if (levelIndex != 777) {
+			this.audio.loop = true;
+		}
 		AudioClip audioToPlay = AudioToPlayClip (levelIndex);
 		// Downloads are attempted only when a level track name is set.
 		if (audioToPlay == null && !string.IsNullOrEmpty(LevelMusicName)) {

@@ -207,5 +207,18 @@ namespace Tests
                 Assert.Same(copy.LevelMusic, Find<AudioSource>("ClientServer").clip);
             }
         }
+
+        // J2: the finale's track plays once; the menu track after it loops again.
+        [Fact]
+        public void MenuTrackLoopsAgainAfterTheFinaleTrack()
+        {
+            Run("load level11", "wait 2", "touch Ostrich1 Finish", "wait 3");
+            var music = Find<AudioSource>("ClientServer");
+            Assert.Equal("AdditionalMusic", music.clip.name);
+            Assert.False(music.loop);
+            Run("load MainMenu", "wait 6");
+            Assert.Equal("MenuMusic", music.clip.name);
+            Assert.True(music.loop);
+        }
     }
 }

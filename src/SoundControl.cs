@@ -9,8 +9,8 @@ public class SoundControl : MonoBehaviour
 	public string AudioBundle;
 	public string AudioName;
 	/// <summary>
-	/// Shared by all instances: a name's position in LoadedList is its slot in clips, so at most 5
-	/// distinct names fit.
+	/// Shared by all instances: a name's position in LoadedList is its slot in clips, which grows
+	/// with the list. A failed load clears its name there.
 	/// </summary>
 	public static List<string> LoadedList = new List<string>();
 	public static AudioClip[] clips = new AudioClip[5];
@@ -54,13 +54,16 @@ public class SoundControl : MonoBehaviour
 			{
 				LoadedList.Add(AudioName);
 				proposedIndex = LoadedList.Count - 1;
+				if (proposedIndex >= clips.Length)
+				{
+					Array.Resize(ref clips, proposedIndex + 1);
+				}
 			}
 		}
 		if (clipIndex >= 0)
 		{
-			// Polls every second; if the first load fails the slot stays null and this waits
-			// forever.
-			while (clips[clipIndex] == null)
+			// Polls every second until the first load fills the slot, or fails and clears the name.
+			while (clips[clipIndex] == null && LoadedList[clipIndex] == AudioName)
 			{
 				yield return new WaitForSeconds(1.0f);
 			}
@@ -81,6 +84,11 @@ public class SoundControl : MonoBehaviour
 					base.gameObject.audio.clip = clips[proposedIndex];
 					base.gameObject.audio.Play();
 				}
+			}
+			if (clips[proposedIndex] == null)
+			{
+				// A later instance with this name loads it again.
+				LoadedList[proposedIndex] = null;
 			}
 		}
 	}

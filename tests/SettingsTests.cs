@@ -73,6 +73,21 @@ namespace Tests
             Assert.False(surf.isPlaying);
         }
 
+        // Six more island sounds of their own (the last two share one) load during play without an error.
+        [Fact]
+        public void ManyIslandSoundsLoadWithoutAnError()
+        {
+            Run("load level1", "frames 2");
+            for (int i = 0; i < 7; i++)
+            {
+                var sound = new GameObject("Sound" + i).AddComponent<AudioSource>().gameObject.AddComponent<SoundControl>();
+                sound.AudioName = "sound" + System.Math.Min(i, 5);
+                sound.AudioBundle = "sounds";
+            }
+            Run("wait 3");
+            Assert.DoesNotContain(Said, l => l.StartsWith("Error"));
+        }
+
         [Fact]
         public void TerrainAndLightmapsAreKeptAcrossScenesAndTheTerrainIsOffInTheNest()
         {

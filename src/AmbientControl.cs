@@ -37,7 +37,7 @@ public class AmbientControl : MonoBehaviour
 		{
 			loaded = true;
 
-			if (!string.IsNullOrEmpty(AudioNameTop) && onSurfaceAudio == null)
+			if ((!string.IsNullOrEmpty(AudioNameTop) && onSurfaceAudio == null) || (!string.IsNullOrEmpty(AudioNameBottom) && underWaterAudio == null))
 			{
 				StartCoroutine(Download());
 			}

@@ -85,7 +85,7 @@ public class DFWDirectoryFinderController : MonoBehaviour {
 			WarningMessage ("The Path Label property is not established.");
 		}
 		
-		if(EventFunction == null){
+		if(string.IsNullOrEmpty(EventFunction)){
 			check = true;
 			WarningMessage ("The Event Function property is not established.");
 		}

@@ -15,6 +15,7 @@ public class DirFinderHelper : MonoBehaviour
 
     private HUDText hud;
     private ButtonUploadWs uploadButton;
+    private Texture2D loadedTexture;
 
     private void Awake()
     {
@@ -86,6 +87,12 @@ public class DirFinderHelper : MonoBehaviour
             Texture2D tex = new Texture2D(164, 164, TextureFormat.DXT1, false);
             www.LoadImageIntoTexture(tex);
             destinationTexture.mainTexture = tex;
+            // Only the texture this helper made before is freed, never the one set in the scene.
+            if (loadedTexture != null)
+            {
+                Destroy(loadedTexture);
+            }
+            loadedTexture = tex;
         }
         else
         {
@@ -103,5 +110,6 @@ public class DirFinderHelper : MonoBehaviour
                 hud.Add("Cannot load Skin. Please choose another image.", Color.red, 3f);
             }
         }
+        www.Dispose();
     }
 }

@@ -133,10 +133,15 @@ public class UpdateDisplayRanks : MonoBehaviour
         }
         // The handler is subscribed first and then the current device is applied, so the cursor
         // state is right before any change event.
-        InControl.InputManager.OnActiveDeviceChanged += (InControl.InputDevice inputDevice) => { ControllerChange( inputDevice );};
+        InControl.InputManager.OnActiveDeviceChanged += ControllerChange;
         ControllerChange( InControl.InputManager.ActiveDevice );
         
 	}
+
+    void OnDestroy()
+    {
+        InControl.InputManager.OnActiveDeviceChanged -= ControllerChange;
+    }
 
     void ControllerChange( InControl.InputDevice inputDevice )
     {

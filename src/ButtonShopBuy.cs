@@ -261,8 +261,9 @@ public class ButtonShopBuy : MonoBehaviour {
 	private void OnSelect(bool selected) {
 		var device = InputManager.ActiveDevice as UnityInputDevice;
 		
-		// Only non-mouse devices recenter, so mouse hover does not scroll the list.
-		if (selected && !device.Profile.Name.Contains("Mouse")) {
+		// Only non-mouse devices recenter, so mouse hover does not scroll the list. A device without a
+		// Unity profile (a pad that another backend serves) is no mouse.
+		if (selected && (device == null || !device.Profile.Name.Contains("Mouse"))) {
 			Recenter();
 		}
 	}

@@ -236,8 +236,9 @@ public class GameManagerGlobal : Photon.MonoBehaviour
     /// </summary>
     private void ControllerChange(InputDevice inputDevice)
     {
+        // A device without a Unity profile (a pad that another backend serves) counts as a joystick.
         UnityInputDevice current = inputDevice as UnityInputDevice;
-        if (current.Profile.IsJoystick)
+        if (current == null || current.Profile.IsJoystick)
         {
             GameManagerGlobal.InputControlCancel = (InputControlType)PlayerPrefs.GetInt("CancelICJ", 12);
             GameManagerGlobal.InputControlHit    = (InputControlType)PlayerPrefs.GetInt("HitICJ",    18);
@@ -273,7 +274,7 @@ public class GameManagerGlobal : Photon.MonoBehaviour
         get
         {
             UnityInputDevice current = InputManager.ActiveDevice as UnityInputDevice;
-            return current.Profile.IsJoystick;
+            return current == null || current.Profile.IsJoystick;
         }
     }
 

@@ -59,10 +59,9 @@ public class GuiAssignKey : MonoBehaviour
     private void ControllerChange(InputDevice inputDevice)
     {
         instructionsKeyLabel.text = "Input device: " + inputDevice.Name;
-        // It expects the active device to be a UnityInputDevice; another device type makes the
-        // cast null.
+        // A device without a Unity profile (a pad that another backend serves) counts as a pad.
         UnityInputDevice unityInputDevice = InputManager.ActiveDevice as UnityInputDevice;
-        if (unityInputDevice.Profile.Name.Contains("Keyboard"))
+        if (unityInputDevice != null && unityInputDevice.Profile.Name.Contains("Keyboard"))
         {
             // Keyboard and gamepad bindings use separate keys; the gamepad key adds the suffix
             // "J".
@@ -78,11 +77,11 @@ public class GuiAssignKey : MonoBehaviour
             CurrentValue = (InputControlType)PlayerPrefs.GetInt(KeyName + "J", KeyDefaultG);
             moveKeyLabel.text = "Left Stick";
             cameraKeyLabel.text = "Right Stick / D-Pad Y to Zoom";
-            cancelKeyLabel.text = unityInputDevice.GetControl(InputControlType.Action2).Handle;
+            cancelKeyLabel.text = inputDevice.GetControl(InputControlType.Action2).Handle;
             Screen.lockCursor = true;
             Screen.showCursor = false;
         }
-        label.text = unityInputDevice.GetControl(CurrentValue).Handle;
+        label.text = inputDevice.GetControl(CurrentValue).Handle;
     }
 
     private void OnDisable()
@@ -107,7 +106,9 @@ public class GuiAssignKey : MonoBehaviour
 
     private IEnumerator CheckKeyPress()
     {
-        UnityInputDevice device = InputManager.ActiveDevice as UnityInputDevice;
+        InputDevice device = InputManager.ActiveDevice;
+        UnityInputDevice unityDevice = device as UnityInputDevice;
+        bool isKeyboard = unityDevice != null && unityDevice.Profile.Name.Contains("Keyboard");
         // Waiting two physics steps keeps the click that opened the capture from being taken as
         // the new binding.
         yield return new WaitForFixedUpdate();
@@ -151,7 +152,8 @@ public class GuiAssignKey : MonoBehaviour
                 pressedControl = device.AnyButton;
                 break;
             }
-            if (!isPressed)
+            // Only a keyboard binds raw keys; a pad binds its own controls.
+            if (!isPressed && isKeyboard)
             {
                 // Key codes 32 to 272 are scanned; the first key pressed this frame wins.
                 for (int i = 32; i < 273; i++)
@@ -179,14 +181,14 @@ public class GuiAssignKey : MonoBehaviour
         }
         else
         {
-            if (device.Profile.Name.Contains("Keyboard"))
+            if (isKeyboard)
             {
                 // A raw key is stored in the profile under KeyName plus "K"; the control type it
                 // returns goes under KeyName.
                 if (pressedId > 0)
                 {
                     label.text = ((KeyCode)pressedId).ToString();
-                    CurrentValue = ((KeyboardAndMouseProfileOI)device.Profile).SetKeyboardSource(KeyName + "K", (KeyCode)pressedId);
+                    CurrentValue = ((KeyboardAndMouseProfileOI)unityDevice.Profile).SetKeyboardSource(KeyName + "K", (KeyCode)pressedId);
                 }
                 else
                 {

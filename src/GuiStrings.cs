@@ -49,10 +49,10 @@ public class GuiStrings {
 	public string GetStringById(int id) {
 		
 		
-		// The active device is cast to UnityInputDevice and used without a null check, so this
-		// method expects a Unity-profile device to be active.
+		// A device without a Unity profile (a pad that another backend serves) counts as a joystick.
 		var inputDevice = InputManager.ActiveDevice;
 		var unityInputDevice = inputDevice as UnityInputDevice;
+		bool isJoystick = unityInputDevice == null || unityInputDevice.Profile.IsJoystick;
 
 		string desc;
 
@@ -66,7 +66,7 @@ public class GuiStrings {
 		// Joystick and keyboard bindings live under separate PlayerPrefs keys (the joystick ones
 		// end in "ICJ"), so each scheme keeps its own remapping. When nothing is saved, the
 		// literal defaults apply, and these differ for Hide and Jump.
-		if(unityInputDevice.Profile.IsJoystick) {
+		if(isJoystick) {
 			inputControlTypeCancel = (InputControlType)PlayerPrefs.GetInt("CancelICJ", 12);
 			inputControlTypeHit = (InputControlType)PlayerPrefs.GetInt("HitICJ", 18);
 			inputControlTypePhoto = (InputControlType)PlayerPrefs.GetInt("PhotoICJ", 14);
@@ -85,8 +85,8 @@ public class GuiStrings {
 		
 		// Hit and Hide are resolved up front because several cases share them. Run and Jump are
 		// looked up only inside the case that uses them.
-		string buttonHit = unityInputDevice.GetControl(inputControlTypeHit).Handle;
-		string buttonHide = unityInputDevice.GetControl(inputControlTypeHide).Handle;
+		string buttonHit = inputDevice.GetControl(inputControlTypeHit).Handle;
+		string buttonHide = inputDevice.GetControl(inputControlTypeHide).Handle;
 		
 		switch(id) {
 				//gui
@@ -118,21 +118,21 @@ public class GuiStrings {
 
 				//hints for levels
 			case 9101:
-				if(unityInputDevice.Profile.IsJoystick) {
+				if(isJoystick) {
 					desc = "Use [00FF00]Left Stick[-] to move [00FF00]Right Stick[-] to look around.";
 				} else {
 					desc = "Use [00FF00]Arrow Keys or WASD[-] to move [00FF00]Mouse[-] to look around.";
 				}
 				break;
 			case 9102:
-				string buttonRun = unityInputDevice.GetControl(inputControlTypeRun).Handle;
+				string buttonRun = inputDevice.GetControl(inputControlTypeRun).Handle;
 				desc = "Press [00FF00]" + buttonRun + "[-] to run. Yes, you can catch the butterfly!\nBy the way, have you seen a [00FF00]Seashell[-] on the right?";
 				break;
 			case 9103:
-				if(unityInputDevice.Profile.IsJoystick) {
+				if(isJoystick) {
 					// On a joystick, the menu button name comes from the fixed Menu control rather
 					// than a saved binding. The keyboard text hard-codes Esc instead.
-					desc = "Use [00FF00]D-Pad Y[-] to Zoom Camera.\nPress [00FF00]" + unityInputDevice.GetControl(InputControlType.Menu).Handle + "[-] to open Menu.";
+					desc = "Use [00FF00]D-Pad Y[-] to Zoom Camera.\nPress [00FF00]" + inputDevice.GetControl(InputControlType.Menu).Handle + "[-] to open Menu.";
 				} else {
 					desc = "Use [00FF00]Mouse Wheel[-] to Zoom Camera.\nPress [00FF00]Esc[-] to open Menu.";
 				}
@@ -141,14 +141,14 @@ public class GuiStrings {
 				desc = "Press [00FF00]" + buttonHit + "[-] to kick trees.";
 				break;
 			case 9105:
-				string buttonJump = unityInputDevice.GetControl(inputControlTypeJump).Handle;
+				string buttonJump = inputDevice.GetControl(inputControlTypeJump).Handle;
 				desc = "Press [00FF00]" + buttonJump + "[-] to jump.";
 				break;
 			case 9106:
 				desc = "Try to kick everything: trees, chests, this sign...\nSome may need several kicks or special ability.\nPress [00FF00]" + buttonHit + "[-] to kick objects.";
 				break;
 			case 9107:
-				if(unityInputDevice.Profile.IsJoystick) {
+				if(isJoystick) {
 					desc = "Press [00FF00]D-Pad X[-] to switch skills when unlocked.";
 				} else {
 					desc = "Press [00FF00][1, 2, 3, 4 or 5][-] to switch skills when unlocked.";

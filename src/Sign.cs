@@ -45,13 +45,15 @@ public class Sign : MonoBehaviour
 
 	private void Start()
 	{
-		// This handler is never removed, so it stays subscribed after the sign is disabled or
-		// destroyed.
-		InputManager.OnActiveDeviceChanged += (inputDevice) => {
-			ControllerChange(inputDevice);
-			return;
-		};
+		// Subscribed once, for the sign's life: a hidden sign still follows the device, and
+		// OnDestroy removes the handler.
+		InputManager.OnActiveDeviceChanged += this.ControllerChange;
 		this.ControllerChange(InputManager.ActiveDevice);
+	}
+
+	private void OnDestroy()
+	{
+		InputManager.OnActiveDeviceChanged -= this.ControllerChange;
 	}
 
 	private void OnTriggerEnter(Collider other)

@@ -128,7 +128,7 @@ public class WowCamera : MonoBehaviour
     void LateUpdate()
     {
         
-        var device = InputManager.ActiveDevice as UnityInputDevice;
+        var device = InputManager.ActiveDevice;
 
         // During the finale the camera drifts slowly away from the target at a fixed height of 3
         // and ignores normal orbit input until cancel ends the game.
@@ -185,7 +185,7 @@ public class WowCamera : MonoBehaviour
 
         // On gamepads the D-pad zooms at a small scale; on other devices the scroll wheel value is
         // used directly.
-        if (device.Profile.IsJoystick)
+        if (GameManagerGlobal.IsJoystick)
             z = device.DPadY * 0.02f;
         else
             z = (float)device.GetControl(InputControlType.ScrollWheel);

@@ -26,10 +26,13 @@ public class LabelInstructionsRotate : MonoBehaviour {
 	
 
 	void OnEnable() {
-		// A new lambda is added on every enable and never removed, so handlers pile up across
-		// enable cycles.
-		InputManager.OnActiveDeviceChanged += inputDevice => ControllerChange(inputDevice);
+		// Added on every enable and removed on every disable, so one handler at most is live.
+		InputManager.OnActiveDeviceChanged += ControllerChange;
 		ControllerChange(InputManager.ActiveDevice);
+	}
+
+	void OnDisable() {
+		InputManager.OnActiveDeviceChanged -= ControllerChange;
 	}
 
 
@@ -37,17 +40,17 @@ public class LabelInstructionsRotate : MonoBehaviour {
 	
 	
 	void ControllerChange(InputDevice inputDevice) {
-		// This reads InputManager.ActiveDevice and ignores the inputDevice argument, then casts it
-		// without a null check.
+		// This reads InputManager.ActiveDevice and ignores the inputDevice argument. A device without
+		// a Unity profile (a pad that another backend serves) counts as a pad.
 		var unityInputDevice = InputManager.ActiveDevice as UnityInputDevice;
 		
-		if (unityInputDevice.Profile.Name.Contains("Keyboard")) {
+		if (unityInputDevice != null && unityInputDevice.Profile.Name.Contains("Keyboard")) {
 			lbl.text = mouseMsg;
 		} else {
 			// "#Action2#" in controllerMsg is replaced with the current Action2 button name, so
 			// the label follows the connected pad.
 			if(controllerMsg.Contains("#Action2#")) {
-				lbl.text = controllerMsg.Replace("#Action2#", unityInputDevice.Action2.Handle) ;
+				lbl.text = controllerMsg.Replace("#Action2#", InputManager.ActiveDevice.Action2.Handle) ;
 			} else {
 				lbl.text = controllerMsg;
 			}

@@ -108,6 +108,33 @@ namespace Tests
             Assert.True(Commands.Obj("MenuShopGui").activeSelf);
         }
 
+        // A pad as Unity's joystick input serves it: its button A is down while `down` is set.
+        class Pad : UnityInputDeviceProfile, InputControlSource
+        {
+            public bool down;
+
+            public Pad()
+            {
+                JoystickNames = new[] { "Pad" };
+                ButtonMappings = new[] { new InputControlMapping { Handle = "A", Target = InputControlType.Action1, Source = this } };
+            }
+
+            public float GetValue() { return down ? 1f : 0f; }
+        }
+
+        [Fact]
+        public void RebindOnAPadPassesOverKeysAndTakesAPadButton()
+        {
+            var pad = new Pad();
+            InputManager.DetachDevice(InputManager.ActiveDevice);
+            InputManager.AttachDevice(new UnityInputDevice(pad));
+            Run("click ButtonKeyRun", "frames 3", "key X", "frames 2");
+            pad.down = true;
+            Run("frames 2");
+            Assert.Equal("A", Find<UILabel>("ButtonKeyRun/Label").text);
+            Assert.Equal((int)InputControlType.Action1, PlayerPrefs.GetInt("RunICJ"));
+        }
+
         [Fact]
         public void PromptAnswersAreStoredAndHideBothButtons()
         {

@@ -1,5 +1,8 @@
+using System;
 using System.Linq;
+using System.Reflection;
 using Host;
+using InControl;
 using Steamworks;
 using UnityEngine;
 using Xunit;
@@ -59,6 +62,53 @@ namespace Tests
             Run("click ButtonKeyPhoto", "frames 3", "key P", "frames 2");
             Restart();
             Assert.Equal("P", Find<UILabel>("CameraHotKeyLabel").text);
+        }
+
+        // A pad that another backend serves (XInput, say): an InControl device with no Unity profile.
+        class XPad : InputDevice
+        {
+            public XPad() : base("XInput Pad")
+            {
+                AddControl(InputControlType.Action2, () => "B", true);
+                AddControl(InputControlType.Action3, () => "X", true);
+                AddControl(InputControlType.Action4, () => "Y", true);
+            }
+        }
+
+        [Fact]
+        public void APadOfAnotherBackendNamesItsButtonsInTheMenuAndOnTheIsland()
+        {
+            InputManager.DetachDevice(InputManager.ActiveDevice);
+            InputManager.AttachDevice(new XPad());
+            Run("load MainMenu", "frames 1");
+            Assert.Equal("Y", Find<UILabel>("CameraHotKeyLabel").text);
+            Assert.Equal("Left Stick", Find<UILabel>("01LabelKeysMovement").text);
+            Assert.Equal("Right stick rotates the camera, B goes back", Find<UILabel>("LabelInstructionsRotate").text);
+
+            Said.Clear();
+            Run("load level1", "frames 5", "touch Sign01 Ostrich1", "frames 1");
+            Assert.Contains("Press [00FF00]X[-] to check", Find<UILabel>("LabelCornerMessage").text);
+            Assert.DoesNotContain(Said, l => l.StartsWith("Error"));
+        }
+
+        // The device-change handlers that InControl holds for objects of type T, destroyed or not.
+        static int DeviceHandlers<T>()
+        {
+            var handlers = (Delegate)typeof(InputManager).GetField("OnActiveDeviceChanged", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            return handlers == null ? 0 : handlers.GetInvocationList().Count(h => h.Target is T);
+        }
+
+        [Fact]
+        public void DeviceChangeHandlersGoWithTheirLabelsAndSigns()
+        {
+            GameObject settings = Commands.Obj("MenuSettings");
+            for (int i = 0; i < 2; i++) { settings.SetActive(false); settings.SetActive(true); }
+            Assert.Equal(1, DeviceHandlers<LabelInstructionsRotate>());
+            Run("load level1", "frames 5");
+            Assert.Equal(0, DeviceHandlers<LabelInstructionsRotate>());
+            Assert.NotEqual(0, DeviceHandlers<Sign>());
+            Run("load map", "frames 1");
+            Assert.Equal(0, DeviceHandlers<Sign>());
         }
 
         [Fact]

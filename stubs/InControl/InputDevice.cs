@@ -10,6 +10,9 @@ namespace InControl
 		readonly Dictionary<InputControlType, InputControl> controls = new Dictionary<InputControlType, InputControl>();
 		readonly List<InputControl> buttons = new List<InputControl>();
 
+		// The active device while none is attached.
+		public static readonly InputDevice Null = new InputDevice("NullInputDevice");
+
 		public InputDevice(string name)
 		{
 			Name = name;

@@ -41,6 +41,19 @@ namespace InControl
 			}
 		}
 
+		// A device another backend serves: it becomes the active one only while no device is.
+		public static void AttachDevice(InputDevice inputDevice)
+		{
+			devices.Add(inputDevice);
+			if (ActiveDevice == null || ActiveDevice == InputDevice.Null) ActiveDevice = inputDevice;
+		}
+
+		public static void DetachDevice(InputDevice inputDevice)
+		{
+			devices.Remove(inputDevice);
+			if (ActiveDevice == inputDevice) ActiveDevice = InputDevice.Null;
+		}
+
 		public static void Reset()
 		{
 			devices.Clear();

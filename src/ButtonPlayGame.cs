@@ -113,10 +113,11 @@ public class ButtonPlayGame : MonoBehaviour {
             hud.Add("Game difficulty and bonuses INCREASED",Color.yellow, 3f);
             int counter = 0;
             // Waits at most about 15 seconds for the score save; after that loading goes ahead
-            // even if it is unsaved.
+            // even if it is unsaved. The seconds are real ones, as time may still be stopped.
             while(SteamManager.IsScoreSaved == false && counter < 15f) {
                 counter += 1;
-                yield return new WaitForSeconds(1f);
+                float until = Time.realtimeSinceStartup + 1f;
+                while (Time.realtimeSinceStartup < until) yield return null;
             }
         }
 

@@ -58,22 +58,32 @@ public class ButtonPlayIsland : MonoBehaviour
             while (!Application.CanStreamedLevelBeLoaded(levelToLoad))
             {
                 Loading.text = string.Format("Loaded {0}%", (int) (Application.GetStreamProgressForLevel(levelToLoad)*100));
-                yield return new WaitForSeconds(1f);
+                yield return StartCoroutine(WaitRealtime(1f));
             }
             Loading.text = string.Format("Loaded {0}%", 100);
-            yield return new WaitForSeconds(1f);
+            yield return StartCoroutine(WaitRealtime(1f));
         }
         // Single play begins only after the level can load; the fade waits until NetworkHelper
         // reports the player ready, with no time limit.
         NetworkHelper.Instance.OnStartSingle(IsButterfly);
-        yield return new WaitForSeconds(1f);
+        yield return StartCoroutine(WaitRealtime(1f));
         while (!NetworkHelper.IsPlayerReady)
         {
-            yield return new WaitForSeconds(0.5f);
+            yield return StartCoroutine(WaitRealtime(0.5f));
         }
 
         iTweenCameraFade fadeControl = Camera.main.gameObject.GetComponent<iTweenCameraFade>();
         fadeControl.FadeCamera(levelToLoad);
         yield break;
+    }
+
+    // Waits in real time, as the camera tween does, so a paused game (time scale 0) cannot stall it.
+    private IEnumerator WaitRealtime(float seconds)
+    {
+        float until = Time.realtimeSinceStartup + seconds;
+        while (Time.realtimeSinceStartup < until)
+        {
+            yield return null;
+        }
     }
 }

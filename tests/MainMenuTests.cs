@@ -44,6 +44,7 @@ namespace Tests
         {
             Seed(("is_finished", 1), ("games_completed", 2));
             Assert.Equal("++", Find<UILabel>("PlusLabel").text);
+            Time.timeScale = 0f; // as a pause or photo menu may leave it
             Run("click ButtonGamePlus", "wait 5");
             Assert.True(Heard("difficulty and bonuses INCREASED"));
             Assert.Equal("map", Application.loadedLevelName);

@@ -114,7 +114,9 @@ namespace Tests
         {
             Win("Player", 500, 1);
             OpenMap();
-            Run("click Checkbox1", "wait 4", "click ButtonPlayIsland", "wait 6");
+            Run("click Checkbox1", "wait 4");
+            Time.timeScale = 0f; // paused, as the pop-up's camera tween allows
+            Run("click ButtonPlayIsland", "wait 6");
             Assert.Equal("level1", Application.loadedLevelName);
 
             Restart();

@@ -15,7 +15,8 @@ public class LifeBarControl : MonoBehaviour
 		if (bar.valueCurrent < SteamManager.LivesCurrent * 100) {
 			delta = Time.deltaTime * 5;
 		}
-		// The target is lives times 100; the int cast truncates each step.
-		bar.valueCurrent = (int)Mathf.Lerp (bar.valueCurrent, SteamManager.LivesCurrent * 100, delta);
+		// The target is lives times 100; each step is rounded toward it, so the bar reaches it.
+		float next = Mathf.Lerp (bar.valueCurrent, SteamManager.LivesCurrent * 100, delta);
+		bar.valueCurrent = next > bar.valueCurrent ? Mathf.CeilToInt (next) : (int)next;
 	}
 }

@@ -97,6 +97,8 @@ namespace Tests
             Assert.Equal(3, SteamManager.LivesCurrent);
             Run("frames 2");
             Assert.Equal("Triple Points!", Text("BonusLabel"));
+            Run("wait 1");
+            Assert.Equal(300, Find<UIRepeatProgressBar>("LifeBar").valueCurrent);
         }
 
         [Fact]

@@ -5,10 +5,11 @@ using UnityEngine;
 #endregion
 
 /// <summary>
-/// Starts the island the camera has settled on; currentIslandID 0 means none is ready.
+/// Starts the island the camera has settled on; currentIslandID -1 means none is ready (0 is an
+/// island).
 /// </summary>
 public class ButtonActivateAndForwardEvent : MonoBehaviour {
-    public static int currentIslandID = 0;
+    public static int currentIslandID = -1;
     public static bool IsButterfly;
 
     public GameObject mainUiControl;
@@ -17,19 +18,19 @@ public class ButtonActivateAndForwardEvent : MonoBehaviour {
     private int lastClick;
 
     private void Awake() {
-        currentIslandID = 0;
+        currentIslandID = -1;
         IsButterfly = false;
     }
 
     private void OnClick() {
-        if (currentIslandID > 0) {
+        if (currentIslandID >= 0) {
             // Island buttons are found by the name "Checkbox" followed by the island id.
             GameObject nestObject = GameObject.Find("Checkbox" + currentIslandID);
             ButtonGoIsland button = nestObject.GetComponent<ButtonGoIsland>();
             // Touch id -2 means a right click, which opens the online match instead of a single
             // game.
             button.ActivateRemotely(UICamera.currentTouchID == -2);
-            currentIslandID = 0;
+            currentIslandID = -1;
         }
     }
 }

@@ -221,7 +221,7 @@ public class ButtonGoIsland : MonoBehaviour {
     public void OnActivate(bool isChecked) {
         if (isStarted) return;
 
-        ButtonActivateAndForwardEvent.currentIslandID = 0;
+        ButtonActivateAndForwardEvent.currentIslandID = -1;
         ButtonActivateAndForwardEvent.IsButterfly = false;
         isCameraPositioned = false;
         if (isChecked) {

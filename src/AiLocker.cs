@@ -157,6 +157,8 @@ public class AiLocker : MonoBehaviour
 
     void OpenMenu()
     {
+        // A close just before leaves its camera switch-off pending.
+        CancelInvoke("HideLockerCamera");
         lockerCamera.SetActive(true);
         TurnGUI(true);
     }
@@ -308,7 +310,6 @@ public class AiLocker : MonoBehaviour
         {
             var tex = steamManager.defaultWorkshopTexture;
 
-            ostrichSkin = id;
             // Game skins are 0 to 98 and must be unlocked; any other id keeps the default workshop
             // texture.
             if (id < 99 && id >= 0)
@@ -317,8 +318,9 @@ public class AiLocker : MonoBehaviour
                 {
                     return;
                 }
-                tex = SkinsMap[ostrichSkin].image;            
+                tex = SkinsMap[id].image;            
             }
+            ostrichSkin = id;
             
 
             foreach (Material mm in oSkin.renderer.materials)

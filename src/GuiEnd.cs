@@ -255,7 +255,7 @@ public class GuiEnd : MonoBehaviour {
 					nextBonusText = "Still saving...";
 				}
 			} else if (!string.IsNullOrEmpty(lastError)) {
-				nextBonusText = "Sorry, your score was not published, error:\n" + SteamManager.LastError;
+				nextBonusText = "Sorry, your score was not published, error:\n" + lastError;
 			} else if (isLevelup) {
 				nextBonusText = GetReceivedBonusDescription(playerLevel);
 			} else {

@@ -47,7 +47,7 @@ public class MoveGuiTexture : MonoBehaviour
 			switch (PutTo) {
 		case Corner.RightTop:
 				if (this.gameObject.guiTexture != null) {
-					this.gameObject.guiTexture.pixelInset = new Rect((Screen.width - this.gameObject.guiTexture.pixelInset.width), (Screen.height - this.gameObject.guiTexture.pixelInset.height) - OffsetY, this.gameObject.guiTexture.pixelInset.width, this.gameObject.guiTexture.pixelInset.height);
+					this.gameObject.guiTexture.pixelInset = new Rect((Screen.width - this.gameObject.guiTexture.pixelInset.width) - OffsetX, (Screen.height - this.gameObject.guiTexture.pixelInset.height) - OffsetY, this.gameObject.guiTexture.pixelInset.width, this.gameObject.guiTexture.pixelInset.height);
 				} else if (this.gameObject.guiText != null) {
 						float xxx = Screen.width - OffsetX;
 						// Shifts the anchor so the text's right edge sits OffsetX from the screen

@@ -44,6 +44,7 @@ namespace Tests
         {
             Seed(("is_finished", 1), ("games_completed", 2));
             Assert.Equal("++", Find<UILabel>("PlusLabel").text);
+            Time.timeScale = 0f; // as a pause or photo menu may leave it
             Run("click ButtonGamePlus", "wait 5");
             Assert.True(Heard("difficulty and bonuses INCREASED"));
             Assert.Equal("map", Application.loadedLevelName);
@@ -106,6 +107,33 @@ namespace Tests
             Assert.Equal("Space", Find<UILabel>("ButtonKeyJump/Label").text);
             Assert.Equal(-1, PlayerPrefs.GetInt("JumpIC", -1));
             Assert.True(Commands.Obj("MenuShopGui").activeSelf);
+        }
+
+        // A pad as Unity's joystick input serves it: its button A is down while `down` is set.
+        class Pad : UnityInputDeviceProfile, InputControlSource
+        {
+            public bool down;
+
+            public Pad()
+            {
+                JoystickNames = new[] { "Pad" };
+                ButtonMappings = new[] { new InputControlMapping { Handle = "A", Target = InputControlType.Action1, Source = this } };
+            }
+
+            public float GetValue() { return down ? 1f : 0f; }
+        }
+
+        [Fact]
+        public void RebindOnAPadPassesOverKeysAndTakesAPadButton()
+        {
+            var pad = new Pad();
+            InputManager.DetachDevice(InputManager.ActiveDevice);
+            InputManager.AttachDevice(new UnityInputDevice(pad));
+            Run("click ButtonKeyRun", "frames 3", "key X", "frames 2");
+            pad.down = true;
+            Run("frames 2");
+            Assert.Equal("A", Find<UILabel>("ButtonKeyRun/Label").text);
+            Assert.Equal((int)InputControlType.Action1, PlayerPrefs.GetInt("RunICJ"));
         }
 
         [Fact]

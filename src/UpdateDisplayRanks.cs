@@ -146,8 +146,9 @@ public class UpdateDisplayRanks : MonoBehaviour
     void ControllerChange( InControl.InputDevice inputDevice )
     {
         InControl.UnityInputDevice unityDevice = inputDevice as InControl.UnityInputDevice;
-        // A keyboard profile frees and shows the cursor. Any other device locks and hides it.
-        if ( unityDevice.Profile.Name.Contains("Keyboard"))
+        // A keyboard profile frees and shows the cursor. Any other device, one without a Unity
+        // profile too, locks and hides it.
+        if ( unityDevice != null && unityDevice.Profile.Name.Contains("Keyboard"))
         {
             Screen.lockCursor = false;
             Screen.showCursor = true;

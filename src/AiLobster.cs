@@ -103,6 +103,8 @@ public class AiLobster : Photon.MonoBehaviour, INestChild
     void OnSpawned()
     {
         goal = false;
+        bonusRewarded = false;
+        isPlayerHit = false;
 
         despawning = false;
 
@@ -476,9 +478,7 @@ public class AiLobster : Photon.MonoBehaviour, INestChild
                             {
                                 trans.position += trans.forward * Time.deltaTime * 1.5f * currentSpeed;
 
-                                var anim = UnityEngine.Random.Range(0, 3) == 0 ? "move2" : "move";
-
-                                PlayAnimation(anim, currentSpeed, -1);
+                                PlayAnimation(currentMoveAnim, currentSpeed, -1);
                             }
                             else
                             {

@@ -157,6 +157,32 @@ namespace Tests
         }
 
         [Fact]
+        public void J56_ALobsterKeepsItsWalkAndScoresAgainWhenThePoolRespawnsIt()
+        {
+            Run("load level13", "wait 10");
+            GameObject lobster = Spawned("Lobster");
+            var walks = new System.Collections.Generic.HashSet<string>();
+            for (int i = 0; i < 300; i++)
+            {
+                Run("frames 1");
+                foreach (string clip in new[] { "move", "move2" })
+                    if (lobster.animation.IsPlaying(clip)) walks.Add(clip);
+            }
+            Assert.Single(walks);
+
+            Run("touch " + lobster.name + " Gate2", "frames 1");
+            // Fallen off the island, it goes back to the pool, and the nest brings it out again.
+            lobster.transform.position = new Vector3(10, 5, 10);
+            Run("frames 1");
+            Assert.False(lobster.activeSelf);
+            Run("wait 4");
+            Assert.True(lobster.activeSelf);
+            Said.Clear();
+            Run("touch " + lobster.name + " Gate2", "frames 1");
+            Assert.Contains("[HUD HUDText] Lobster Ball! +100 points!", Said);
+        }
+
+        [Fact]
         public void J56_NestsSpawnFromThePoolUpToTheirLimit()
         {
             Run("load level13", "wait 40");

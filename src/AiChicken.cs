@@ -146,6 +146,7 @@ public class AiChicken : Photon.MonoBehaviour, INestChild
         eggSpawned = false;
         goal = false;
         bonusRewarded = false;
+        kickCounter = 0;
 
         despawning = false;
 

@@ -243,6 +243,12 @@ namespace Tests
             Assert.Contains("[HUD HUDText] Companion dismissed", Said);
             Assert.Equal(-1, Steam.m_comp[0]);
             Assert.False(chick.gameObject.activeSelf);
+
+            // Another golden egg: the pool brings the same bird back as the new companion, and it stays.
+            Commands.Obj("EggYellowComp").SetActive(true);
+            Run("touch Ostrich1 EggYellowComp", "wait 2");
+            Assert.True(chick.gameObject.activeSelf && chick.isCompanion);
+            Assert.Equal(0, Steam.m_comp[0]);
         }
     }
 }

@@ -42,9 +42,9 @@ public class CreatePath : MonoBehaviour {
     void FixedUpdate() {
         bool change = false;
         if (currentLabItem.Forward != null) {
-            // Steps to a neighbour once the player is within cellSize - 2 = 3 units of the current
-            // tile's edge; more than one move can fire in one tick.
-            if (player.transform.position.x > currentLabItem.transform.position.x - (cellSize - 2)) {
+            // Steps to a neighbour once the player is more than cellSize - 2 = 3 units from the
+            // current tile's centre towards it; more than one move can fire in one tick.
+            if (player.transform.position.x > currentLabItem.transform.position.x + (cellSize - 2)) {
 
                 currentLabItem = currentLabItem.Forward;
                 change = true;
@@ -58,7 +58,7 @@ public class CreatePath : MonoBehaviour {
             }
         }
         if (currentLabItem.Left != null) {
-            if (player.transform.position.z < currentLabItem.transform.position.z + (cellSize - 2)) {
+            if (player.transform.position.z < currentLabItem.transform.position.z - (cellSize - 2)) {
 
                 currentLabItem = currentLabItem.Left;
                 change = true;

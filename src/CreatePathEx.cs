@@ -311,7 +311,8 @@ public class CreatePathEx : MonoBehaviour {
             
         }
 
-        return new Vector2(xc, zc);
+        // An end tile ends the series too: the fresh grid below has already grown from it.
+        return way == (int)PathType.none ? Vector2.zero : new Vector2(xc, zc);
 
     }
 

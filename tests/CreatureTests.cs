@@ -320,21 +320,30 @@ namespace Tests
         [Fact]
         public void J57_LabyrinthsGrowAroundTheOstrichAsItMoves()
         {
-            Run("load level11", "wait 2");
+            Run("load level11");
+            Random.seed = 100; // the island seeds from the clock; with this draw the maze ends a forward run and drops
+            Run("wait 2");
+            Assert.Single(Tiles("Floor"));
+            // Stood on the middle of the start tile, the path does not run ahead of the ostrich.
+            Ostrich.transform.position = new Vector3(10, 0, 0);
+            Run("wait 1");
             Assert.Single(Tiles("Floor"));
             Run("hold D", "wait 5", "release D");
             Assert.True(Tiles("Floor").Length > 1);
 
-            // The maze grows from its tiles near the ostrich: stood on its newest tile, it goes on.
+            // The maze grows from its tiles near the ostrich: stood on its newest tile, it goes on, a level lower
+            // where a run ends, and never lays two tiles in one place.
             Assert.Contains(Tiles("Platform"), g => Vector3.Distance(g.transform.position, new Vector3(0, 100, 0)) < 11f);
             int platforms = Tiles("Platform").Length;
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < 10; i++)
             {
                 Vector3 newest = Tiles("Platform").Last().transform.position;
                 Ostrich.transform.position = new Vector3(newest.x, 0, newest.z);
                 Run("wait 0.5");
             }
             Assert.True(Tiles("Platform").Length > platforms);
+            Assert.Contains(Tiles("Platform"), g => g.transform.position.y == 90f);
+            Assert.Equal(Tiles("Platform").Length, Tiles("Platform").Select(g => g.transform.position).Distinct().Count());
         }
     }
 }

@@ -51,7 +51,7 @@ public class FilterControl : MonoBehaviour {
           ordinate = 1;
         // The switch fires only on one side and beyond 0.3 units from the trigger centre, then
         // saves the filter id as the stored choice.
-        if (Vector3.Cross(other.transform.position, transform.position).y * ordinate > 0 && Vector3.Distance(other.transform.position, transform.position) > 0.3f) {
+        if (Vector3.Cross(other.transform.position - transform.position, transform.right).y * ordinate > 0 && Vector3.Distance(other.transform.position, transform.position) > 0.3f) {
           triggered = true;
           mainCameraFilter.ChangeLut(id);
           menuCameraFilter.ChangeLut(id);

@@ -19,7 +19,7 @@ public class FilterControlCamera : MonoBehaviour {
         int selected = PlayerPrefs.GetInt("filter", -1);
 
 
-        if (selected >= 0 && !steamManager.IsFilterUnlocked(selected))
+        if (selected >= 0 && steamManager != null && !steamManager.IsFilterUnlocked(selected))
         selected = -1;
 
         ChangeLut(selected);

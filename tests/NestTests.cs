@@ -51,7 +51,11 @@ namespace Tests
         {
             Steam.UnlockPhotoFilter(0);
             Run("load Nest", "frames 2");
-            Player.transform.position = Commands.Obj("FilterHotSun").transform.position + Vector3.forward;
+            // Inside the gate, a little off its centre line: behind it nothing changes, in front of it the filter does.
+            Player.transform.position = Commands.Obj("FilterHotSun").transform.position + new Vector3(-0.5f, 0f, -0.3f);
+            Run("touch FilterHotSun Ostrich1", "stay FilterHotSun Ostrich1");
+            Assert.False(Find<ColorCorrectionLut>("MainCamera").enabled);
+            Player.transform.position = Commands.Obj("FilterHotSun").transform.position + new Vector3(0.5f, 0f, 0.35f);
             Run("touch FilterHotSun Ostrich1", "stay FilterHotSun Ostrich1");
             var lut = Find<ColorCorrectionLut>("MainCamera");
             Assert.True(lut.enabled);

@@ -866,6 +866,11 @@ namespace Host
                 {
                     Egg("EggYellow" + (i + 1).ToString("00"), PortalPlaces[i] + new Vector3(0, 0, 4), eggs);
                     portals[i] = Add<Teleport>(Trigger("Teleport" + (i + 1).ToString("00"), "Untagged", PortalPlaces[i], null, 1.5f));
+                    // The portal's arch: solid, seen by photos.
+                    var arch = Add<BoxCollider>("TeleportArch", portals[i].gameObject);
+                    arch.transform.localPosition = Vector3.zero;
+                    arch.center = new Vector3(0f, 1.5f, 0f);
+                    arch.size = new Vector3(3f, 3f, 0.5f);
                 }
                 // Each portal leads to the next one, the last to the first.
                 for (int i = 0; i < portals.Length; i++) portals[i].Pair = portals[(i + 1) % portals.Length];

@@ -257,8 +257,9 @@ public class Screenshot : MonoBehaviour
                                 else if (str3.Contains("teleport"))
                                 {
                                     // Only a teleport reporting NotWorking counts; a teleport
-                                    // object without that component throws here.
-                                    if (hitArray[i].transform.GetComponent<Teleport>().NotWorking)
+                                    // object without that component (a part of a portal) does not.
+                                    Teleport teleport = hitArray[i].transform.GetComponent<Teleport>();
+                                    if ((teleport != null) && teleport.NotWorking)
                                     {
                                         index = 0x13;
                                     }

@@ -50,6 +50,19 @@ namespace Tests
         }
 
         [Fact]
+        public void PhotoOfAPortalsArchIsTakenLikeAnyOther()
+        {
+            Steam.UnlockAchievement(Achievement.CAMERA);
+            Steam.m_photo_left = 2;
+            Run("load level4", "wait 1");
+            NetworkHelper.Instance.main_player.transform.position = new Vector3(-30f, 0f, 28f);
+            Run("wait 1", "key T", "frames 2");
+            Assert.True(Commands.Obj("MenuScreenshot").activeSelf);
+            Assert.Equal(1, Steam.m_photo_left);
+            Assert.DoesNotContain(Said, l => l.StartsWith("Error"));
+        }
+
+        [Fact]
         public void WorkshopSkinChosenInTheFileBrowserIsUploadedAndItsPageOpens()
         {
             Png("skins/tiger.png", 32);

@@ -319,22 +319,22 @@ public class OstrichController : Photon.MonoBehaviour
 	
 	void ApplyJumping ()
 	{
-		// While airborne more than 0.15 above the ground, a steep rise ahead turns the bird around
-		// and plays a scream.
+		// While airborne 0.15 to 0.3 above the ground (the down ray's reach), a steep rise ahead
+		// turns the bird around and plays a scream.
 		if( Terrain.activeTerrain != null ) {
 			int layermask = 1024;
 			RaycastHit hit;
 			Vector3 rayOrigin = trans.position + Vector3.up * 0.1f;
 			// Starting 0.1 above the feet, a 0.4 ray finds ground down to 0.3 below the feet.
-			Physics.Raycast( rayOrigin, new Vector3( 0, -1, 0 ), out hit, 0.4f, layermask );
+			bool groundFound = Physics.Raycast( rayOrigin, new Vector3( 0, -1, 0 ), out hit, 0.4f, layermask );
 			Vector3 groundPos = hit.point;
 			
 			float distToGround = ( trans.position.y - groundPos.y );
 			Vector3 origin = rayOrigin + Vector3.up * 0.2f;
 			
-			Physics.Raycast( origin, moveDirection, out hit, 0.5f, layermask );
+			bool rampFound = Physics.Raycast( origin, moveDirection, out hit, 0.5f, layermask );
 			
-			if( !controller.isGrounded && distToGround > 0.15f ) {
+			if( groundFound && rampFound && !controller.isGrounded && distToGround > 0.15f ) {
 				Vector3 rampPos = hit.point;				
 				float h = rampPos.y - groundPos.y;
 				// The rise is measured against a fixed 0.1 run. Above 80 degrees means the rise
@@ -515,7 +515,7 @@ public class OstrichController : Photon.MonoBehaviour
 		if( !isControllable && !GameManagerGlobal.IsGameOver && !GameManagerGlobal.IsGrandFinale ) {
 			RaycastHit hit;
 			if( Physics.Raycast( trans.position, Vector3.down, out hit ) ) {
-				trans.position = Vector3.Lerp( trans.position, hit.point, Time.time );
+				trans.position = Vector3.Lerp( trans.position, hit.point, Time.deltaTime );
 			}
 			return;
 		}

@@ -29,7 +29,7 @@ public class CombineChildren : MonoBehaviour
 		MeshFilter[] meshFilters = GetComponentsInChildren<MeshFilter>();
 		foreach ( MeshFilter meshFilter in meshFilters )
 		{
-			if(meshFilter.sharedMesh == null || !meshFilter.gameObject.isStatic || !meshFilter.gameObject.activeSelf) continue;
+			if(meshFilter.sharedMesh == null || !meshFilter.gameObject.isStatic || !meshFilter.gameObject.activeSelf || meshFilter.renderer == null || meshFilter.renderer.sharedMaterial == null) continue;
 			
 			CombineInstance combineInstance = new CombineInstance();
 			combineInstance.mesh = meshFilter.sharedMesh;

@@ -46,6 +46,7 @@ public class Nest : MonoBehaviour {
         // UseObject returning false means no egg was spent, so no message, placement or
         // achievement follows.
         if (gameManager.UseObject(0, "EggGiant") == false) return;
+        AlreadyDone = true;
         hud.Add("You sacrificed Giant Egg!", Color.green, 7);
         hud.Add("Suddenly, something emerged on the egg's surface...", Color.green,7);
         hud.Add("It's a treasure map! New island added on your map", Color.green,7);

@@ -98,8 +98,8 @@ public class WowCamera : MonoBehaviour
         Vector3 angles = trans.eulerAngles;
         // Pitch comes from the euler x angle and yaw from y, matching Quaternion.Euler(yDeg, xDeg)
         // in LateUpdate.
-        xDeg = angles.x;
-        yDeg = angles.y;
+        xDeg = angles.y;
+        yDeg = angles.x;
         currentDistance = distance;
         desiredDistance = distance;
         correctedDistance = distance;

@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class iTweenMapMarker : MonoBehaviour
 {
-    public Color MarkerColor = new Color(255f, 0f, 0f);
+    public Color MarkerColor = new Color(1f, 0f, 0f);
     public bool UseScale;
     public bool UseColor;
     public Vector3 ScaleTo;

@@ -157,6 +157,32 @@ namespace Tests
         }
 
         [Fact]
+        public void J56_ALobsterKeepsItsWalkAndScoresAgainWhenThePoolRespawnsIt()
+        {
+            Run("load level13", "wait 10");
+            GameObject lobster = Spawned("Lobster");
+            var walks = new System.Collections.Generic.HashSet<string>();
+            for (int i = 0; i < 300; i++)
+            {
+                Run("frames 1");
+                foreach (string clip in new[] { "move", "move2" })
+                    if (lobster.animation.IsPlaying(clip)) walks.Add(clip);
+            }
+            Assert.Single(walks);
+
+            Run("touch " + lobster.name + " Gate2", "frames 1");
+            // Fallen off the island, it goes back to the pool, and the nest brings it out again.
+            lobster.transform.position = new Vector3(10, 5, 10);
+            Run("frames 1");
+            Assert.False(lobster.activeSelf);
+            Run("wait 4");
+            Assert.True(lobster.activeSelf);
+            Said.Clear();
+            Run("touch " + lobster.name + " Gate2", "frames 1");
+            Assert.Contains("[HUD HUDText] Lobster Ball! +100 points!", Said);
+        }
+
+        [Fact]
         public void J56_NestsSpawnFromThePoolUpToTheirLimit()
         {
             Run("load level13", "wait 40");
@@ -294,21 +320,30 @@ namespace Tests
         [Fact]
         public void J57_LabyrinthsGrowAroundTheOstrichAsItMoves()
         {
-            Run("load level11", "wait 2");
+            Run("load level11");
+            Random.seed = 100; // the island seeds from the clock; with this draw the maze ends a forward run and drops
+            Run("wait 2");
+            Assert.Single(Tiles("Floor"));
+            // Stood on the middle of the start tile, the path does not run ahead of the ostrich.
+            Ostrich.transform.position = new Vector3(10, 0, 0);
+            Run("wait 1");
             Assert.Single(Tiles("Floor"));
             Run("hold D", "wait 5", "release D");
             Assert.True(Tiles("Floor").Length > 1);
 
-            // The maze grows from its tiles near the ostrich: stood on its newest tile, it goes on.
+            // The maze grows from its tiles near the ostrich: stood on its newest tile, it goes on, a level lower
+            // where a run ends, and never lays two tiles in one place.
             Assert.Contains(Tiles("Platform"), g => Vector3.Distance(g.transform.position, new Vector3(0, 100, 0)) < 11f);
             int platforms = Tiles("Platform").Length;
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < 10; i++)
             {
                 Vector3 newest = Tiles("Platform").Last().transform.position;
                 Ostrich.transform.position = new Vector3(newest.x, 0, newest.z);
                 Run("wait 0.5");
             }
             Assert.True(Tiles("Platform").Length > platforms);
+            Assert.Contains(Tiles("Platform"), g => g.transform.position.y == 90f);
+            Assert.Equal(Tiles("Platform").Length, Tiles("Platform").Select(g => g.transform.position).Distinct().Count());
         }
     }
 }

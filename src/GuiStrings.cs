@@ -51,8 +51,7 @@ public class GuiStrings {
 		
 		// A device without a Unity profile (a pad that another backend serves) counts as a joystick.
 		var inputDevice = InputManager.ActiveDevice;
-		var unityInputDevice = inputDevice as UnityInputDevice;
-		bool isJoystick = unityInputDevice == null || unityInputDevice.Profile.IsJoystick;
+		bool isJoystick = GameManagerGlobal.IsJoystick;
 
 		string desc;
 

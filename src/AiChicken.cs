@@ -47,7 +47,7 @@ public class AiChicken : Photon.MonoBehaviour, INestChild
     void Awake()
     {
         _animation = GetComponent<Animation>();
-        meshRenderer = GetComponentInChildren<SkinnedMeshRenderer>() as SkinnedMeshRenderer;
+        meshRenderer = GetComponentInChildren<SkinnedMeshRenderer>();
         originalColor = meshRenderer.material.color;
 
         trans = transform;
@@ -799,11 +799,11 @@ public class AiChicken : Photon.MonoBehaviour, INestChild
         {
             // Sent to all clients so every copy plays the same animation; a negative clampMode
             // keeps the current wrap mode.
-            photonView.RPC("PlayAnimationRemotely", PhotonTargets.All, animationName, speed, (int)clampMode);
+            photonView.RPC("PlayAnimationRemotely", PhotonTargets.All, animationName, speed, clampMode);
         }
         else
         {
-            PlayAnimationRemotely(animationName, speed, (int)clampMode);
+            PlayAnimationRemotely(animationName, speed, clampMode);
         }
     }
 

@@ -167,7 +167,7 @@ public class OstrichController : Photon.MonoBehaviour
 		Screen.showCursor = false;
 		moveDirection = trans.TransformDirection(Vector3.forward);
 		
-		_animation = (Animation)GetComponent<Animation>();
+		_animation = GetComponent<Animation>();
 		
 		// Any missing required clip nulls _animation, which turns off the whole animation block in
 		// FixedUpdate. The jump clip is required only when canJump is set.

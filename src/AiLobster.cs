@@ -199,7 +199,7 @@ public class AiLobster : Photon.MonoBehaviour, INestChild
                 isDead = true;
                 gameObject.tag = "Untagged";
 
-                PlayAnimation("die", 1f, 8);
+                PlayAnimation("die", 1f, (int)WrapMode.ClampForever);
                 return;
             }
         }

@@ -262,7 +262,7 @@ public class AiLocker : MonoBehaviour
                 {
                     // Up to 11 workshop skins. Without a loaded texture at the current index the
                     // first game skin is used instead.
-                    if (steamManager.UgcCurrentSkinIndex >= 0 && steamManager.UgcCurrentSkinIndex < 11 && // 11 max workshop skins
+                    if (steamManager.UgcCurrentSkinIndex >= 0 && steamManager.UgcCurrentSkinIndex < steamManager.ugcSubscribedItems.Length && // 11 max workshop skins
                         steamManager.ugcSubscribedItems[steamManager.UgcCurrentSkinIndex] != null &&
                         steamManager.ugcSubscribedItems[steamManager.UgcCurrentSkinIndex].skinTexture != null)
                     {

@@ -23,7 +23,7 @@ public class SkinControl : MonoBehaviour
 		Texture image = null;
 		// Negative values select a subscribed workshop skin, valid only for indices 0 to 10 with a
 		// loaded texture.
-		if (num < 0 && this.steamManager.UgcCurrentSkinIndex >= 0 && this.steamManager.UgcCurrentSkinIndex < 11 && this.steamManager.ugcSubscribedItems[this.steamManager.UgcCurrentSkinIndex] != null && this.steamManager.ugcSubscribedItems[this.steamManager.UgcCurrentSkinIndex].skinTexture != null)
+		if (num < 0 && this.steamManager.UgcCurrentSkinIndex >= 0 && this.steamManager.UgcCurrentSkinIndex < this.steamManager.ugcSubscribedItems.Length && this.steamManager.ugcSubscribedItems[this.steamManager.UgcCurrentSkinIndex] != null && this.steamManager.ugcSubscribedItems[this.steamManager.UgcCurrentSkinIndex].skinTexture != null)
 		{
 			image = this.steamManager.ugcSubscribedItems[this.steamManager.UgcCurrentSkinIndex].skinTexture;
 		}

@@ -10,12 +10,12 @@ public class RandomColor : MonoBehaviour
 	private void Awake()
 	{
 		// Range(0, 5) gives 0 to 4; 0 keeps the original tint, 1 to 4 zero out colour channels.
-		int num = UnityEngine.Random.Range(0, 5);
-		if (num > 0)
+		int tint = UnityEngine.Random.Range(0, 5);
+		if (tint > 0)
 		{
-			Transform transform = this.SearchHierarchyForBone(base.gameObject.transform, "skin");
-			Color color = transform.renderer.materials[0].color;
-			switch (num)
+			Transform skinBone = this.SearchHierarchyForBone(base.gameObject.transform, "skin");
+			Color color = skinBone.renderer.materials[0].color;
+			switch (tint)
 			{
 				case 1:
 				{
@@ -43,7 +43,7 @@ public class RandomColor : MonoBehaviour
 			}
 			// Setting materials[0] on a copied materials array only takes effect if the renderer
 			// shares that instance.
-			transform.renderer.materials[0].color = color;
+			skinBone.renderer.materials[0].color = color;
 		}
 	}
 
@@ -58,10 +58,10 @@ public class RandomColor : MonoBehaviour
 		}
 		for (int i = 0; i < current.childCount; i++)
 		{
-			Transform transforms = this.SearchHierarchyForBone(current.GetChild(i), name);
-			if (transforms != null)
+			Transform found = this.SearchHierarchyForBone(current.GetChild(i), name);
+			if (found != null)
 			{
-				return transforms;
+				return found;
 			}
 		}
 		return null;

@@ -14,22 +14,22 @@ public class SkinControl : MonoBehaviour
 	private void Awake()
 	{
 		this.steamManager = UnityEngine.Object.FindObjectOfType(typeof(SteamManager)) as SteamManager;
-		int num = PlayerPrefs.GetInt("oSkin", 0);
+		int skinIndex = PlayerPrefs.GetInt("oSkin", 0);
 		// Skin n above 0 requires achievement 48+n, except 99; otherwise falls back to 0.
-		if (num > 0 && num != 99 && !this.steamManager.IsAchieved((SteamManager.Achievement)(48 + num)))
+		if (skinIndex > 0 && skinIndex != 99 && !this.steamManager.IsAchieved((SteamManager.Achievement)(48 + skinIndex)))
 		{
-			num = 0;
+			skinIndex = 0;
 		}
 		Texture image = null;
 		// Negative values select a subscribed workshop skin, valid only for indices 0 to 10 with a
 		// loaded texture.
-		if (num < 0 && this.steamManager.UgcCurrentSkinIndex >= 0 && this.steamManager.UgcCurrentSkinIndex < this.steamManager.ugcSubscribedItems.Length && this.steamManager.ugcSubscribedItems[this.steamManager.UgcCurrentSkinIndex] != null && this.steamManager.ugcSubscribedItems[this.steamManager.UgcCurrentSkinIndex].skinTexture != null)
+		if (skinIndex < 0 && this.steamManager.UgcCurrentSkinIndex >= 0 && this.steamManager.UgcCurrentSkinIndex < this.steamManager.ugcSubscribedItems.Length && this.steamManager.ugcSubscribedItems[this.steamManager.UgcCurrentSkinIndex] != null && this.steamManager.ugcSubscribedItems[this.steamManager.UgcCurrentSkinIndex].skinTexture != null)
 		{
 			image = this.steamManager.ugcSubscribedItems[this.steamManager.UgcCurrentSkinIndex].skinTexture;
 		}
-		else if (num < 11 && num >= 0)
+		else if (skinIndex < 11 && skinIndex >= 0)
 		{
-			image = this.SkinsMap[num].image;
+			image = this.SkinsMap[skinIndex].image;
 		}
 		else
         {
@@ -38,8 +38,8 @@ public class SkinControl : MonoBehaviour
 		}
 		if (image != null)
 		{
-			Transform transform = this.SearchHierarchyForBone(base.gameObject.transform, "_duToonOstrich_25176");
-			Material[] materials = transform.gameObject.renderer.materials;
+			Transform skinBone = this.SearchHierarchyForBone(base.gameObject.transform, "_duToonOstrich_25176");
+			Material[] materials = skinBone.gameObject.renderer.materials;
 			for (int i = 0; i < materials.Length; i++)
 			{
 				Material material = materials[i];
@@ -60,10 +60,10 @@ public class SkinControl : MonoBehaviour
 		}
 		for (int i = 0; i < current.childCount; i++)
 		{
-			Transform transforms = this.SearchHierarchyForBone(current.GetChild(i), name);
-			if (transforms != null)
+			Transform found = this.SearchHierarchyForBone(current.GetChild(i), name);
+			if (found != null)
 			{
-				return transforms;
+				return found;
 			}
 		}
 		return null;

@@ -67,8 +67,8 @@ public class Screenshot : MonoBehaviour
 
     private void UpdateToDo()
     {
-        string empty = string.Empty;
-        string str2 = string.Empty;
+        string list1 = string.Empty;
+        string list2 = string.Empty;
         this.todo_list1_real.text = string.Empty;
         this.todo_list2_real.text = string.Empty;
         for (int i = 0; i < this.ToDoList.Length; i++)
@@ -78,7 +78,7 @@ public class Screenshot : MonoBehaviour
             {
                 // The plain lists show every name; the "real" lists carry a name only when
                 // unlocked but keep one line per id so rows stay aligned.
-                empty = empty + this.ToDoList[i] + Convert.ToChar(10);
+                list1 = list1 + this.ToDoList[i] + Convert.ToChar(10);
                 if (this.steamManager.IsPhotoTrophyUnlocked(i))
                 {
                     this.todo_list1_real.text = this.todo_list1_real.text + this.ToDoList[i];
@@ -87,7 +87,7 @@ public class Screenshot : MonoBehaviour
             }
             else
             {
-                str2 = str2 + this.ToDoList[i] + Convert.ToChar(10);
+                list2 = list2 + this.ToDoList[i] + Convert.ToChar(10);
                 if (this.steamManager.IsPhotoTrophyUnlocked(i))
                 {
                     this.todo_list2_real.text = this.todo_list2_real.text + this.ToDoList[i];
@@ -95,8 +95,8 @@ public class Screenshot : MonoBehaviour
                 this.todo_list2_real.text = this.todo_list2_real.text + Convert.ToChar(10);
             }
         }
-        this.todo_list1.text = empty;
-        this.todo_list2.text = str2;
+        this.todo_list1.text = list1;
+        this.todo_list2.text = list2;
     }
 
     private void Update()
@@ -113,19 +113,19 @@ public class Screenshot : MonoBehaviour
                     base.audio.Play();
                     base.camera.Render();
                     // Cast length and radius are larger on island 0.
-                    float num = 6.5f;
+                    float castLength = 6.5f;
                     float radius = 1.2f;
                     if (this.gmGlobal.IslandId == 0)
                     {
-                        num = 15f;
+                        castLength = 15f;
                         radius = 1.7f;
                     }
                     // Every collider along the cast is checked, so one photo can unlock several
                     // trophies.
-                    hitArray = Physics.SphereCastAll(base.camera.transform.position, radius, base.camera.transform.forward, num);
+                    hitArray = Physics.SphereCastAll(base.camera.transform.position, radius, base.camera.transform.forward, castLength);
                     if (hitArray.Length > 0)
                     {
-                        int num4 = 0;
+                        int newTrophies = 0;
                         string msg = "You got photo of ";
                         for (int i = 0; i < hitArray.Length; i++)
                         {
@@ -156,9 +156,9 @@ public class Screenshot : MonoBehaviour
                             }
                             else if (str3.Contains("sign"))
                             {
-                                Sign component = hitArray[i].transform.GetComponent<Sign>();
+                                Sign sign = hitArray[i].transform.GetComponent<Sign>();
                                 // Sign 111 counts for id 30 instead of the old sign.
-                                if ((component != null) && (component.SignId == 111))
+                                if ((sign != null) && (sign.SignId == 111))
                                 {
                                     index = 30;
                                 }
@@ -308,7 +308,7 @@ public class Screenshot : MonoBehaviour
                             // Reward text is added only when the unlock call reports true.
                             if ((index >= 0) && this.steamManager.UnlockPhotoTrophy(index))
                             {
-                                this.SetRewardString(ref num4, ref msg, index);
+                                this.SetRewardString(ref newTrophies, ref msg, index);
                             }
                         }
                         // Checked after every photo, so the filter and event are raised each time
@@ -321,13 +321,13 @@ public class Screenshot : MonoBehaviour
                             }
                             this.gmGlobal.DoReportEvent(SteamManager.Achievement.PAPARAZZI);
                         }
-                        // num4 counts new trophies; stats are stored and the list refreshed only
+                        // newTrophies counts new trophies; stats are stored and the list refreshed only
                         // when at least one was added.
-                        if (num4 > 0)
+                        if (newTrophies > 0)
                         {
                             this.steamManager.StoreStats();
                             this.hud.Add(msg, Color.yellow, 3f);
-                            this.hud.Add("Reward: " + num4 + " Gold Eggs!", Color.yellow, 5f);
+                            this.hud.Add("Reward: " + newTrophies + " Gold Eggs!", Color.yellow, 5f);
                             this.UpdateToDo();
                         }
                     }

@@ -13,8 +13,8 @@ public class ScrollUV : MonoBehaviour
 	public void Update()
 	{
 		// The offset grows with time without bound; at speed 0.5 it reaches 5 after 10 seconds.
-		float single = Time.time * this.scrollSpeed_X;
-		float single1 = Time.time * this.scrollSpeed_Y;
-		base.renderer.material.mainTextureOffset = new Vector2(single, single1);
+		float offsetX = Time.time * this.scrollSpeed_X;
+		float offsetY = Time.time * this.scrollSpeed_Y;
+		base.renderer.material.mainTextureOffset = new Vector2(offsetX, offsetY);
 	}
 }

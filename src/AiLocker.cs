@@ -8,7 +8,7 @@ public class AiLocker : MonoBehaviour
 
     public GUISkin skinOstrich;
 
-    GameObject ostrichInCamera;
+    GameObject ostrichModel;
 
     public GameObject ostrich1;
     public GameObject ostrich2;
@@ -61,8 +61,8 @@ public class AiLocker : MonoBehaviour
         mainCamera = GameObject.Find("MainCamera");
 
 
-        ostrichInCamera = GameObject.Find("OstrichModel");
-        gmGlobal = ostrichInCamera.GetComponent<GameManagerGlobal>();
+        ostrichModel = GameObject.Find("OstrichModel");
+        gmGlobal = ostrichModel.GetComponent<GameManagerGlobal>();
 
         steamManager = FindObjectOfType<SteamManager>();
 
@@ -85,22 +85,22 @@ public class AiLocker : MonoBehaviour
         }
 
         EggsPile = GameObject.Find("EggsPile");
-        Vector3 tmp = currentModel.transform.localScale;
-        tmp.x = PlayerPrefs.GetFloat("oWidth", 1f);
+        Vector3 scale = currentModel.transform.localScale;
+        scale.x = PlayerPrefs.GetFloat("oWidth", 1f);
 
         // Depth follows width: wider than 0.9 gives depth 1, otherwise width / 1.33, so 0.6 wide
         // gives about 0.45 deep.
-        if (tmp.x > 0.9f)
+        if (scale.x > 0.9f)
         {
-            tmp.z = 1f;
+            scale.z = 1f;
         }
         else
         {
-            tmp.z = tmp.x / 1.33f;
+            scale.z = scale.x / 1.33f;
         }
 
-        tmp.y = PlayerPrefs.GetFloat("oHeight", 1f);
-        currentModel.transform.localScale = tmp;
+        scale.y = PlayerPrefs.GetFloat("oHeight", 1f);
+        currentModel.transform.localScale = scale;
 
         ostrich1.SetActive(false);
         ostrich2.SetActive(false);
@@ -182,7 +182,7 @@ public class AiLocker : MonoBehaviour
     {
         Door.SetActive(!isOn);
         ShowGui = isOn;
-        ostrichInCamera.SetActive(!isOn);
+        ostrichModel.SetActive(!isOn);
 
         if (isOn)
         {
@@ -213,8 +213,8 @@ public class AiLocker : MonoBehaviour
             gmGlobal.ChangeOstrich();
             var currentPlayer = NetworkHelper.Instance.main_player;
 
-            HitManager hm = currentPlayer.GetComponent<HitManager>();
-            hm.ChangeOstrich();
+            HitManager hitManager = currentPlayer.GetComponent<HitManager>();
+            hitManager.ChangeOstrich();
 
             mainCamera.SendMessage("ChangeOstrich");
 
@@ -444,9 +444,9 @@ public class AiLocker : MonoBehaviour
 
                 if (currentModel.transform.localScale.x > 0.9f)
                 {
-                    var tmp = currentModel.transform.localScale;
-                    tmp.z = 1;
-                    currentModel.transform.localScale = tmp;
+                    var scale = currentModel.transform.localScale;
+                    scale.z = 1;
+                    currentModel.transform.localScale = scale;
                 }
 
                 PlayerPrefs.SetFloat("oWidth", currentModel.transform.localScale.x);

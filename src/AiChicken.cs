@@ -698,17 +698,17 @@ public class AiChicken : Photon.MonoBehaviour, INestChild
                         }
                         else
                         {
-                            var fluctuation = 0f;
+                            var distanceToOwner = 0f;
                             if (isCompanion)
                             {
-                                fluctuation = Vector3.Distance(trans.position, owner.position);
+                                distanceToOwner = Vector3.Distance(trans.position, owner.position);
                             }
 
-                            if (isCompanion && fluctuation > 4)
+                            if (isCompanion && distanceToOwner > 4)
                             {
                                 // Beyond 20 units the companion is moved to just behind its owner,
                                 // with feathers timed to hide the jump.
-                                if (fluctuation > 20)
+                                if (distanceToOwner > 20)
                                 {
                                     rigid.MovePosition(owner.position - owner.root.forward * 0.75f + Vector3.up * 0.25f);
                                     StartCoroutine(FireFeathersDelayed(0.3f));

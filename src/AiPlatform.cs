@@ -71,20 +71,20 @@ public class AiPlatform : MonoBehaviour
         // Alpha rises at 0.2 per second up to solid, then falls from 2*solid at 0.08 per second.
         // The platform is hidden once alpha goes below zero. With solid 1 it fades in over 5 s and
         // is gone after 25 s.
-        float nVert = dt * CoeffIn;
+        float alpha = dt * CoeffIn;
 
-        if (nVert >= solid)
+        if (alpha >= solid)
         {
-            nVert = solid * 2f - (Time.time - startTime) * CoeffOut;
+            alpha = solid * 2f - (Time.time - startTime) * CoeffOut;
         }
 
-        if (nVert < 0)
+        if (alpha < 0)
         {
             gameObject.SetActive(false);
             return;
         }
 
-        color.a = nVert;
+        color.a = alpha;
 
         if (isCloud)
         {

@@ -18,8 +18,8 @@ public class AiShark : Photon.MonoBehaviour
 
 	private void Awake()
 	{
-		iTweenPath path2path = GetComponent<iTweenPath>();
-		path = path2path.nodesForward();
+		iTweenPath tweenPath = GetComponent<iTweenPath>();
+		path = tweenPath.nodesForward();
 	}
 
 	void Start()

@@ -38,9 +38,9 @@ public class AiSkeleton : Photon.MonoBehaviour
 	{
 		trans = transform;
 		
-		iTweenPath path2path = GetComponent<iTweenPath>();
-		path = path2path.nodesForward();
-		pathReverted = path2path.nodesReverted();
+		iTweenPath tweenPath = GetComponent<iTweenPath>();
+		path = tweenPath.nodesForward();
+		pathReverted = tweenPath.nodesReverted();
 		
 		// Only the chosen model stays active; enemyCurrentIndex must be a valid index into
 		// transEnemies.

@@ -63,9 +63,9 @@ public class AiTree : Photon.MonoBehaviour
 
 		Water = GameObject.Find("Water");
 		scollider = GetComponent<SphereCollider>();
-		Transform r = gameObject.transform.FindChild("Ripple");
-		if (r != null)
-			ripple = r.GetComponent<ParticleSystem>();
+		Transform rippleChild = gameObject.transform.FindChild("Ripple");
+		if (rippleChild != null)
+			ripple = rippleChild.GetComponent<ParticleSystem>();
 
 		// search for explosion object
 		GameObject expl = GameObject.FindGameObjectWithTag("ExplosionObject");
@@ -283,15 +283,15 @@ public class AiTree : Photon.MonoBehaviour
 	[RPC]
 	void DropFruit(int id, Vector3 pos)
 	{
-		GameObject p = null;
+		GameObject fruit = null;
 		switch (id)
 		{
-			case 0: p = Resources.Load("Ananas", typeof(GameObject)) as GameObject; break;
-			case 1: p = Resources.Load("banana", typeof(GameObject)) as GameObject; break;
-			case 2: p = Resources.Load("papaya", typeof(GameObject)) as GameObject; break;
+			case 0: fruit = Resources.Load("Ananas", typeof(GameObject)) as GameObject; break;
+			case 1: fruit = Resources.Load("banana", typeof(GameObject)) as GameObject; break;
+			case 2: fruit = Resources.Load("papaya", typeof(GameObject)) as GameObject; break;
 		}
 
-		Instantiate(p, pos, Quaternion.identity);
+		Instantiate(fruit, pos, Quaternion.identity);
 	}
 
 	[RPC]

@@ -91,19 +91,17 @@ public class CreatePath : MonoBehaviour {
 
             if (current.Back == null) {
 
-                LabItem nextBackLabItem = current;
-                nextBackLabItem = CreateOneItem(nextBackLabItem, LabItem.PathType.back);
+                CreateOneItem(current, LabItem.PathType.back);
             }
         }
         if ((current.Way & (int)PathType.left) == (int)PathType.left) {
 
             if (current.Left == null) {
 
-                LabItem nextLeftLabItem = current;
                 // Sideways growth is held within four cells of the start on z; at the limit the
                 // tile is forced to lead forward only.
                 if (current.transform.position.z > StartFloor.transform.position.z - cellSize*4) {
-                    nextLeftLabItem = CreateOneItem(nextLeftLabItem, LabItem.PathType.left);
+                    CreateOneItem(current, LabItem.PathType.left);
                 }
                 else {
                     current.Way = (int)PathType.forward;
@@ -114,9 +112,8 @@ public class CreatePath : MonoBehaviour {
 
             if (current.Right == null) {
 
-                LabItem nextRightLabItem = current;
                 if (current.transform.position.z < StartFloor.transform.position.z + cellSize*4) {
-                    nextRightLabItem = CreateOneItem(nextRightLabItem, LabItem.PathType.right);
+                    CreateOneItem(current, LabItem.PathType.right);
                 }
                 else {
                     current.Way = (int)PathType.forward;
@@ -130,8 +127,7 @@ public class CreatePath : MonoBehaviour {
                 // Forward tiles are added only up to 30 units past the start, so the path ends
                 // there.
                 if (current.transform.position.x < StartFloor.transform.position.x + cellSize * 6) {
-                    LabItem nextForwardLabItem = current;
-                    nextForwardLabItem = CreateOneItem(nextForwardLabItem, LabItem.PathType.forward);
+                    CreateOneItem(current, LabItem.PathType.forward);
                 }
             }
         }

@@ -182,8 +182,7 @@ public class CreatePathEx : MonoBehaviour {
         switch (flag) {
             case 0:
                 way = (int)PathType.forward;
-                int idU = Random.Range(0, 2);
-                if (idU == 0)
+                if (Random.Range(0, 2) == 0)
                 {
                     target = Floor;
                 }
@@ -292,8 +291,7 @@ public class CreatePathEx : MonoBehaviour {
         if (!pickup && !bush && _bush) {
 
             GameObject bobj = null;
-            float bh0 = Random.Range(0, 2);
-            if (bh0 == 0) {
+            if (Random.Range(0, 2) == 0) {
                 bobj = Prefab3;
             }
             else {

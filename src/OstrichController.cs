@@ -467,8 +467,7 @@ public class OstrichController : Photon.MonoBehaviour
 				rndJunk *= 0.9f;
 				gameObject.audio.PlayOneShot( FoodSound );
 				int junk = UnityEngine.Random.Range(0, junkList.Length);
-				string s = string.Format("You found {0}!", junkList[junk]);
-				hud.Add(s, Color.yellow, 1.0f);
+				hud.Add(string.Format("You found {0}!", junkList[junk]), Color.yellow, 1.0f);
 				
 				gameManager.SetScore(5, true, false);
 			}

@@ -13,8 +13,7 @@ public class ShowHint : MonoBehaviour
 	private void Awake()
 	{
 		// Hints default to on; a stored 0 disables the object before any trigger.
-		int num = PlayerPrefs.GetInt("SetHints", 1);
-		if (num == 0)
+		if (PlayerPrefs.GetInt("SetHints", 1) == 0)
 		{
 			base.gameObject.SetActive(false);
 		}

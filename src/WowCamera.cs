@@ -45,8 +45,7 @@ public class WowCamera : MonoBehaviour
         ChangeOstrich();
 
         // A stored 1 inverts vertical look by flipping the sign applied to right stick Y.
-        var u = PlayerPrefs.GetInt("UseRevertY", 0);
-        if (u == 1)
+        if (PlayerPrefs.GetInt("UseRevertY", 0) == 1)
             inversionY = -1;
 
         gui = GameObject.Find("MenuCredits");

@@ -18,8 +18,7 @@ public class iTweenCameraFade: MonoBehaviour {
 
  public void FadeCamera(string nextLevel) {
         // Relies on the HUDTextGlobal object found in Start; without it hud is null here.
-        string s = GuiStrings.GetRandomHint();
-        hud.Add(s, Color.white, 5);
+        hud.Add(GuiStrings.GetRandomHint(), Color.white, 5);
 
 		iTween.CameraFadeAdd();
         Hashtable ht = new Hashtable();

@@ -60,8 +60,7 @@ public class iTweenMapMarker : MonoBehaviour
         }
         
         if (this.gameObject.audio != null) {
-            float currentValue = PlayerPrefs.GetFloat("SetSound", 0.5f);
-            this.gameObject.audio.volume = currentValue;
+            this.gameObject.audio.volume = PlayerPrefs.GetFloat("SetSound", 0.5f);
         }
         
 		

@@ -155,13 +155,13 @@ public class CreatePath : MonoBehaviour {
                 return null;
         }
         GameObject target = null;
-        int flag = Random.Range(0, 3);
+        int direction = Random.Range(0, 3);
         // Rerolls to avoid turning back toward a side the current tile already opens to, making
         // left/right less likely to loop back.
-        if (flag == 2 && (current.Way & (int)PathType.left) > 0) flag = Random.Range(0, 2);
-        if (flag == 1 && (current.Way & (int)PathType.right) > 0) flag = Random.Range(0, 2) == 0 ? 0 : 2;
+        if (direction == 2 && (current.Way & (int)PathType.left) > 0) direction = Random.Range(0, 2);
+        if (direction == 1 && (current.Way & (int)PathType.right) > 0) direction = Random.Range(0, 2) == 0 ? 0 : 2;
         int way = (int)PathType.noway;
-        switch (flag) {
+        switch (direction) {
             case 0:
                 way = (int)PathType.forward;
                 target = Floor;

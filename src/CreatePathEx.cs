@@ -170,16 +170,16 @@ public class CreatePathEx : MonoBehaviour {
         GameObject target = null;
 
         iterationDirectionCount = 0;
-        int flag = ChangeDirection(oldX,oldZ,xc,zc);
+        int direction = ChangeDirection(oldX,oldZ,xc,zc);
         // On the lowest difficulty, after 24 tiles above height 90 the branch is forced to end so
         // the descent starts.
         if (itemCount > 24 && yOffset > 90 && difficulty == 0 ) {
-            flag = 5;
+            direction = 5;
         }
 
         int way = (int)PathType.noway;
         Quaternion rotation = Quaternion.identity;
-        switch (flag) {
+        switch (direction) {
             case 0:
                 way = (int)PathType.forward;
                 if (Random.Range(0, 2) == 0)
@@ -279,9 +279,9 @@ public class CreatePathEx : MonoBehaviour {
             GameObject bobj = (GameObject)Instantiate(Prefab5, pup.transform.position, Prefab5.transform.rotation);
             bobj.transform.parent = pup.transform;
 
-            LifeManager lm = (LifeManager)pup.GetComponent(typeof(LifeManager));
-            if (lm != null) {
-                lm.PopupObject = bobj;
+            LifeManager lifeManager = (LifeManager)pup.GetComponent(typeof(LifeManager));
+            if (lifeManager != null) {
+                lifeManager.PopupObject = bobj;
             }
         }
 
@@ -290,12 +290,12 @@ public class CreatePathEx : MonoBehaviour {
         bool _bush = (Random.Range(0, 10) > 4) ? true : false;
         if (!pickup && !bush && _bush) {
 
-            GameObject bobj = null;
+            GameObject bushPrefab = null;
             if (Random.Range(0, 2) == 0) {
-                bobj = Prefab3;
+                bushPrefab = Prefab3;
             }
             else {
-                bobj = Prefab4;
+                bushPrefab = Prefab4;
             }
             float fx = Random.Range(-1, 2);
             float fz = Random.Range(-1, 2);
@@ -303,7 +303,7 @@ public class CreatePathEx : MonoBehaviour {
             float h1 = Random.Range(0.75f, 1f);
             float ws = Random.Range(0.75f, 1f);
 
-            GameObject bush3 = (GameObject)Instantiate(bobj, floor.transform.position + new Vector3(fx, 0.5f, fz), Quaternion.identity);
+            GameObject bush3 = (GameObject)Instantiate(bushPrefab, floor.transform.position + new Vector3(fx, 0.5f, fz), Quaternion.identity);
             bush3.transform.localScale = new Vector3(ws, h1, ws);
             bush3.transform.parent = floor.transform;
             

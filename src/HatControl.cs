@@ -14,7 +14,7 @@ public class HatControl : Photon.MonoBehaviour {
 	
 	void Awake() {
 		steamManager = FindObjectOfType<SteamManager>();
-		var top = SearchHierarchyForBone(gameObject.transform, "HatBone");
+		var hatBone = SearchHierarchyForBone(gameObject.transform, "HatBone");
 		for (var i = 201; i < 213; i++) {
 			var j = i;
 			// Hat204 is used as glasses slot 1, so hat slot 4 takes Hat200 instead.
@@ -23,7 +23,7 @@ public class HatControl : Photon.MonoBehaviour {
 			}
 			
 			var hatName = string.Format("Hat{0}", j);
-			var tempHat = top.FindChild(hatName);
+			var tempHat = hatBone.FindChild(hatName);
 			Hats[i - 200] = tempHat.gameObject;
 			tempHat.gameObject.SetActive(false);
 		}
@@ -37,9 +37,9 @@ public class HatControl : Photon.MonoBehaviour {
 			PutHatOn(currentHatId);
 		}
 		
-		Glasses[1] = top.FindChild("Hat204").gameObject;
+		Glasses[1] = hatBone.FindChild("Hat204").gameObject;
 		Glasses[1].SetActive(false);
-		Glasses[2] = top.FindChild("Glasses02").gameObject;
+		Glasses[2] = hatBone.FindChild("Glasses02").gameObject;
 		Glasses[2].SetActive(false);
 		currentGlassesId = PlayerPrefs.GetInt("oGlasses", 0);
 		
@@ -61,11 +61,11 @@ public class HatControl : Photon.MonoBehaviour {
 		
 		// Each hat is tied to the achievement with id hatId + 34; for example, hat 3 needs
 		// achievement 37.
-		var ahId = hatId + 34;
+		var achievementId = hatId + 34;
 		// Ownership is checked only for the local or offline player; other players' hats are shown
 		// without a check. If the check fails, the hat stays off and currentHatId stays 0.
-		var p = (!PhotonNetwork.connected || photonView.isMine);
-		if ((!p || steamManager.IsAchieved((SteamManager.Achievement)ahId))) {
+		var isLocal = (!PhotonNetwork.connected || photonView.isMine);
+		if ((!isLocal || steamManager.IsAchieved((SteamManager.Achievement)achievementId))) {
 			Hats[hatId].SetActive(true);
 			currentHatId = hatId;
 		}
@@ -85,8 +85,8 @@ public class HatControl : Photon.MonoBehaviour {
 			return;
 		}
 		
-		var p = (!PhotonNetwork.connected || photonView.isMine);
-		if (gId == 1 && (!p || steamManager.IsAchieved(SteamManager.Achievement.SUNGLASSES)) || gId == 2 && (!p || steamManager.IsAchieved(SteamManager.Achievement.HEART_GLASSES))) {
+		var isLocal = (!PhotonNetwork.connected || photonView.isMine);
+		if (gId == 1 && (!isLocal || steamManager.IsAchieved(SteamManager.Achievement.SUNGLASSES)) || gId == 2 && (!isLocal || steamManager.IsAchieved(SteamManager.Achievement.HEART_GLASSES))) {
 			Glasses[gId].SetActive(true);
 			currentGlassesId = gId;
 		}

@@ -100,10 +100,10 @@ public class ChickenNest : MonoBehaviour {
 		        if (spawned != null) { 
 			        // DO NOT REPLACE GetComponent by GetComponent<>
 			        // this will fail photon network
-			        INestChild nc = spawned.GetComponent(typeof(INestChild)) as INestChild;
-			        if (nc != null) { 
-				        nc.unitCircle = unitCircle;
-				        nc.chickenNest = this;
+			        INestChild nestChild = spawned.GetComponent(typeof(INestChild)) as INestChild;
+			        if (nestChild != null) { 
+				        nestChild.unitCircle = unitCircle;
+				        nestChild.chickenNest = this;
 			        }
 			
 			        // Only successful spawns count toward max2Generate.

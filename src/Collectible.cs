@@ -36,8 +36,8 @@ public class Collectible : MonoBehaviour {
         if (!LightsOn) {
             Lights.SetActive(false);
         }
-        var obj = GameObject.Find("OstrichModel");
-        gameManager = obj.GetComponent(typeof(GameManagerGlobal)) as GameManagerGlobal;
+        var ostrichModel = GameObject.Find("OstrichModel");
+        gameManager = ostrichModel.GetComponent(typeof(GameManagerGlobal)) as GameManagerGlobal;
 
         // Already-earned items are replaced by their egg so the egg count is restored each time
         // the scene loads; the pickup itself is then hidden.
@@ -48,10 +48,10 @@ public class Collectible : MonoBehaviour {
             gameManager.AddEgg();
 
             if (FeedbackObject != null) {
-                LifeManager lm = (LifeManager)FeedbackObject.GetComponent(typeof(LifeManager));
-                if (lm != null) {
+                LifeManager lifeManager = (LifeManager)FeedbackObject.GetComponent(typeof(LifeManager));
+                if (lifeManager != null) {
                     // Hands the spawned egg to the feedback object's LifeManager as its popup.
-                    lm.PopupObject = Egg;
+                    lifeManager.PopupObject = Egg;
                 }
             }
 

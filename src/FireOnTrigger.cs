@@ -8,8 +8,8 @@ public class FireOnTrigger : MonoBehaviour
     private void OnTriggerEnter(Collider cc)
     {
         // Random.Range with ints excludes the upper bound, so 2 to 6 feathers are emitted.
-        int number = UnityEngine.Random.Range(2, 7);
+        int featherCount = UnityEngine.Random.Range(2, 7);
         FeatherFX.transform.position = cc.transform.position;
-        FeatherFX.Emit(number);
+        FeatherFX.Emit(featherCount);
     }
 }

@@ -6,8 +6,8 @@ public class HeadCollider : MonoBehaviour {
 	
 	void Awake() {
 		// Needs an object named OstrichModel that carries GameManagerGlobal.
-		var g = GameObject.Find("OstrichModel");
-		gameManager = g.GetComponent(typeof(GameManagerGlobal)) as GameManagerGlobal;
+		var ostrichModel = GameObject.Find("OstrichModel");
+		gameManager = ostrichModel.GetComponent(typeof(GameManagerGlobal)) as GameManagerGlobal;
 	}
 	
 	void Update() {

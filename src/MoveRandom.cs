@@ -2,12 +2,12 @@ using UnityEngine;
 
 public class MoveRandom : MonoBehaviour {
 
-	private iTweenEvent curr;
+	private iTweenEvent tweenEvent;
 
 	void Start() {
-		curr = (iTweenEvent)GetComponent(typeof(iTweenEvent));
+		tweenEvent = (iTweenEvent)GetComponent(typeof(iTweenEvent));
 		// Each object gets its own start delay of 1 to 3 seconds.
-		curr.delay = Random.Range (1f, 3f);
+		tweenEvent.delay = Random.Range (1f, 3f);
 	}
 	
 	/// <summary>

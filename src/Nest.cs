@@ -25,10 +25,10 @@ public class Nest : MonoBehaviour {
     // Use this for initialization
     void Start () {
 
-        var op = NetworkHelper.Instance.main_player;
+        var player = NetworkHelper.Instance.main_player;
         hud = GameObject.Find("HUDText").GetComponent<HUDText>();
-        gameManager = op.GetComponent(typeof(GameManager)) as GameManager;
-        gameManagerGlobal = op.transform.parent.GetComponent(typeof(GameManagerGlobal)) as GameManagerGlobal;
+        gameManager = player.GetComponent(typeof(GameManager)) as GameManager;
+        gameManagerGlobal = player.transform.parent.GetComponent(typeof(GameManagerGlobal)) as GameManagerGlobal;
         
         // Reading the achievement here restores the nest without consuming a second egg;
         // AlreadyDone then blocks the trigger.
@@ -56,8 +56,8 @@ public class Nest : MonoBehaviour {
 
     private void AddEggToNest() {
 
-        var g_obj = (GameObject) Instantiate(ContentObject, gameObject.transform.position, Quaternion.identity);
+        var content = (GameObject) Instantiate(ContentObject, gameObject.transform.position, Quaternion.identity);
         // The placed copy becomes solid so it no longer acts as a trigger.
-        g_obj.collider.isTrigger = false;
+        content.collider.isTrigger = false;
     }
 }

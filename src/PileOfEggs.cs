@@ -57,13 +57,13 @@ public class PileOfEggs : MonoBehaviour {
 	}
 	
 	private void IgnorePlayer() {
-		GameObject go = NetworkHelper.Instance.main_player;
+		GameObject player = NetworkHelper.Instance.main_player;
 		
 		for(int i = 0; i < transform.childCount; i++) {
 			Transform item = transform.GetChild(i);
 			// Every direct child must have a collider, and so must the main player, or this
 			// throws.
-			Physics.IgnoreCollision(item.collider, go.collider);
+			Physics.IgnoreCollision(item.collider, player.collider);
 		}
 	}
 }

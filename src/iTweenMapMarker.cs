@@ -72,10 +72,10 @@ public class iTweenMapMarker : MonoBehaviour
             int r = UnityEngine.Random.Range(0, 10);
             if (r < 4)
             {
-                GameObject btt = (GameObject) Instantiate(this.bPrefab, Vector3.zero, Quaternion.identity);
-                btt.transform.parent = this.transform;
-                btt.transform.localPosition = new Vector3(4, 0, -2);
-                btt.transform.localScale = new Vector3(5, 5, 5);
+                GameObject butterfly = (GameObject) Instantiate(this.bPrefab, Vector3.zero, Quaternion.identity);
+                butterfly.transform.parent = this.transform;
+                butterfly.transform.localPosition = new Vector3(4, 0, -2);
+                butterfly.transform.localScale = new Vector3(5, 5, 5);
                 this.butterActivated = true;
 			}
 		}

@@ -336,12 +336,12 @@ public class OstrichController : Photon.MonoBehaviour
 			
 			if( groundFound && rampFound && !controller.isGrounded && distToGround > 0.15f ) {
 				Vector3 rampPos = hit.point;				
-				float h = rampPos.y - groundPos.y;
+				float rise = rampPos.y - groundPos.y;
 				// The rise is measured against a fixed 0.1 run. Above 80 degrees means the rise
 				// exceeds about 0.57 (0.1 × tan 80°).
-				float a = Mathf.Atan2( h, 0.1f ) * 180f / Mathf.PI;
+				float slopeAngle = Mathf.Atan2( rise, 0.1f ) * 180f / Mathf.PI;
 				
-				if( h > 0 && a > 80f && !controller.isGrounded ) {
+				if( rise > 0 && slopeAngle > 80f && !controller.isGrounded ) {
 					moveDirection *= -1;
 					// Range(0, 4) yields 0..3, and 3 has no clip, so a scream plays three times in
 					// four.
@@ -642,7 +642,7 @@ public class OstrichController : Photon.MonoBehaviour
 
 			// Set by any special find (hat or camera). It limits each food to one special item and
 			// is passed to FoundFood.
-			bool isSantaFound = false;
+			bool isSpecialFound = false;
 			if (!hatFound) {
 				// && binds tighter than ||, so this reads as December, or January before the 16th.
 				if (DateTime.Now.Month == 12 || DateTime.Now.Month == 1 && DateTime.Now.Day < 16) {
@@ -650,36 +650,36 @@ public class OstrichController : Photon.MonoBehaviour
 						hud.Add("You found [00FF00]Santa's Hat[-]!\nVisit Nest to equip/unequip", Color.yellow, 3f);
 						gameManager.DoReportEvent(SteamManager.Achievement.SANTA_HAT);
 						hatFound = true;
-						isSantaFound = true;
+						isSpecialFound = true;
 					}
 				}
 			
 				// October 10th through November 10th.
-				if (!isSantaFound && (DateTime.Now.Month == 10 && DateTime.Now.Day > 9 || DateTime.Now.Month == 11 && DateTime.Now.Day < 11)) {
+				if (!isSpecialFound && (DateTime.Now.Month == 10 && DateTime.Now.Day > 9 || DateTime.Now.Month == 11 && DateTime.Now.Day < 11)) {
 					if (!steamManager.IsAchieved(SteamManager.Achievement.PUMPKIN_HEAD)) {
 						hud.Add("You found [00FF00]Pumpkin Head[-]!\nVisit Nest to equip/unequip", Color.yellow, 3f);
 						gameManager.DoReportEvent(SteamManager.Achievement.PUMPKIN_HEAD);
 						hatFound = true;
-						isSantaFound = true;
+						isSpecialFound = true;
 					}
 				}
 			}
 
-			if (!isSantaFound && !camFound && 
+			if (!isSpecialFound && !camFound && 
 				!steamManager.IsAchieved(SteamManager.Achievement.CAMERA)
 			    ) {
-				int rndSanta = UnityEngine.Random.Range(0, 10);
+				int rndCamera = UnityEngine.Random.Range(0, 10);
 				// The camera is found in eight of ten eligible meals.
-				if (rndSanta < 8) {
+				if (rndCamera < 8) {
 					hud.Add("You found [00FF00]Photo Camera[-]!\nPress [" + InputManager.ActiveDevice.GetControl(GameManagerGlobal.InputControlPhoto).Handle + "] to shoot.", Color.yellow, 3f);
 					gameManager.DoReportEvent(SteamManager.Achievement.CAMERA);
 					gameManager.SetupPhotoCamera(25);
 					camFound = true;
-					isSantaFound = true;
+					isSpecialFound = true;
 				}
 			}
 			
-			gameManager.FoundFood( isSantaFound );
+			gameManager.FoundFood( isSpecialFound );
 
 
 			if( Bug != null ) {

@@ -26,7 +26,7 @@ public class WowCamera : MonoBehaviour
     GameObject water;
     bool isFinale = false;
     bool isFinaleEnd = false;
-    private GameObject gui;
+    private GameObject menuCredits;
     GameManager CurrentGameManager;
     int inversionY = 1;
     GameObject guiCredits;
@@ -48,7 +48,7 @@ public class WowCamera : MonoBehaviour
         if (PlayerPrefs.GetInt("UseRevertY", 0) == 1)
             inversionY = -1;
 
-        gui = GameObject.Find("MenuCredits");
+        menuCredits = GameObject.Find("MenuCredits");
         guiCredits = GameObject.Find("CreditsPanel");
         if (guiCredits != null)
         {
@@ -282,7 +282,7 @@ public class WowCamera : MonoBehaviour
     private void GrandFinale()
     {
         isFinale = true;
-        gui.SetActive(false);
+        menuCredits.SetActive(false);
         guiCredits.SetActive(true);
     }
 }

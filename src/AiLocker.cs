@@ -476,12 +476,12 @@ public class AiLocker : MonoBehaviour
         for (int i = 49; i < 59; i++)
         {
 
-            var v = i - 48;
+            var skin = i - 48;
 
             if (!steamManager.IsAchieved((SteamManager.Achievement)i))
             {
-                Skins[v].isEnabled = false;
-                Skins[v].gameObject.GetComponent<UICheckbox>().enabled = false;
+                Skins[skin].isEnabled = false;
+                Skins[skin].gameObject.GetComponent<UICheckbox>().enabled = false;
             }
         }
 
@@ -494,13 +494,13 @@ public class AiLocker : MonoBehaviour
         for (int i = 35; i < 47; i++)
         {
 
-            var v = i - 34;
+            var hat = i - 34;
 
             if (!steamManager.IsAchieved((SteamManager.Achievement)i))
             {
-                Hats[v].isEnabled = false;
+                Hats[hat].isEnabled = false;
 
-                Hats[v].gameObject.GetComponent<UICheckbox>().enabled = false;
+                Hats[hat].gameObject.GetComponent<UICheckbox>().enabled = false;
             }
         }
 

@@ -135,24 +135,24 @@ public class WowCamera : MonoBehaviour
         {
             if (Vector3.Distance(target.position, trans.position) < 100.0f)
             {
-                Vector3 p = target.position - trans.position;
-                p.y = 0;
-                p = p.normalized;
-                trans.Translate(-p * 0.8f * Time.deltaTime);
+                Vector3 toTarget = target.position - trans.position;
+                toTarget.y = 0;
+                toTarget = toTarget.normalized;
+                trans.Translate(-toTarget * 0.8f * Time.deltaTime);
 
-                Vector3 pp = trans.position;
-                pp.y = 3;
-                trans.position = pp;
+                Vector3 pos = trans.position;
+                pos.y = 3;
+                trans.position = pos;
 
                 trans.LookAt(target);
 
-                Vector3 v = trans.rotation.eulerAngles;
-                v.x = 0;
-                v.z = 0;
+                Vector3 angles = trans.rotation.eulerAngles;
+                angles.x = 0;
+                angles.z = 0;
 
                 // Because the factor grows with Time.time, the target turn speeds up the longer
                 // the game has been running.
-                target.rotation = Quaternion.Slerp(target.rotation, Quaternion.Euler(v), Time.time * 0.0001f);
+                target.rotation = Quaternion.Slerp(target.rotation, Quaternion.Euler(angles), Time.time * 0.0001f);
             }
             if (device.GetControl(GameManagerGlobal.InputControlCancel).WasPressed)
             {

@@ -308,9 +308,9 @@ public class AiChicken : Photon.MonoBehaviour, INestChild
     {
         var min = 2;
         var max = 7;
-        int r = Random.Range(min, max);
+        int count = Random.Range(min, max);
         
-        FeatherFX.Emit(r);
+        FeatherFX.Emit(count);
     }
 
     IEnumerator FireFeathersDelayed(float delay)
@@ -445,9 +445,9 @@ public class AiChicken : Photon.MonoBehaviour, INestChild
             {
                 inIdle = false;
 
-                float r = UnityEngine.Random.Range(100, 270f);
+                float turn = UnityEngine.Random.Range(100, 270f);
                 // Bumping an ostrich turns the bird 100 to 270 degrees so it walks away.
-                targetRotation = Quaternion.Euler(0, targetRotation.eulerAngles.y + r, 0);
+                targetRotation = Quaternion.Euler(0, targetRotation.eulerAngles.y + turn, 0);
             }
         }
     }
@@ -676,8 +676,8 @@ public class AiChicken : Photon.MonoBehaviour, INestChild
                                 rigid.angularVelocity = Vector3.zero;
                             }
 
-                            float r = UnityEngine.Random.Range(100, 270f);
-                            targetRotation = Quaternion.Euler(0, targetRotation.eulerAngles.y + r, 0);
+                            float turn = UnityEngine.Random.Range(100, 270f);
+                            targetRotation = Quaternion.Euler(0, targetRotation.eulerAngles.y + turn, 0);
 
                             currentSpeed = UnityEngine.Random.Range(1f, 4f);
                         }
@@ -723,8 +723,8 @@ public class AiChicken : Photon.MonoBehaviour, INestChild
                             }
                             else
                             {
-                                float r = UnityEngine.Random.Range(0, 359f);
-                                targetRotation = Quaternion.Euler(0, r, 0);
+                                float heading = UnityEngine.Random.Range(0, 359f);
+                                targetRotation = Quaternion.Euler(0, heading, 0);
                             }
 
                             inIdle = false;

@@ -14,14 +14,12 @@ public class EggsConverter : MonoBehaviour
         {
             if (steamManager.IsAchieved(SteamManager.Achievement.EGGS_CONVERTER_SPEED))
             {
-                Spin component = GetComponent<Spin>();
-                component.rotationsPerSecond = new Vector3(0f, 0f, 0.5f);
+                GetComponent<Spin>().rotationsPerSecond = new Vector3(0f, 0f, 0.5f);
             }
             // Without the super achievement the tween is disabled, so the object does not move.
             if (!steamManager.IsAchieved(SteamManager.Achievement.EGGS_CONVERTER_SUPER))
             {
-                TweenPosition component2 = GetComponent<TweenPosition>();
-                component2.enabled = false;
+                GetComponent<TweenPosition>().enabled = false;
             }
         }
         else

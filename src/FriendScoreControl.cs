@@ -14,7 +14,7 @@ public class FriendScoreControl : MonoBehaviour
 
     private void FillFB()
     {
-        int num = 0;
+        int placeIndex = 0;
         // Only up to five friends, FriendPlace0 to FriendPlace4, get filled; each slot object must
         // exist.
         using (Dictionary<CSteamID, SteamManager.Persona>.Enumerator enumerator = steamManager.friendImages.GetEnumerator())
@@ -22,16 +22,15 @@ public class FriendScoreControl : MonoBehaviour
             while (enumerator.MoveNext())
             {
                 KeyValuePair<CSteamID, SteamManager.Persona> current = enumerator.Current;
-                string name = "FriendPlace" + num.ToString();
-                GameObject gameObject = GameObject.Find(name);
-                UITexture componentInChildren = gameObject.GetComponentInChildren<UITexture>();
-                UILabel componentInChildren2 = gameObject.GetComponentInChildren<UILabel>();
-                TooltipShow componentInChildren3 = gameObject.GetComponentInChildren<TooltipShow>();
-                componentInChildren.mainTexture = current.Value.picture;
-                componentInChildren2.text = "999";
-                componentInChildren3.TooltipText = "sometooltip";
-                num++;
-                if (num > 4)
+                GameObject friendPlace = GameObject.Find("FriendPlace" + placeIndex.ToString());
+                UITexture avatar = friendPlace.GetComponentInChildren<UITexture>();
+                UILabel scoreLabel = friendPlace.GetComponentInChildren<UILabel>();
+                TooltipShow tooltip = friendPlace.GetComponentInChildren<TooltipShow>();
+                avatar.mainTexture = current.Value.picture;
+                scoreLabel.text = "999";
+                tooltip.TooltipText = "sometooltip";
+                placeIndex++;
+                if (placeIndex > 4)
                 {
                     break;
                 }

@@ -57,7 +57,7 @@ public class UpdateDisplayRanks : MonoBehaviour
 
 
             // Each slot is found by name and starts hidden. Only an update makes it visible.
-            for(int i = 0; i < 5; ++i)
+            for(int i = 0; i < friendPlaces.Length; ++i)
             {
                 string name = "FriendPlace" + i;
                 friendPlaces[i] = GameObject.Find(name);
@@ -204,7 +204,7 @@ public class UpdateDisplayRanks : MonoBehaviour
         BetterList<LeaderboardEntry_t> entries = steamManager.m_leaderboards[islandId].entries;
         if(friendsOnly) entries = steamManager.m_leaderboards[islandId].entriesFriends;
 
-        for(int i = 0; i < 5; ++i)
+        for(int i = 0; i < friendPlaces.Length; ++i)
         {
             // Slots beyond the list length are hidden, so a shorter list leaves no stale rows.
             if(steamManager.m_leaderboards[islandId] == null || entries.size <= i)

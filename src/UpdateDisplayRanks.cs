@@ -37,17 +37,17 @@ public class UpdateDisplayRanks : MonoBehaviour
         steamManager = GameObject.FindObjectOfType<SteamManager>();
 
         // Scoring table
-        GameObject obj = GameObject.Find("GamePercent");
-        if(obj != null)
+        GameObject gamePercentObject = GameObject.Find("GamePercent");
+        if(gamePercentObject != null)
         {
-            gamePercent = obj.GetComponent<UILabel>();
+            gamePercent = gamePercentObject.GetComponent<UILabel>();
         }
 
         // Items/Collectibles overall table
-        GameObject objNew = GameObject.Find("NewItemsLabel");
-        if(objNew != null)
+        GameObject newItemsObject = GameObject.Find("NewItemsLabel");
+        if(newItemsObject != null)
         {
-            newItemsLabel = objNew.GetComponent<UILabel>();
+            newItemsLabel = newItemsObject.GetComponent<UILabel>();
         }
 
         friendsScore = GameObject.Find("FriendsScore");
@@ -59,8 +59,7 @@ public class UpdateDisplayRanks : MonoBehaviour
             // Each slot is found by name and starts hidden. Only an update makes it visible.
             for(int i = 0; i < friendPlaces.Length; ++i)
             {
-                string name = "FriendPlace" + i;
-                friendPlaces[i] = GameObject.Find(name);
+                friendPlaces[i] = GameObject.Find("FriendPlace" + i);
                 user_texture[i] = friendPlaces[i].GetComponentInChildren<UITexture>();
 				
 				// Flip the V-axis of the avatar texture.

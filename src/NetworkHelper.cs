@@ -132,8 +132,8 @@ public class NetworkHelper : Photon.MonoBehaviour
         // caller shares one copy.
         if (instance != null) return instance;
 
-        GameObject obj = Resources.Load("MainHelper", typeof(GameObject)) as GameObject;
-        GameObject copy = Instantiate(obj) as GameObject;
+        GameObject prefab = Resources.Load("MainHelper", typeof(GameObject)) as GameObject;
+        GameObject copy = Instantiate(prefab) as GameObject;
         instance = copy.GetComponent<NetworkHelper>();
         DontDestroyOnLoad(copy);
         

@@ -32,7 +32,7 @@ public class HitManager : Photon.MonoBehaviour {
 	GameObject Skin;
 	SteamManager steamManager;
 	public Material[] SkinMAterials;
-	List<GameObject> gobjects = new List<GameObject>();
+	List<GameObject> hitObjects = new List<GameObject>();
 
 	public void OnLevelWasLoaded() {
 		// Levels below index 3 carry no ostrich to wire up, so nothing is looked up there.
@@ -130,7 +130,7 @@ public class HitManager : Photon.MonoBehaviour {
 		// value.
 		int hit = 1;
 
-		gobjects.Clear();
+		hitObjects.Clear();
 		bool isEnemy = false;
 		foreach (Collider cc in objectsFound) {
 
@@ -145,10 +145,10 @@ public class HitManager : Photon.MonoBehaviour {
 				continue;
 
 			// An object with several colliders is handled once per hit.
-			if (gobjects.Contains(cc.gameObject))
+			if (hitObjects.Contains(cc.gameObject))
 				continue;
 			// Ok we are hitting someone or something
-			gobjects.Add(cc.gameObject);
+			hitObjects.Add(cc.gameObject);
 			bool vibrateController = false;
 
 			AudioClip soundHit = HitSound;
@@ -274,7 +274,7 @@ public class HitManager : Photon.MonoBehaviour {
 			// Runs once per hit, not per object, and only if no enemy was among the targets.
 			exploder.transform.position = hitPoint + Vector3.forward*0.3f;
 			exploder.Explode();
-			gobjects.Clear();
+			hitObjects.Clear();
 		}
 	}
 

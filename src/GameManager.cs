@@ -331,7 +331,7 @@ public class GameManager : Photon.MonoBehaviour
 		if (ostrichSkin < 0) //Workshop or Default
 		{
 			if (steamManager.UgcCurrentSkinIndex >= 0 &&
-				steamManager.UgcCurrentSkinIndex < 11 &&
+				steamManager.UgcCurrentSkinIndex < steamManager.ugcSubscribedItems.Length &&
 			    steamManager.ugcSubscribedItems[steamManager.UgcCurrentSkinIndex] != null &&
 			    steamManager.ugcSubscribedItems[steamManager.UgcCurrentSkinIndex].skinTexture != null)
 			{
@@ -420,7 +420,7 @@ public class GameManager : Photon.MonoBehaviour
 	
 	public void DestroyCompanions()
 	{
-		for (int i = 0; i < 5; i++)
+		for (int i = 0; i < chickens.Length; i++)
 		{
 			if (chickens[i] != null)
 			{
@@ -685,7 +685,7 @@ public class GameManager : Photon.MonoBehaviour
 				{
 					same = 10;
 					int compIndex = -1;
-					for (int i = 0; i < 5; i++)
+					for (int i = 0; i < steamManager.m_comp.Length; i++)
 					{
 						if (steamManager.m_comp[i] < 0)
 						{

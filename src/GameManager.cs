@@ -1068,8 +1068,7 @@ public class GameManager : Photon.MonoBehaviour
 		
 		if (rollsTotal > 0)
 		{
-			string pushh = string.Format("You found a [00FF00]piece of Treasure Map[-]\nCollect {0} more to reveal a treasure!", rollsTotal);
-			hud.Add(pushh, Color.yellow, 5.0f);
+			hud.Add(string.Format("You found a [00FF00]piece of Treasure Map[-]\nCollect {0} more to reveal a treasure!", rollsTotal), Color.yellow, 5.0f);
 		}else
 		{
 			hud.Add("Magic Chest appeared on the Island!", Color.yellow, 5.0f);
@@ -1092,8 +1091,7 @@ public class GameManager : Photon.MonoBehaviour
 	
 	public void FireFeathers()
 	{
-		int ii = Random.Range(10, 20);
-		FeatherFX.Emit(ii);
+		FeatherFX.Emit(Random.Range(10, 20));
 	}
 	
 	public GameObject ActiveSpawnPoint

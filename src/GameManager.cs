@@ -673,17 +673,17 @@ public class GameManager : Photon.MonoBehaviour
 			{
 				gmGlobal.PlayEgg();
 				
-				int same = 400;
+				int eggScore = 400;
 				if (cc.gameObject.name.Contains("EggPurple"))
 				{
 					hud.Add("You found [00FF00]Rare Egg[-]! Current Score Doubled!", Color.yellow, 3.0f);
-					same = gmGlobal.score;
+					eggScore = gmGlobal.score;
 				
 					gmGlobal.DoReportEvent(SteamManager.Achievement.RARE_EGG);
 				}
 				else if (cc.gameObject.name.Contains("EggYellowComp"))
 				{
-					same = 10;
+					eggScore = 10;
 					int compIndex = -1;
 					for (int i = 0; i < steamManager.m_comp.Length; i++)
 					{
@@ -734,7 +734,7 @@ public class GameManager : Photon.MonoBehaviour
 					}
 				}
 				
-				gmGlobal.SetScore(same, true);
+				gmGlobal.SetScore(eggScore, true);
 			}
 			cc.gameObject.SetActive(false);
 		}

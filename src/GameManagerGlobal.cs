@@ -1210,9 +1210,9 @@ public class GameManagerGlobal : Photon.MonoBehaviour
         yield return new WaitForSeconds(9f);
         while (i < count)
         {
-            PoolManager.Pools["FX"].Spawn(this.FireWorks, this.FireWorks.position + new Vector3(UnityEngine.Random.Range((float) -0.5F, (float) 0.5F), (float) 0.0F, UnityEngine.Random.Range((float) -0.5F, (float) 0.5F)), this.FireWorks.rotation);
-            float seconds = UnityEngine.Random.Range((float) 1.0F, (float) 3.0F);
-            yield return (object) new WaitForSeconds(seconds);
+            PoolManager.Pools["FX"].Spawn(this.FireWorks, this.FireWorks.position + new Vector3(UnityEngine.Random.Range(-0.5F, 0.5F), 0.0F, UnityEngine.Random.Range(-0.5F, 0.5F)), this.FireWorks.rotation);
+            float seconds = UnityEngine.Random.Range(1.0F, 3.0F);
+            yield return new WaitForSeconds(seconds);
             i++;
         }
     }
@@ -1969,7 +1969,7 @@ public class GameManagerGlobal : Photon.MonoBehaviour
 
         if (NetworkHelper.Instance.IsBonusActive)
         {
-            int buttFactor = (int)(addscore / 25);
+            int buttFactor = addscore / 25;
             if (addscore > 1 && buttFactor == 0) buttFactor = 1;
             addscore += buttFactor;
         }
@@ -2184,15 +2184,15 @@ public class GameManagerGlobal : Photon.MonoBehaviour
 
         if (num == 0)
         {
-            this.audio.PlayOneShot(this.BonusSound1, (float) 0.2F);
+            this.audio.PlayOneShot(this.BonusSound1, 0.2F);
         }
         else if (num == 1)
         {
-            this.audio.PlayOneShot(this.BonusSound2, (float)0.2F);
+            this.audio.PlayOneShot(this.BonusSound2, 0.2F);
         }
         else
         {
-            this.audio.PlayOneShot(this.BonusSound3, (float)0.2F);
+            this.audio.PlayOneShot(this.BonusSound3, 0.2F);
         }
     }
 

@@ -158,8 +158,6 @@ public class GameManagerGlobal : Photon.MonoBehaviour
 
         InputManager.OnActiveDeviceChanged += this.ControllerChange;
 
-        UnityInputDevice current = InputManager.ActiveDevice as UnityInputDevice;
-
         this.ControllerChange(InputManager.ActiveDevice);
 
         IsGrandFinale   = false;
@@ -346,8 +344,7 @@ public class GameManagerGlobal : Photon.MonoBehaviour
         // path.
         if (this.IslandId > 0)
         {
-            GameObject obj2 = GameObject.Find("HUDTextScore");
-            this.hudScore = obj2.GetComponent<HUDText>();
+            this.hudScore = GameObject.Find("HUDTextScore").GetComponent<HUDText>();
 
             this.BonusTimeGo = GameObject.Find("BonusTime");
             this.progressBonus = this.BonusTimeGo.GetComponentInChildren<UISlider>();
@@ -356,8 +353,7 @@ public class GameManagerGlobal : Photon.MonoBehaviour
             this.labelBonus = this.BonusTimeGo.GetComponentInChildren<UILabel>();
             this.BonusTimeGo.SetActive(false);
 
-            GameObject obj3 = GameObject.Find("HUDBars");
-            this.hudBars = obj3.GetComponent<HUDText>();
+            this.hudBars = GameObject.Find("HUDBars").GetComponent<HUDText>();
         }
 
         this.menuMessageAchieve = GameObject.Find("MenuMessages");
@@ -376,10 +372,8 @@ public class GameManagerGlobal : Photon.MonoBehaviour
         this.menuMedal = go;
         go.SetActive(false);
 
-        GameObject obj4 = GameObject.Find("HUDText");
-        this.hud = obj4.GetComponent<HUDText>();
-        GameObject obj5 = GameObject.Find("HUDTextGlobal");
-        this.hudGlobal = obj5.GetComponent<HUDText>();
+        this.hud = GameObject.Find("HUDText").GetComponent<HUDText>();
+        this.hudGlobal = GameObject.Find("HUDTextGlobal").GetComponent<HUDText>();
         this.menuCamera = GameObject.Find("MenuCamera");
         GameObject obj6 = GameObject.Find("EggsFoundLabel");
 
@@ -2117,9 +2111,7 @@ public class GameManagerGlobal : Photon.MonoBehaviour
         this.EggsFoundLabel.text = this.eggsFound.ToString();
         if (this.player_level > 0)
         {
-            UILabel componentInChildren;
-            componentInChildren = this.EggsFoundLabel; 
-            componentInChildren.text += "/" + this.eggsTotal.ToString();
+            this.EggsFoundLabel.text += "/" + this.eggsTotal.ToString();
         }
     }
 

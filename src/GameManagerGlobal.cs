@@ -314,9 +314,9 @@ public class GameManagerGlobal : Photon.MonoBehaviour
             go.transform.position = this.transform.position;
             opponentPlayer.transform.parent = go.transform;
 
-            GameManager component = opponentPlayer.GetComponent<GameManager>();
-            component.AttachPlayer(this);
-            component.AttachSounds();
+            GameManager opponentManager = opponentPlayer.GetComponent<GameManager>();
+            opponentManager.AttachPlayer(this);
+            opponentManager.AttachSounds();
         }
 
         this.CurrentGameManager = this.player.GetComponent<GameManager>();
@@ -375,11 +375,11 @@ public class GameManagerGlobal : Photon.MonoBehaviour
         this.hud = GameObject.Find("HUDText").GetComponent<HUDText>();
         this.hudGlobal = GameObject.Find("HUDTextGlobal").GetComponent<HUDText>();
         this.menuCamera = GameObject.Find("MenuCamera");
-        GameObject obj6 = GameObject.Find("EggsFoundLabel");
+        GameObject eggsLabelObject = GameObject.Find("EggsFoundLabel");
 
-        if (obj6 != null)
+        if (eggsLabelObject != null)
         {
-            this.EggsFoundLabel = obj6.GetComponent<UILabel>();
+            this.EggsFoundLabel = eggsLabelObject.GetComponent<UILabel>();
         }
 
         this.ScoreText  = GameObject.Find("LabelScore").GetComponent<UILabel>();
@@ -905,10 +905,10 @@ public class GameManagerGlobal : Photon.MonoBehaviour
                     {
                         for (int i = 0; i < this.eggsTotal; i++)
                         {
-                            ParticleSystem component = this.eggsCountObject.transform.GetChild(i).particleSystem;
-                            if (component != null)
+                            ParticleSystem particles = this.eggsCountObject.transform.GetChild(i).particleSystem;
+                            if (particles != null)
                             {
-                                component.Stop();
+                                particles.Stop();
                             }
                         }
                     }
@@ -1188,9 +1188,9 @@ public class GameManagerGlobal : Photon.MonoBehaviour
     /// </summary>
     private string FormatTime(float time)
     {
-        int num = (int)(time * 100f);
-        int totalMinutes = num / 60 / 100;
-        int seconds = (num % (60 * 100)) / 100;
+        int hundredths = (int)(time * 100f);
+        int totalMinutes = hundredths / 60 / 100;
+        int seconds = (hundredths % (60 * 100)) / 100;
         return string.Format("{0:00}:{1:00}", totalMinutes, seconds);
     }
 
@@ -1886,8 +1886,8 @@ public class GameManagerGlobal : Photon.MonoBehaviour
     /// </summary>
     public bool DoReportEvent(SteamManager.Achievement achievement)
     {
-        bool flag = this.steamManager.UnlockAchievement(achievement);
-        if (flag)
+        bool unlocked = this.steamManager.UnlockAchievement(achievement);
+        if (unlocked)
         {
             this.audio.PlayOneShot(this.EggSound);
             int show = 0;
@@ -1917,7 +1917,7 @@ public class GameManagerGlobal : Photon.MonoBehaviour
             }
         }
 
-        return flag;
+        return unlocked;
     }
 
     /// <summary>
@@ -2248,9 +2248,9 @@ public class GameManagerGlobal : Photon.MonoBehaviour
             }
         }
 
-        int v = steamManager.m_photo_left + num;
-        this.photoCounter.text = v.ToString();
-        steamManager.m_photo_left = v;
+        int photosLeft = steamManager.m_photo_left + num;
+        this.photoCounter.text = photosLeft.ToString();
+        steamManager.m_photo_left = photosLeft;
 
         this.steamManager.m_photo_count = p_count;
     }

@@ -2172,13 +2172,13 @@ public class GameManagerGlobal : Photon.MonoBehaviour
 
     public void PlayBonus()
     {
-        var num = UnityEngine.Random.Range(0, 3);
+        var soundIndex = UnityEngine.Random.Range(0, 3);
 
-        if (num == 0)
+        if (soundIndex == 0)
         {
             this.audio.PlayOneShot(this.BonusSound1, 0.2F);
         }
-        else if (num == 1)
+        else if (soundIndex == 1)
         {
             this.audio.PlayOneShot(this.BonusSound2, 0.2F);
         }
@@ -2237,9 +2237,9 @@ public class GameManagerGlobal : Photon.MonoBehaviour
     /// -1 means a photo was taken: the total rises and one shot is used. SHOOTER is requested only
     /// when the total hits exactly 50.
     /// </summary>
-    public void UpdatePhotoCounter(int num)
+    public void UpdatePhotoCounter(int change)
     {
-        if (num == -1)
+        if (change == -1)
         {
             p_count++;
             if (p_count == 50)
@@ -2248,7 +2248,7 @@ public class GameManagerGlobal : Photon.MonoBehaviour
             }
         }
 
-        int photosLeft = steamManager.m_photo_left + num;
+        int photosLeft = steamManager.m_photo_left + change;
         this.photoCounter.text = photosLeft.ToString();
         steamManager.m_photo_left = photosLeft;
 

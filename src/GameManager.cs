@@ -331,7 +331,7 @@ public class GameManager : Photon.MonoBehaviour
 		if (ostrichSkin < 0) //Workshop or Default
 		{
 			if (steamManager.UgcCurrentSkinIndex >= 0 &&
-				steamManager.UgcCurrentSkinIndex < 11 &&
+				steamManager.UgcCurrentSkinIndex < steamManager.ugcSubscribedItems.Length &&
 			    steamManager.ugcSubscribedItems[steamManager.UgcCurrentSkinIndex] != null &&
 			    steamManager.ugcSubscribedItems[steamManager.UgcCurrentSkinIndex].skinTexture != null)
 			{
@@ -420,7 +420,7 @@ public class GameManager : Photon.MonoBehaviour
 	
 	public void DestroyCompanions()
 	{
-		for (int i = 0; i < 5; i++)
+		for (int i = 0; i < chickens.Length; i++)
 		{
 			if (chickens[i] != null)
 			{
@@ -673,19 +673,19 @@ public class GameManager : Photon.MonoBehaviour
 			{
 				gmGlobal.PlayEgg();
 				
-				int same = 400;
+				int eggScore = 400;
 				if (cc.gameObject.name.Contains("EggPurple"))
 				{
 					hud.Add("You found [00FF00]Rare Egg[-]! Current Score Doubled!", Color.yellow, 3.0f);
-					same = gmGlobal.score;
+					eggScore = gmGlobal.score;
 				
 					gmGlobal.DoReportEvent(SteamManager.Achievement.RARE_EGG);
 				}
 				else if (cc.gameObject.name.Contains("EggYellowComp"))
 				{
-					same = 10;
+					eggScore = 10;
 					int compIndex = -1;
-					for (int i = 0; i < 5; i++)
+					for (int i = 0; i < steamManager.m_comp.Length; i++)
 					{
 						if (steamManager.m_comp[i] < 0)
 						{
@@ -734,7 +734,7 @@ public class GameManager : Photon.MonoBehaviour
 					}
 				}
 				
-				gmGlobal.SetScore(same, true);
+				gmGlobal.SetScore(eggScore, true);
 			}
 			cc.gameObject.SetActive(false);
 		}
@@ -1068,8 +1068,7 @@ public class GameManager : Photon.MonoBehaviour
 		
 		if (rollsTotal > 0)
 		{
-			string pushh = string.Format("You found a [00FF00]piece of Treasure Map[-]\nCollect {0} more to reveal a treasure!", rollsTotal);
-			hud.Add(pushh, Color.yellow, 5.0f);
+			hud.Add(string.Format("You found a [00FF00]piece of Treasure Map[-]\nCollect {0} more to reveal a treasure!", rollsTotal), Color.yellow, 5.0f);
 		}else
 		{
 			hud.Add("Magic Chest appeared on the Island!", Color.yellow, 5.0f);
@@ -1092,8 +1091,7 @@ public class GameManager : Photon.MonoBehaviour
 	
 	public void FireFeathers()
 	{
-		int ii = Random.Range(10, 20);
-		FeatherFX.Emit(ii);
+		FeatherFX.Emit(Random.Range(10, 20));
 	}
 	
 	public GameObject ActiveSpawnPoint

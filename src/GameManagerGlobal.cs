@@ -158,8 +158,6 @@ public class GameManagerGlobal : Photon.MonoBehaviour
 
         InputManager.OnActiveDeviceChanged += this.ControllerChange;
 
-        UnityInputDevice current = InputManager.ActiveDevice as UnityInputDevice;
-
         this.ControllerChange(InputManager.ActiveDevice);
 
         IsGrandFinale   = false;
@@ -316,9 +314,9 @@ public class GameManagerGlobal : Photon.MonoBehaviour
             go.transform.position = this.transform.position;
             opponentPlayer.transform.parent = go.transform;
 
-            GameManager component = opponentPlayer.GetComponent<GameManager>();
-            component.AttachPlayer(this);
-            component.AttachSounds();
+            GameManager opponentManager = opponentPlayer.GetComponent<GameManager>();
+            opponentManager.AttachPlayer(this);
+            opponentManager.AttachSounds();
         }
 
         this.CurrentGameManager = this.player.GetComponent<GameManager>();
@@ -346,8 +344,7 @@ public class GameManagerGlobal : Photon.MonoBehaviour
         // path.
         if (this.IslandId > 0)
         {
-            GameObject obj2 = GameObject.Find("HUDTextScore");
-            this.hudScore = obj2.GetComponent<HUDText>();
+            this.hudScore = GameObject.Find("HUDTextScore").GetComponent<HUDText>();
 
             this.BonusTimeGo = GameObject.Find("BonusTime");
             this.progressBonus = this.BonusTimeGo.GetComponentInChildren<UISlider>();
@@ -356,8 +353,7 @@ public class GameManagerGlobal : Photon.MonoBehaviour
             this.labelBonus = this.BonusTimeGo.GetComponentInChildren<UILabel>();
             this.BonusTimeGo.SetActive(false);
 
-            GameObject obj3 = GameObject.Find("HUDBars");
-            this.hudBars = obj3.GetComponent<HUDText>();
+            this.hudBars = GameObject.Find("HUDBars").GetComponent<HUDText>();
         }
 
         this.menuMessageAchieve = GameObject.Find("MenuMessages");
@@ -376,16 +372,14 @@ public class GameManagerGlobal : Photon.MonoBehaviour
         this.menuMedal = go;
         go.SetActive(false);
 
-        GameObject obj4 = GameObject.Find("HUDText");
-        this.hud = obj4.GetComponent<HUDText>();
-        GameObject obj5 = GameObject.Find("HUDTextGlobal");
-        this.hudGlobal = obj5.GetComponent<HUDText>();
+        this.hud = GameObject.Find("HUDText").GetComponent<HUDText>();
+        this.hudGlobal = GameObject.Find("HUDTextGlobal").GetComponent<HUDText>();
         this.menuCamera = GameObject.Find("MenuCamera");
-        GameObject obj6 = GameObject.Find("EggsFoundLabel");
+        GameObject eggsLabelObject = GameObject.Find("EggsFoundLabel");
 
-        if (obj6 != null)
+        if (eggsLabelObject != null)
         {
-            this.EggsFoundLabel = obj6.GetComponent<UILabel>();
+            this.EggsFoundLabel = eggsLabelObject.GetComponent<UILabel>();
         }
 
         this.ScoreText  = GameObject.Find("LabelScore").GetComponent<UILabel>();
@@ -911,10 +905,10 @@ public class GameManagerGlobal : Photon.MonoBehaviour
                     {
                         for (int i = 0; i < this.eggsTotal; i++)
                         {
-                            ParticleSystem component = this.eggsCountObject.transform.GetChild(i).particleSystem;
-                            if (component != null)
+                            ParticleSystem particles = this.eggsCountObject.transform.GetChild(i).particleSystem;
+                            if (particles != null)
                             {
-                                component.Stop();
+                                particles.Stop();
                             }
                         }
                     }
@@ -1194,9 +1188,9 @@ public class GameManagerGlobal : Photon.MonoBehaviour
     /// </summary>
     private string FormatTime(float time)
     {
-        int num = (int)(time * 100f);
-        int totalMinutes = num / 60 / 100;
-        int seconds = (num % (60 * 100)) / 100;
+        int hundredths = (int)(time * 100f);
+        int totalMinutes = hundredths / 60 / 100;
+        int seconds = (hundredths % (60 * 100)) / 100;
         return string.Format("{0:00}:{1:00}", totalMinutes, seconds);
     }
 
@@ -1210,9 +1204,9 @@ public class GameManagerGlobal : Photon.MonoBehaviour
         yield return new WaitForSeconds(9f);
         while (i < count)
         {
-            PoolManager.Pools["FX"].Spawn(this.FireWorks, this.FireWorks.position + new Vector3(UnityEngine.Random.Range((float) -0.5F, (float) 0.5F), (float) 0.0F, UnityEngine.Random.Range((float) -0.5F, (float) 0.5F)), this.FireWorks.rotation);
-            float seconds = UnityEngine.Random.Range((float) 1.0F, (float) 3.0F);
-            yield return (object) new WaitForSeconds(seconds);
+            PoolManager.Pools["FX"].Spawn(this.FireWorks, this.FireWorks.position + new Vector3(UnityEngine.Random.Range(-0.5F, 0.5F), 0.0F, UnityEngine.Random.Range(-0.5F, 0.5F)), this.FireWorks.rotation);
+            float seconds = UnityEngine.Random.Range(1.0F, 3.0F);
+            yield return new WaitForSeconds(seconds);
             i++;
         }
     }
@@ -1892,8 +1886,8 @@ public class GameManagerGlobal : Photon.MonoBehaviour
     /// </summary>
     public bool DoReportEvent(SteamManager.Achievement achievement)
     {
-        bool flag = this.steamManager.UnlockAchievement(achievement);
-        if (flag)
+        bool unlocked = this.steamManager.UnlockAchievement(achievement);
+        if (unlocked)
         {
             this.audio.PlayOneShot(this.EggSound);
             int show = 0;
@@ -1923,7 +1917,7 @@ public class GameManagerGlobal : Photon.MonoBehaviour
             }
         }
 
-        return flag;
+        return unlocked;
     }
 
     /// <summary>
@@ -1969,7 +1963,7 @@ public class GameManagerGlobal : Photon.MonoBehaviour
 
         if (NetworkHelper.Instance.IsBonusActive)
         {
-            int buttFactor = (int)(addscore / 25);
+            int buttFactor = addscore / 25;
             if (addscore > 1 && buttFactor == 0) buttFactor = 1;
             addscore += buttFactor;
         }
@@ -2117,9 +2111,7 @@ public class GameManagerGlobal : Photon.MonoBehaviour
         this.EggsFoundLabel.text = this.eggsFound.ToString();
         if (this.player_level > 0)
         {
-            UILabel componentInChildren;
-            componentInChildren = this.EggsFoundLabel; 
-            componentInChildren.text += "/" + this.eggsTotal.ToString();
+            this.EggsFoundLabel.text += "/" + this.eggsTotal.ToString();
         }
     }
 
@@ -2180,19 +2172,19 @@ public class GameManagerGlobal : Photon.MonoBehaviour
 
     public void PlayBonus()
     {
-        var num = UnityEngine.Random.Range(0, 3);
+        var soundIndex = UnityEngine.Random.Range(0, 3);
 
-        if (num == 0)
+        if (soundIndex == 0)
         {
-            this.audio.PlayOneShot(this.BonusSound1, (float) 0.2F);
+            this.audio.PlayOneShot(this.BonusSound1, 0.2F);
         }
-        else if (num == 1)
+        else if (soundIndex == 1)
         {
-            this.audio.PlayOneShot(this.BonusSound2, (float)0.2F);
+            this.audio.PlayOneShot(this.BonusSound2, 0.2F);
         }
         else
         {
-            this.audio.PlayOneShot(this.BonusSound3, (float)0.2F);
+            this.audio.PlayOneShot(this.BonusSound3, 0.2F);
         }
     }
 
@@ -2245,9 +2237,9 @@ public class GameManagerGlobal : Photon.MonoBehaviour
     /// -1 means a photo was taken: the total rises and one shot is used. SHOOTER is requested only
     /// when the total hits exactly 50.
     /// </summary>
-    public void UpdatePhotoCounter(int num)
+    public void UpdatePhotoCounter(int change)
     {
-        if (num == -1)
+        if (change == -1)
         {
             p_count++;
             if (p_count == 50)
@@ -2256,9 +2248,9 @@ public class GameManagerGlobal : Photon.MonoBehaviour
             }
         }
 
-        int v = steamManager.m_photo_left + num;
-        this.photoCounter.text = v.ToString();
-        steamManager.m_photo_left = v;
+        int photosLeft = steamManager.m_photo_left + change;
+        this.photoCounter.text = photosLeft.ToString();
+        steamManager.m_photo_left = photosLeft;
 
         this.steamManager.m_photo_count = p_count;
     }

@@ -8,14 +8,14 @@ public class CameraSettings : MonoBehaviour {
 		// with bloom.
 		int useBloom = PlayerPrefs.GetInt("UseBloom", 1);
 		if (useBloom == 0) {
-			MonoBehaviour bloom =(MonoBehaviour) GetComponent<SENaturalBloomAndDirtyLens>();
+			MonoBehaviour bloom = GetComponent<SENaturalBloomAndDirtyLens>();
             bloom.enabled = false;
-			MonoBehaviour color =(MonoBehaviour) GetComponent<ColorCorrectionCurves>();
+			MonoBehaviour color = GetComponent<ColorCorrectionCurves>();
                 color.enabled = false;
 		}
 
-        MonoBehaviour aaFX = (MonoBehaviour)GetComponent<AntialiasingAsPostEffect>();
-        MonoBehaviour contrast = (MonoBehaviour)GetComponent<ContrastEnhance>();
+        MonoBehaviour aaFX = GetComponent<AntialiasingAsPostEffect>();
+        MonoBehaviour contrast = GetComponent<ContrastEnhance>();
         var aa = PlayerPrefs.GetInt("UseAA", 0);
         if (aa == 0) {
             // The antialiasing effect may be absent, so it is null-checked, while ContrastEnhance

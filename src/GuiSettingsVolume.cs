@@ -23,7 +23,7 @@ public class GuiSettingsVolume : MonoBehaviour
         float num = PlayerPrefs.GetFloat(OptionName, DefaultFloat);
         if (magnitude > 0)
         {
-            num /= (float)magnitude;
+            num /= magnitude;
         }
         lbl.text = num.ToString("P0");
         UISlider component = Slider.GetComponent<UISlider>();
@@ -41,7 +41,7 @@ public class GuiSettingsVolume : MonoBehaviour
         {
             // The value is scaled back up before saving, the reverse of Awake. The music gets the
             // unscaled slider value.
-            PlayerPrefs.SetFloat(OptionName, svalue * (float)magnitude);
+            PlayerPrefs.SetFloat(OptionName, svalue * magnitude);
         }
         else
         {

@@ -67,7 +67,7 @@ public class SoundControl : MonoBehaviour
 			{
 				yield return new WaitForSeconds(1.0f);
 			}
-			base.gameObject.audio.clip = clips[clipIndex] as AudioClip;
+			base.gameObject.audio.clip = clips[clipIndex];
 			base.gameObject.audio.Play();
 
 		}

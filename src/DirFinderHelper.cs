@@ -58,7 +58,6 @@ public class DirFinderHelper : MonoBehaviour
 
     public void FileChoosen()
     {
-        string itemName = dfc.ItemName;
         string itemPath = dfc.ItemPath;
         dfcGo.SetActive(false);
         blocker.SetActive(false);

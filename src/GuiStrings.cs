@@ -55,9 +55,7 @@ public class GuiStrings {
 
 		string desc;
 
-		InputControlType inputControlTypeCancel;
 		InputControlType inputControlTypeHit;
-		InputControlType inputControlTypePhoto;
 		InputControlType inputControlTypeHide;
 		InputControlType inputControlTypeRun;
 		InputControlType inputControlTypeJump;
@@ -66,16 +64,12 @@ public class GuiStrings {
 		// end in "ICJ"), so each scheme keeps its own remapping. When nothing is saved, the
 		// literal defaults apply, and these differ for Hide and Jump.
 		if(isJoystick) {
-			inputControlTypeCancel = (InputControlType)PlayerPrefs.GetInt("CancelICJ", 12);
 			inputControlTypeHit = (InputControlType)PlayerPrefs.GetInt("HitICJ", 18);
-			inputControlTypePhoto = (InputControlType)PlayerPrefs.GetInt("PhotoICJ", 14);
 			inputControlTypeHide = (InputControlType)PlayerPrefs.GetInt("HideICJ", 13);
 			inputControlTypeRun = (InputControlType)PlayerPrefs.GetInt("RunICJ", 17);
 			inputControlTypeJump = (InputControlType)PlayerPrefs.GetInt("JumpICJ", 11);
 		} else {
-			inputControlTypeCancel = (InputControlType)PlayerPrefs.GetInt("CancelIC", 12);
 			inputControlTypeHit = (InputControlType)PlayerPrefs.GetInt("HitIC", 18);
-			inputControlTypePhoto = (InputControlType)PlayerPrefs.GetInt("PhotoIC", 14);
 			inputControlTypeHide = (InputControlType)PlayerPrefs.GetInt("HideIC", 15);
 			inputControlTypeRun = (InputControlType)PlayerPrefs.GetInt("RunIC", 17);
 			inputControlTypeJump = (InputControlType)PlayerPrefs.GetInt("JumpIC", 70);

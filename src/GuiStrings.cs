@@ -64,15 +64,15 @@ public class GuiStrings {
 		// end in "ICJ"), so each scheme keeps its own remapping. When nothing is saved, the
 		// literal defaults apply, and these differ for Hide and Jump.
 		if(isJoystick) {
-			inputControlTypeHit = (InputControlType)PlayerPrefs.GetInt("HitICJ", 18);
-			inputControlTypeHide = (InputControlType)PlayerPrefs.GetInt("HideICJ", 13);
-			inputControlTypeRun = (InputControlType)PlayerPrefs.GetInt("RunICJ", 17);
-			inputControlTypeJump = (InputControlType)PlayerPrefs.GetInt("JumpICJ", 11);
+			inputControlTypeHit = (InputControlType)PlayerPrefs.GetInt("HitICJ", (int)InputControlType.RightBumper);
+			inputControlTypeHide = (InputControlType)PlayerPrefs.GetInt("HideICJ", (int)InputControlType.Action3);
+			inputControlTypeRun = (InputControlType)PlayerPrefs.GetInt("RunICJ", (int)InputControlType.LeftBumper);
+			inputControlTypeJump = (InputControlType)PlayerPrefs.GetInt("JumpICJ", (int)InputControlType.Action1);
 		} else {
-			inputControlTypeHit = (InputControlType)PlayerPrefs.GetInt("HitIC", 18);
-			inputControlTypeHide = (InputControlType)PlayerPrefs.GetInt("HideIC", 15);
-			inputControlTypeRun = (InputControlType)PlayerPrefs.GetInt("RunIC", 17);
-			inputControlTypeJump = (InputControlType)PlayerPrefs.GetInt("JumpIC", 70);
+			inputControlTypeHit = (InputControlType)PlayerPrefs.GetInt("HitIC", (int)InputControlType.RightBumper);
+			inputControlTypeHide = (InputControlType)PlayerPrefs.GetInt("HideIC", (int)InputControlType.LeftTrigger);
+			inputControlTypeRun = (InputControlType)PlayerPrefs.GetInt("RunIC", (int)InputControlType.LeftBumper);
+			inputControlTypeJump = (InputControlType)PlayerPrefs.GetInt("JumpIC", (int)InputControlType.Button16);
 		}
 		
 		

@@ -19,10 +19,10 @@ public class DirFinderHelper : MonoBehaviour
 
     private void Awake()
     {
-        GameObject gameObject = GameObject.Find("HUDTextGlobal");
-        if (gameObject != null)
+        GameObject hudObject = GameObject.Find("HUDTextGlobal");
+        if (hudObject != null)
         {
-            hud = gameObject.GetComponent<HUDText>();
+            hud = hudObject.GetComponent<HUDText>();
         }
         uploadButton = UnityEngine.Object.FindObjectOfType<ButtonUploadWs>();
     }

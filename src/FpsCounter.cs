@@ -45,10 +45,10 @@ public class FpsCounter : MonoBehaviour
     {
         // Quality changes wait at least four seconds after load.
         lastCorrection = Time.time + 4f;
-        GameObject gameObject = GameObject.Find("HUDTextGlobal");
-        if (gameObject != null)
+        GameObject hudObject = GameObject.Find("HUDTextGlobal");
+        if (hudObject != null)
         {
-            hud = gameObject.GetComponent<HUDText>();
+            hud = hudObject.GetComponent<HUDText>();
         }
         // Default quality level is 2 on the web player and 3 elsewhere.
         selQualityInt = PlayerPrefs.GetInt("SetQuality", (!Application.isWebPlayer) ? 3 : 2);

@@ -70,13 +70,13 @@ public class FpsCounter : MonoBehaviour
     private void Update()
     {
         frames++;
-        float num = Time.realtimeSinceStartup;
-        float num2 = num - lastSample;
-        lastSample = num;
-        timeleft -= num2;
+        float now = Time.realtimeSinceStartup;
+        float frameTime = now - lastSample;
+        lastSample = now;
+        timeleft -= frameTime;
         // The value averaged is the per-frame rate, not frames over the interval. Example: frames
         // of 0.1s and 0.2s give (10+5)/2 = 7.5.
-        accum += 1f / num2;
+        accum += 1f / frameTime;
         if (timeleft <= 0f)
         {
             fps = accum / frames;
@@ -111,10 +111,10 @@ public class FpsCounter : MonoBehaviour
                     if (selQualityInt < 3 && aa.enabled)
                     {
                         aa.enabled = false;
-                        MonoBehaviour component = base.GetComponent<ContrastEnhance>();
-                        if (component != null)
+                        MonoBehaviour contrast = base.GetComponent<ContrastEnhance>();
+                        if (contrast != null)
                         {
-                            component.enabled = false;
+                            contrast.enabled = false;
                         }
                         PlayerPrefs.SetInt("UseAA", 0);
                         PlayerPrefs.Save();
@@ -140,8 +140,7 @@ public class FpsCounter : MonoBehaviour
                 else if (bloom.enabled)
                 {
                     bloom.enabled = false;
-                    MonoBehaviour monoBehaviour = base.GetComponent<ColorCorrectionCurves>();
-                    monoBehaviour.enabled = false;
+                    base.GetComponent<ColorCorrectionCurves>().enabled = false;
                     // Pushes the next allowed correction an hour ahead.
                     lastCorrection = Time.time + 3600f;
                     PlayerPrefs.SetInt("UseBloom", 0);

@@ -15,9 +15,8 @@ public class CheckboxChecked : MonoBehaviour
         // UITexture among the children.
         if (id == 99)
         {
-            SteamManager _SteamManager = UnityEngine.Object.FindObjectOfType<SteamManager>();
-            UITexture component = GetComponentInChildren<UITexture>();
-            component.mainTexture = _SteamManager.defaultWorkshopTexturePreview;
+            SteamManager steamManager = UnityEngine.Object.FindObjectOfType<SteamManager>();
+            GetComponentInChildren<UITexture>().mainTexture = steamManager.defaultWorkshopTexturePreview;
         }
     }
 

@@ -20,14 +20,13 @@ public class GuiSettingsVolume : MonoBehaviour
         lbl = GetComponent<UILabel>();
         // With magnitude above 0 the stored value is divided by it for the slider. Example: stored
         // 2 with magnitude 5 gives 0.4, shown as 40%.
-        float num = PlayerPrefs.GetFloat(OptionName, DefaultFloat);
+        float value = PlayerPrefs.GetFloat(OptionName, DefaultFloat);
         if (magnitude > 0)
         {
-            num /= magnitude;
+            value /= magnitude;
         }
-        lbl.text = num.ToString("P0");
-        UISlider component = Slider.GetComponent<UISlider>();
-        component.sliderValue = num;
+        lbl.text = value.ToString("P0");
+        Slider.GetComponent<UISlider>().sliderValue = value;
         if (OptionName.Contains("SetMusic"))
         {
             musicManager = GameObject.Find("ClientServer").GetComponent<MusicManager>();

@@ -26,8 +26,7 @@ public class SoundControl : MonoBehaviour
 
 	private void Start()
 	{
-		float single = PlayerPrefs.GetFloat("SetSound", 0.4f);
-		base.gameObject.audio.volume = single * this.SoundMod;
+		base.gameObject.audio.volume = PlayerPrefs.GetFloat("SetSound", 0.4f) * this.SoundMod;
 	}
 
 	private void Update()

@@ -23,7 +23,7 @@ public class GuiAssignKey : MonoBehaviour
 
     private UILabel label;
 
-    private bool keybool;
+    private bool isCapturing;
 
     private UILabel instructionsKeyLabel;
 
@@ -92,13 +92,13 @@ public class GuiAssignKey : MonoBehaviour
     private void OnClick()
     {
         // Ignores clicks while a capture is already running.
-        if (keybool)
+        if (isCapturing)
         {
             return;
         }
         uiButtonsKeys.enabled = false;
         noEscape = true;
-        keybool = true;
+        isCapturing = true;
         label.text = "?";
         instructionsKeyLabel.text = "Press Button to Assign, Escape to Cancel";
         StartCoroutine(CheckKeyPress());
@@ -174,7 +174,7 @@ public class GuiAssignKey : MonoBehaviour
         if (device.GetControl(GameManagerGlobal.InputControlCancel).IsPressed)
         {
             label.text = device.GetControl(CurrentValue).Handle;
-            keybool = false;
+            isCapturing = false;
             instructionsKeyLabel.text = string.Empty;
             UICamera.selectedObject = gameObject;
             uiButtonsKeys.enabled = true;
@@ -210,7 +210,7 @@ public class GuiAssignKey : MonoBehaviour
             // The short delay keeps the same press from reopening a capture as the button is
             // enabled again.
             yield return new WaitForSeconds(0.75f);
-            keybool = false;
+            isCapturing = false;
             uiButtonsKeys.enabled = true;
         }
     }

@@ -49,20 +49,20 @@ public class MoveGuiTexture : MonoBehaviour
 				if (this.gameObject.guiTexture != null) {
 					this.gameObject.guiTexture.pixelInset = new Rect((Screen.width - this.gameObject.guiTexture.pixelInset.width) - OffsetX, (Screen.height - this.gameObject.guiTexture.pixelInset.height) - OffsetY, this.gameObject.guiTexture.pixelInset.width, this.gameObject.guiTexture.pixelInset.height);
 				} else if (this.gameObject.guiText != null) {
-						float xxx = Screen.width - OffsetX;
+						float textX = Screen.width - OffsetX;
 						// Shifts the anchor so the text's right edge sits OffsetX from the screen
 						// edge. With width 1920, OffsetX 20 and a 200-px right-aligned text, x =
 						// 1700. Centred text shifts by half, giving 1800.
 						if (this.gameObject.guiText.alignment != TextAlignment.Left) {
-							Rect rr = this.gameObject.guiText.GetScreenRect ();
+							Rect textRect = this.gameObject.guiText.GetScreenRect ();
 								if (this.gameObject.guiText.alignment == TextAlignment.Center) {
-									xxx -= rr.width * 0.5f;
+									textX -= textRect.width * 0.5f;
 								} else {
-									xxx -= rr.width;
+									textX -= textRect.width;
 								}
 
 						}
-						this.gameObject.guiText.pixelOffset = new Vector2 (xxx, Screen.height - OffsetY);
+						this.gameObject.guiText.pixelOffset = new Vector2 (textX, Screen.height - OffsetY);
 				}
 				break;
 		case Corner.LeftTop:
@@ -77,8 +77,8 @@ public class MoveGuiTexture : MonoBehaviour
 		case Corner.CenterTop:
 
 				if (this.gameObject.guiText != null) {
-					Rect rr = this.gameObject.guiText.GetScreenRect ();
-					this.gameObject.guiText.pixelOffset = new Vector2 ((Screen.width * 0.5f) - (rr.width * 0.5f) + OffsetX, Screen.height - OffsetY);
+					Rect textRect = this.gameObject.guiText.GetScreenRect ();
+					this.gameObject.guiText.pixelOffset = new Vector2 ((Screen.width * 0.5f) - (textRect.width * 0.5f) + OffsetX, Screen.height - OffsetY);
 				} else if (this.gameObject.guiTexture != null) {
 					this.gameObject.guiTexture.pixelInset = new Rect ((Screen.width * 0.5f) - ((this.gameObject.guiTexture.pixelInset.width) * 0.5f) + OffsetX, Screen.height - this.gameObject.guiTexture.pixelInset.height - OffsetY, this.gameObject.guiTexture.pixelInset.width, this.gameObject.guiTexture.pixelInset.height);
 				}
@@ -96,8 +96,8 @@ public class MoveGuiTexture : MonoBehaviour
 				break;
 		case Corner.LeftBottomFontCentered:
 				if (this.gameObject.guiText != null) {
-					Rect rr = this.gameObject.guiText.GetScreenRect ();
-					this.gameObject.guiText.pixelOffset = new Vector2 (OffsetX - (rr.width * 0.5f), OffsetY);
+					Rect textRect = this.gameObject.guiText.GetScreenRect ();
+					this.gameObject.guiText.pixelOffset = new Vector2 (OffsetX - (textRect.width * 0.5f), OffsetY);
 				} else if (this.gameObject.guiTexture == null) {
 					this.gameObject.transform.position = GUICamera.ScreenToWorldPoint (new Vector3 (OffsetX, OffsetY, 0.34f));
 				}
@@ -107,8 +107,8 @@ public class MoveGuiTexture : MonoBehaviour
 				if (this.gameObject.guiTexture != null) {
 					this.gameObject.guiTexture.pixelInset = new Rect ((Screen.width - this.gameObject.guiTexture.pixelInset.width) - OffsetX, OffsetY, this.gameObject.guiTexture.pixelInset.width, this.gameObject.guiTexture.pixelInset.height);
 				} else if (this.gameObject.guiText != null) {
-					Rect rr = this.gameObject.guiText.GetScreenRect ();
-					this.gameObject.guiText.pixelOffset = new Vector2 ((Screen.width - rr.width) - OffsetX, OffsetY);
+					Rect textRect = this.gameObject.guiText.GetScreenRect ();
+					this.gameObject.guiText.pixelOffset = new Vector2 ((Screen.width - textRect.width) - OffsetX, OffsetY);
 				}
 				break;
 			case Corner.CenterScaled:
@@ -122,13 +122,13 @@ public class MoveGuiTexture : MonoBehaviour
 			}
 
 			// Child texts are placed after the parent, so they read its freshly set position.
-			Component[] gsTest = this.gameObject.GetComponentsInChildren (typeof(GUIText));
-			foreach (GUIText gt in gsTest) {
+			Component[] childTexts = this.gameObject.GetComponentsInChildren (typeof(GUIText));
+			foreach (GUIText gt in childTexts) {
 				if (this.gameObject.guiTexture != null) {
-					Rect rr = gt.GetScreenRect ();
+					Rect textRect = gt.GetScreenRect ();
 					// Centres the child over the texture. Its z position times its text height
 					// sets how far below the top edge it sits, less 2 px.
-					gt.pixelOffset = new Vector2 ((this.gameObject.guiTexture.pixelInset.x + this.gameObject.guiTexture.pixelInset.width * 0.5f) - rr.width * 0.5f, this.gameObject.guiTexture.pixelInset.y + this.gameObject.guiTexture.pixelInset.height - ((gt.transform.position.z * rr.height) - 2));
+					gt.pixelOffset = new Vector2 ((this.gameObject.guiTexture.pixelInset.x + this.gameObject.guiTexture.pixelInset.width * 0.5f) - textRect.width * 0.5f, this.gameObject.guiTexture.pixelInset.y + this.gameObject.guiTexture.pixelInset.height - ((gt.transform.position.z * textRect.height) - 2));
 				} else if (this.gameObject.guiText != null) {
 					gt.text = this.gameObject.guiText.text;
 					// Mirrors the parent's text 2 px right and 2 px down.

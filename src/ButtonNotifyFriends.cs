@@ -15,10 +15,10 @@ public class ButtonNotifyFriends : MonoBehaviour {
     }
 
     private void OnActivate(bool isActive) {
-        int val = isActive ? 1 : 0;
+        int notify = isActive ? 1 : 0;
         // A negative value means the stat is not loaded yet, so nothing is written.
-        if (steamManager.m_notify >= 0 && steamManager.m_notify != val) {
-            steamManager.m_notify = val;
+        if (steamManager.m_notify >= 0 && steamManager.m_notify != notify) {
+            steamManager.m_notify = notify;
             steamManager.StoreStats();
         }
     }

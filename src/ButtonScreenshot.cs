@@ -98,14 +98,14 @@ public class ButtonScreenshot : MonoBehaviour {
             // bytes.
             byte[] RGB = new byte[color.Length * 3]; //RGB doesnt have the transparency bit
 
-            int i2 = 0;
+            int pixel = 0;
             for (int indexer = 0; indexer < RGB.Length; indexer += 3)
             {
-                RGB[indexer] = (byte)(color[i2].r * 255);
-                RGB[indexer + 1] = (byte)(color[i2].g * 255);
-                RGB[indexer + 2] = (byte)(color[i2].b * 255);
+                RGB[indexer] = (byte)(color[pixel].r * 255);
+                RGB[indexer + 1] = (byte)(color[pixel].g * 255);
+                RGB[indexer + 2] = (byte)(color[pixel].b * 255);
 
-                i2 += 1;
+                pixel += 1;
             }
 
             Destroy(flipped);

@@ -20,9 +20,9 @@ public class LabelTime : MonoBehaviour
 	{
 		LabelTime.startTime += Time.deltaTime;
 		// Counts hundredths of a second; 125.37 s gives 12537, shown as 02:05.
-		int i = (int)(LabelTime.startTime * 100);
-		int m = i / 6000;
-		int s = (i % 6000) / 100;
+		int hundredths = (int)(LabelTime.startTime * 100);
+		int m = hundredths / 6000;
+		int s = (hundredths % 6000) / 100;
 		label.text = string.Format ("{0:00}:{1:00}", m, s);
 	}
 

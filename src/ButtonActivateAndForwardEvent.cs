@@ -25,8 +25,8 @@ public class ButtonActivateAndForwardEvent : MonoBehaviour {
     private void OnClick() {
         if (currentIslandID >= 0) {
             // Island buttons are found by the name "Checkbox" followed by the island id.
-            GameObject nestObject = GameObject.Find("Checkbox" + currentIslandID);
-            ButtonGoIsland button = nestObject.GetComponent<ButtonGoIsland>();
+            GameObject islandObject = GameObject.Find("Checkbox" + currentIslandID);
+            ButtonGoIsland button = islandObject.GetComponent<ButtonGoIsland>();
             // Touch id -2 means a right click, which opens the online match instead of a single
             // game.
             button.ActivateRemotely(UICamera.currentTouchID == -2);

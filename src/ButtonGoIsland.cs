@@ -66,9 +66,8 @@ public class ButtonGoIsland : MonoBehaviour {
 
 
         if (bPrefab != null) {
-            // Range 1 to 10 with val below 3 gives a butterfly on about 2 islands in 10.
-            int val = UnityEngine.Random.Range(1, 11);
-            if (val < 3) {
+            // A roll from 1 to 10 below 3 gives a butterfly on about 2 islands in 10.
+            if (UnityEngine.Random.Range(1, 11) < 3) {
                 butterfly =
                     (GameObject)
                         Instantiate(bPrefab, Vector3.zero, Quaternion.identity);

@@ -20,14 +20,13 @@ public class GuiSettingsVolume : MonoBehaviour
         lbl = GetComponent<UILabel>();
         // With magnitude above 0 the stored value is divided by it for the slider. Example: stored
         // 2 with magnitude 5 gives 0.4, shown as 40%.
-        float num = PlayerPrefs.GetFloat(OptionName, DefaultFloat);
+        float value = PlayerPrefs.GetFloat(OptionName, DefaultFloat);
         if (magnitude > 0)
         {
-            num /= (float)magnitude;
+            value /= magnitude;
         }
-        lbl.text = num.ToString("P0");
-        UISlider component = Slider.GetComponent<UISlider>();
-        component.sliderValue = num;
+        lbl.text = value.ToString("P0");
+        Slider.GetComponent<UISlider>().sliderValue = value;
         if (OptionName.Contains("SetMusic"))
         {
             musicManager = GameObject.Find("ClientServer").GetComponent<MusicManager>();
@@ -41,7 +40,7 @@ public class GuiSettingsVolume : MonoBehaviour
         {
             // The value is scaled back up before saving, the reverse of Awake. The music gets the
             // unscaled slider value.
-            PlayerPrefs.SetFloat(OptionName, svalue * (float)magnitude);
+            PlayerPrefs.SetFloat(OptionName, svalue * magnitude);
         }
         else
         {

@@ -420,7 +420,7 @@ public class GameManager : Photon.MonoBehaviour
 	
 	public void DestroyCompanions()
 	{
-		for (int i = 0; i < chickens.Length; i++)
+		for (int i = 0; i < 5; i++)
 		{
 			if (chickens[i] != null)
 			{
@@ -685,7 +685,7 @@ public class GameManager : Photon.MonoBehaviour
 				{
 					eggScore = 10;
 					int compIndex = -1;
-					for (int i = 0; i < steamManager.m_comp.Length; i++)
+					for (int i = 0; i < 5; i++)
 					{
 						if (steamManager.m_comp[i] < 0)
 						{
